@@ -1,5 +1,6 @@
 using UnityEngine;
 using CF;
+using Takeover = JALNEDOR.Takeover;
 
 /// <summary>
 /// アカウント連携

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using ObveZa.MonoBehaviour.WWW.Json;
 
 /// <summary>
 /// Drives the nursery room: one newborn at a time, timed care sessions at furniture or through the
@@ -343,7 +344,7 @@ public class BabyroomManager : MonoBehaviour
         if (CurrentBabyCare != null
             && SaveData.instance.data.babyCareCount >= CurrentBabyCare.count)
         {
-            Cross.JsonOperation jo = Cross.JsonManager.Create(ObveZa.MonoBehaviour.WWW.Json.URL.FinishBabyCare
+            JsonOperation jo = JsonManager.Create(ObveZa.MonoBehaviour.WWW.Json.URL.FinishBabyCare
                                             , SuccessFinishBabyCare, r => OpenError(), null
                                             , PostDeviceId, Global.deviceId);
             jo.Start();
@@ -443,7 +444,7 @@ public class BabyroomManager : MonoBehaviour
         // otherwise the cooldown starts.
         if (SaveData.instance.data.babyCareCount >= CurrentBabyCare.count)
         {
-            Cross.JsonOperation jo = Cross.JsonManager.Create(ObveZa.MonoBehaviour.WWW.Json.URL.FinishBabyCare
+            JsonOperation jo = JsonManager.Create(ObveZa.MonoBehaviour.WWW.Json.URL.FinishBabyCare
                                            , SuccessFinishBabyCare, r => OpenError(), null
                                            , PostDeviceId, Global.deviceId);
             jo.Start();
@@ -483,7 +484,7 @@ public class BabyroomManager : MonoBehaviour
     /// <summary>
     /// FinishCare成功
     /// </summary>
-    private void SuccessFinishBabyCare(Cross.JsonOperation jo)
+    private void SuccessFinishBabyCare(JsonOperation jo)
     {
         if (jo == null) { return; }
         BabyroomResult result = jo.GetJson<BabyroomResult>();
@@ -737,13 +738,13 @@ public class BabyroomManager : MonoBehaviour
         selectNextBaby = animalId;
         // Failures are dropped silently, so a failed request leaves the old state and no error
         // shows.
-        Cross.JsonOperation jo = Cross.JsonManager.Create(ObveZa.MonoBehaviour.WWW.Json.URL.StartNewBaby
+        JsonOperation jo = JsonManager.Create(ObveZa.MonoBehaviour.WWW.Json.URL.StartNewBaby
                                         , SuccessStartNewBaby, r => { }, null
                                         , PostDeviceId, Global.deviceId);
         jo.Start();
     }
 
-    private void SuccessStartNewBaby(Cross.JsonOperation jo)
+    private void SuccessStartNewBaby(JsonOperation jo)
     {
         if (jo == null) { return; }
         BabyroomResult result = jo.GetJson<BabyroomResult>();

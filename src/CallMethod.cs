@@ -23,11 +23,21 @@ public class CallMethod
 
 	public CallMethod () {}
 
+	public CallMethod ( GameObject target, string methodName ) : this ( target, methodName, null ) {}
+
 	public CallMethod ( GameObject target, string methodName, string stringParam )
 	{
 		this.target = target;
 		this.methodName = methodName;
 		this.stringParam = stringParam;
+	}
+
+	/// <summary>
+	/// Same as Send (the name the Cross library callers use).
+	/// </summary>
+	public void Call ()
+	{
+		Send ();
 	}
 
 	/// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using ObveZa.MonoBehaviour.WWW.Json;
 
 public class CatEffectWindow : MonoBehaviour
 {
@@ -287,12 +288,12 @@ public class CatEffectWindow : MonoBehaviour
 		defaultPanelOffset = effectPanel.clipOffset;
 		// Early fetch so the new-item badge is set before the window is opened; failures are
 		// ignored here.
-		Cross.JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.GetCatEffect.Create<Cross.JsonOperation>(SuccessStartGetCatEffectJson, (Cross.JsonOperation r) => { }
+		JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.GetCatEffect.Create<JsonOperation>(SuccessStartGetCatEffectJson, (JsonOperation r) => { }
 			, null, PostDeviceId, Global.deviceId);
 		jo.Start();
 	}
 
-	private void SuccessStartGetCatEffectJson(Cross.JsonOperation jo)
+	private void SuccessStartGetCatEffectJson(JsonOperation jo)
 	{
 		CatEffectJson response = jo.GetJson<CatEffectJson>();
 		if (response == null)
@@ -379,11 +380,11 @@ public class CatEffectWindow : MonoBehaviour
 		}
 		// The failure callback still continues to FinishGetCatEffectJson, using whatever
 		// catEffectJson already holds.
-		Cross.JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.GetCatEffect.Create<Cross.JsonOperation>(SuccessGetCatEffectJson, (Cross.JsonOperation r) => { FinishGetCatEffectJson(); }
+		JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.GetCatEffect.Create<JsonOperation>(SuccessGetCatEffectJson, (JsonOperation r) => { FinishGetCatEffectJson(); }
 			, null, PostDeviceId, Global.deviceId);
 		jo.Start();
 	}
-	private void SuccessGetCatEffectJson(Cross.JsonOperation jo)
+	private void SuccessGetCatEffectJson(JsonOperation jo)
 	{
 		CatEffectJson response = jo.GetJson<CatEffectJson>();
 		if (response == null)
@@ -948,7 +949,7 @@ public class CatEffectWindow : MonoBehaviour
 			if (isConnecting == false)
 			{
 				isConnecting = true;
-				Cross.JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.GetCatEffect.Create<Cross.JsonOperation>((Cross.JsonOperation r) =>
+				JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.GetCatEffect.Create<JsonOperation>((JsonOperation r) =>
 				{
 					isConnecting = false;
 					CatEffectJson response = r.GetJson<CatEffectJson>();
@@ -959,7 +960,7 @@ public class CatEffectWindow : MonoBehaviour
 					catEffectJson = response;
 					friendCoinLabel.text = response.friendPoint.ToString();
 					OpenShop();
-				}, (Cross.JsonOperation r) =>
+				}, (JsonOperation r) =>
 				{
 					isConnecting = false;
 					OpenShop();
@@ -1024,7 +1025,7 @@ public class CatEffectWindow : MonoBehaviour
 			return;
 		}
 		isConnecting = true;
-		Cross.JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.BuyCatEffect.Create<Cross.JsonOperation>(SuccessBuyCatEffect, (Cross.JsonOperation r) =>
+		JsonOperation jo = ObveZa.MonoBehaviour.WWW.Json.URL.BuyCatEffect.Create<JsonOperation>(SuccessBuyCatEffect, (JsonOperation r) =>
 			  {
 				  isConnecting = false;
 			  }, null, PostDeviceId, Global.deviceId, PostMstShopId, currentCatEffect.id.ToString());
@@ -1036,7 +1037,7 @@ public class CatEffectWindow : MonoBehaviour
 	/// deducted locally only after the server reports success, and receiveReward == 2 stops before
 	/// any deduction.
 	/// </summary>
-	private void SuccessBuyCatEffect(Cross.JsonOperation jo)
+	private void SuccessBuyCatEffect(JsonOperation jo)
 	{
 		isConnecting = false;
 		FriendManager.FriendInfoJson response = jo.GetJson<FriendManager.FriendInfoJson>();

@@ -1,5 +1,3 @@
-using Ramen.AL.MST;
-using Ramen.Base;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1680,7 +1680,7 @@ public class EventManager : MonoBehaviour
 		telopWindow.openFinishMethodList.Clear();
 		// Scrolling starts only after the window's open animation finishes. The method is found by
 		// name, so renaming StartFlowTelop breaks this.
-		telopWindow.openFinishMethodList.Add(new Cross.CallMethod(gameObject, "StartFlowTelop"));
+		telopWindow.openFinishMethodList.Add(new CallMethod(gameObject, "StartFlowTelop"));
 		telopWindow.openFlag = true;
 	}
 
@@ -1720,7 +1720,7 @@ public class EventManager : MonoBehaviour
 		telopWindow.closeFinishMethodList.Clear();
 		// isUseTelop is cleared only when the close finishes, so a new telop cannot start while
 		// this one is closing. FinishTelop is looked up by name.
-		telopWindow.closeFinishMethodList.Add(new Cross.CallMethod(gameObject, "FinishTelop"));
+		telopWindow.closeFinishMethodList.Add(new CallMethod(gameObject, "FinishTelop"));
 		telopWindow.openFlag = false;
 	}
 

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using ObveZa.MonoBehaviour.WWW;
 using ObveZa.MonoBehaviour.WWW.Json;
-using ObveZa.MonoBehaviour.WWW.Asset;
 
 /// <summary>
 /// Tutorial-only furniture: its state lives in a BuildingItem it builds for itself, and it never

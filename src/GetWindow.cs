@@ -63,7 +63,7 @@ public class GetWindow : MonoBehaviour
 	public void Close()
 	{
 		window.closeFinishMethodList.Clear();
-		window.closeFinishMethodList.Add(new Cross.CallMethod(gameObject, "CompleteClose"));
+		window.closeFinishMethodList.Add(new CallMethod(gameObject, "CompleteClose"));
 		window.openFlag = false;
 	}
 

@@ -1,12 +1,7 @@
 using UnityEngine;
 using Cross;
-using ObveZa.MonoBehaviour.Sound;
 using ObveZa.MonoBehaviour.WWW.Json;
 using System.Collections.Generic;
-using ProductModels;
-using ObveZa.MonoBehaviour.Main;
-using ObveZa.MonoBehaviour.Buy;
-using ObveZa.MonoBehaviour.Text;
 
 public class GuildManager : MonoBehaviour {
 

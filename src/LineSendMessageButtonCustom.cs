@@ -1,5 +1,6 @@
 using UnityEngine;
 using Cross;
+using ObveZa.MonoBehaviour.WWW.Json;
 
 public class LineSendMessageButtonCustom : Cross.Android.LineSendMessageButton
 {

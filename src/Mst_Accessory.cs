@@ -1,5 +1,4 @@
 using SimpleSQL;
-using ORMAccessSrv;
 
 /// <summary>
 /// Record for one accessory row; type is the primary key, so rows sharing a type cannot be stored

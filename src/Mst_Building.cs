@@ -1,7 +1,5 @@
 using SimpleSQL;
 using UnityEngine;
-using ORMAccessSrv;
-using Localization;
 
 /// <summary>
 /// Building master record, created by the full constructor or from a server row.

@@ -1,6 +1,4 @@
 using SimpleSQL;
-using ORMAccessSrv;
-using Localization;
 
 /// <summary>
 /// Cat master record; only the first seven columns come from the server row, so the later

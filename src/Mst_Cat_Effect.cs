@@ -1,5 +1,4 @@
 using SimpleSQL;
-using ORMAccessSrv;
 
 /// <summary>
 /// Effect record holding only an atlas number beside its id.

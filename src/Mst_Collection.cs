@@ -1,6 +1,4 @@
 using SimpleSQL;
-using ORMAccessSrv;
-using Localization;
 
 /// <summary>
 /// Collection entry with no server row constructor; it is filled only through its setters or the

@@ -223,7 +223,7 @@ public class NameInputWindow : MonoBehaviour {
 		this.window.closeFinishMethodList.Clear();
 		if (CityTutorial.Tutorial) {
 			// Tutorial() clears this list itself, so it runs once per opening.
-			this.window.closeFinishMethodList.Add(new Cross.CallMethod(gameObject, "Tutorial"));
+			this.window.closeFinishMethodList.Add(new CallMethod(gameObject, "Tutorial"));
 			// チュートリアル中はランダム自動に
 			ClickRandom();
 		}

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using SimpleSQL;
-using AssetBundles;
 using LitJson;
-using ORMAccessSrv;
 
 /// <summary>
 /// Keeps one database accessor alive across scene loads; the static flag makes any later copy

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Network;
-using CatRoad.Controller;
 using ObveZa;
 using JALNEDOR.Json;
 

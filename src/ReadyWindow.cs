@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Gallon.Sound;
 using System;
-using ObveZa.MonoBehaviour.Stage;
 
 /// <summary>
 /// Pre-play window with the main stage and two side slots, an earlier stage below three stars and

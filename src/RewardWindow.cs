@@ -1,7 +1,5 @@
 using UnityEngine;
-using Gallon.Sound;
 using LitJson;
-using Stores;
 
 /// <summary>
 /// Has no members and only provides a component type.

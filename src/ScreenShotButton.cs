@@ -3,7 +3,6 @@ using System.IO;
 using ObveZa;
 using System.Collections;
 using ObveZa.MonoBehaviour.WWW.Json;
-using DeviceKit;
 using System;
 
 public class ScreenShotButton : MonoBehaviour

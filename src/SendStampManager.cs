@@ -234,7 +234,7 @@ public class SendStampManager : MonoBehaviour
 	private const string PostStampId = "stampId";
 	private const string PostOtherOS = "otherOS";
 
-	private void SendStampSuccess(Cross.JsonOperation jo)
+	private void SendStampSuccess(JsonOperation jo)
 	{
 		isConnect = false;
 		var api = jo.GetJson<FriendManager.FriendInfoJson>();

@@ -1,4 +1,5 @@
 using Cross;
+using ObveZa.MonoBehaviour.WWW.Json;
 using UnityEngine;
 
 public class ShareroomManager : ShowroomManager

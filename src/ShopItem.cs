@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using System.IO;
-using ORMAccess;
-using ORMAccessMst;
+using static ORMAccess;
+using static ORMAccessMst;
 public class ShopItem : MonoBehaviour
 {
 

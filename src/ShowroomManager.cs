@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using ObveZa.MonoBehaviour.WWW.Json;
 
 /// <summary>
 /// Showroom scene controller: places random cats, sets camera bounds and shows the info card for a
@@ -155,7 +156,7 @@ public class ShowroomManager : MonoBehaviour
 			return;
 		}
 		ShowroomOperation = true;
-		Cross.JsonOperation jo = Cross.JsonManager.Create(
+		JsonOperation jo = JsonManager.Create(
 			ObveZa.MonoBehaviour.WWW.Json.URL.GetShowroomData,
 			GetShareroomDataSuccess,
 			r => ShowroomOperation = false,
@@ -164,7 +165,7 @@ public class ShowroomManager : MonoBehaviour
 			PostDeviceId, Global.deviceId);
 		jo.Start();
 	}
-	private static void GetShareroomDataSuccess(Cross.JsonOperation jo)
+	private static void GetShareroomDataSuccess(JsonOperation jo)
 	{
 		ShowroomOperation = false;
 		ShowroomJson = jo.GetJson<UserShowroomJson>();

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Message;
 
 /// <summary>
 /// ステージ一覧表示、開放で出てくる食材またはおまけ

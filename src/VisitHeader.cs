@@ -146,7 +146,7 @@ public class VisitHeader : MonoBehaviour {
 
 		isConnect = true;
 
-		var jsonOperation = Cross.JsonManager.Create(
+		var jsonOperation = JsonManager.Create(
 			URL.VoteFloor2,
 			ClearPopularitySuccess,
 			r => isConnect = false,
@@ -160,7 +160,7 @@ public class VisitHeader : MonoBehaviour {
 		jsonOperation.Start();
 	}
 
-	private void ClearPopularitySuccess(Cross.JsonOperation jo) {
+	private void ClearPopularitySuccess(JsonOperation jo) {
 
 		isConnect = false;
 

@@ -2,8 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using ObveZa.MonoBehaviour.WWW.Json;
-using ORMAccess;
-using Vallatec;
+using static ORMAccess;
 
 /// <summary>
 /// Lists visitable homes, loads a friend's home into the Cage scene, and runs the stroke meter that

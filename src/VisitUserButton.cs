@@ -1,5 +1,4 @@
 using UnityEngine;
-using Vallatec;
 
 public class VisitUserButton : MonoBehaviour {
 

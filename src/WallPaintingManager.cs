@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Extension;
 using ObveZa.MonoBehaviour.WWW.Json;
-using ORMAccess;
-using Vallatec;
+using static ORMAccess;
 
 public class WallPaintingManager : MonoBehaviour {
 

@@ -1,3 +1,4 @@
+using ObveZa.MonoBehaviour.WWW.Json;
 namespace Cross
 {
 	public static class LineService

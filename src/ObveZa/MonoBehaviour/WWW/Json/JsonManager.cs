@@ -29,6 +29,39 @@ namespace ObveZa.MonoBehaviour.WWW.Json
 			return Instance.Connect(url, success, failure, @finally, parameter);
 		}
 
+		/// <summary>
+		/// The same request with the fields given as key, value, key, value...; values are sent as
+		/// their invariant text, so 78 is sent as "78".
+		/// </summary>
+		public static JsonOperation Create(
+			string url,
+			Action<JsonOperation> success,
+			Action<JsonOperation> failure,
+			Action<JsonOperation> @finally,
+			object[] data)
+		{
+			string[] parameter = null;
+			if(data != null)
+			{
+				parameter = new string[data.Length];
+				for(int i = 0; i < data.Length; ++i)
+				{
+					parameter[i] = data[i] == null ? null : Convert.ToString(data[i], System.Globalization.CultureInfo.InvariantCulture);
+				}
+			}
+
+			return Create(url, success, failure, @finally, parameter);
+		}
+
+		public static JsonOperation Create(
+			string url,
+			Action<JsonOperation> success,
+			Action<JsonOperation> failure,
+			object[] data)
+		{
+			return Create(url, success, failure, null, data);
+		}
+
 		public static JsonOperation Create(
 			string url,
 			Action<JsonOperation> success,

@@ -1,0 +1,7 @@
+namespace JALNEDOR.GoogleAnalytics {
+    /// <summary>
+    /// The hidden component whose coroutines send GoogleAnalyticsManager's hits.
+    /// </summary>
+    public class GoogleAnalyticsThread : UnityEngine.MonoBehaviour {
+    }
+}

@@ -1,0 +1,12 @@
+// Replacement for the maker's CF framework: CF.AssetBundle.IAssetBundleLoadEvent, what a bundle load reports to its caller.
+namespace CF.AssetBundle
+{
+    public interface IAssetBundleLoadEvent
+    {
+        void OnStart(AssetBundleLoader assetBundleLoader);
+        void OnStop(AssetBundleLoader assetBundleLoader);
+        void OnLoading(AssetBundleLoader assetBundleLoader, float currentProgress, float deltaProgress, float time);
+        void OnSuccess(AssetBundleLoader assetBundleLoader);
+        void OnFailure(AssetBundleLoader assetBundleLoader, string error);
+    }
+}

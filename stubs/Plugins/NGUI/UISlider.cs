@@ -1,0 +1,4 @@
+// Replacement for NGUI: UISlider, a progress bar the player drags.
+public class UISlider : UIProgressBar
+{
+}

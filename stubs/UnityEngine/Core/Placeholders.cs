@@ -1,0 +1,85 @@
+// Stand-in for the Unity engine: the scene data that is not here. When a scene is built, each null
+// serialized reference of a component gets a blank placeholder, as DESIGN.md describes.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        const int MaxDepth = 3;
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        internal static void Fill(List<GameObject> roots)
+        {
+            List<Component> all = new List<Component>();
+            foreach (GameObject root in roots) foreach (Component c in root.GetComponentsInChildren<Component>(true)) all.Add(c);
+            foreach (Component c in all) Fill(c, 0);
+        }
+
+        static bool IsGameType(Type t) { return t.Assembly != typeof(Object).Assembly && !t.Assembly.GetName().Name.StartsWith("Plugins"); }
+
+        static void Fill(Component c, int depth)
+        {
+            if (!(c is MonoBehaviour) || depth > MaxDepth) return;
+            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                bool game = IsGameType(t);
+                foreach (FieldInfo f in t.GetFields(Fields))
+                {
+                    if (!(game ? Cloner.Serialized(f) : f.IsPublic && !f.IsStatic && !f.IsInitOnly)) continue;
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType))
+                    {
+                        if (f.GetValue(c) == null) f.SetValue(c, Blank(f.FieldType));
+                        continue;
+                    }
+                    Object current = f.GetValue(c) as Object;
+                    if (current != null) continue;
+                    Object made = Make(c, f.Name, f.FieldType, depth);
+                    if (made != null) f.SetValue(c, made);
+                }
+            }
+        }
+
+        // A serialized array or list is never null in Unity, nor a serializable class such as AnimationCurve.
+        static object Blank(Type type)
+        {
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type == typeof(string) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+            bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+            if (!list && !type.IsSerializable && type != typeof(AnimationCurve)) return null;
+            return type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : null;
+        }
+
+        static Object Make(Component owner, string name, Type type, int depth)
+        {
+            if (type == typeof(GameObject) || type == typeof(Transform))
+            {
+                GameObject go = Child(owner, name);
+                return type == typeof(GameObject) ? (Object)go : go.transform;
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+                if (IsGameType(type))
+                    foreach (Object existing in EngineHost.FindAll(type, true)) return existing;
+                GameObject go = Child(owner, name);
+                Component made = go.AddComponentQuiet(type);
+                Fill(made, depth + 1);
+                return made;
+            }
+            if (type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return null;
+            Object art = (Object)Activator.CreateInstance(type);
+            art.name = name;
+            return art;
+        }
+
+        static GameObject Child(Component owner, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(owner.transform, false);
+            return go;
+        }
+    }
+}
