@@ -186,7 +186,7 @@ public class BoxWindow : MonoBehaviour
 			// stay in storage but are never listed.
 			for (int i = userItemList.Count - 1; i >= 0; i--)
 			{
-				if (userItemList[i].use_flag == (int)ORMAccess.UseFlagType.Sale)
+				if (userItemList[i].use_flag == (int)ORMAccess.UseFlagType.Sell)
 				{
 					userItemList.RemoveAt(i);
 				}
@@ -462,7 +462,7 @@ public class BoxWindow : MonoBehaviour
 
 				boxItem.mstFeatherToy = null;
 				int type = boxItem.mstBuilding.type;
-				if (boxItem.mstBuilding.category == (int)ORMAccessMst.BuildingCategory.Interior)
+				if (boxItem.mstBuilding.category == (int)ORMAccessMst.BuildingCategory.interior)
 				{
 					// Only Interior-category buildings get the offset added. Other categories
 					// compare their raw type against selectTab.
@@ -847,7 +847,7 @@ public class BoxWindow : MonoBehaviour
 		});
 		for (int i = 0, max = saleNum; i < max; ++i)
 		{
-			items[i].use_flag = (int)ORMAccess.UseFlagType.Sale;
+			items[i].use_flag = (int)ORMAccess.UseFlagType.Sell;
 			SaveData.instance.oRMAccess.UpdateUserItem(items[i]);
 		}
 		// Coins are added before the log call, which rebuilds the balance before the sale by
@@ -858,7 +858,7 @@ public class BoxWindow : MonoBehaviour
 
 		saleVolumeWindow.openFlag = false;
 		saleConfirmationWindow.openFlag = false;
-		// Rebuilds the list; copies now flagged Sale are dropped by the filter in Create.
+		// Rebuilds the list; copies now flagged Sell are dropped by the filter in Create.
 		Create();
 	}
 

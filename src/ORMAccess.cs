@@ -64,6 +64,9 @@ public class ORMAccess : MonoBehaviour
         Waiting,
         Get,
         Cage1,
+        // Not written by this version: a piece still being built, and a row with no use.
+        Disposition = -7,
+        None = -8,
     }
 
     /// <summary>
@@ -187,7 +190,7 @@ public class ORMAccess : MonoBehaviour
         if (this.dbManager == null)
             return new Tbl_Data_Int();
 
-        string query = " SELECT * FROM Tbl_Data Where ID = ?";
+        string query = " SELECT * FROM Tbl_Data_Int Where ID = ?";
         List<Tbl_Data_Int> items = this.dbManager.Query<Tbl_Data_Int> (query, id);
         if (items.Count >= 1) {
             return items[0];

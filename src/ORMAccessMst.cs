@@ -31,6 +31,7 @@ public class ORMAccessMst : MonoBehaviour
         featherToy,     //カーテン
         cityMission,	// シティミッション
         None,
+        medicine,       // 薬 (no master row of this version has it)
     }
 
     public TextAsset database;
@@ -98,6 +99,42 @@ public class ORMAccessMst : MonoBehaviour
         interior,	// インテリア
         goods,		// グッズ
         max,
+        // Categories of other versions; no master row has them.
+        Bed,		// ベッド
+        Mistery,	// ミステリー
+    };
+
+    /// <summary>
+    /// BoxWindow のタブ. All and NoType are its own tabs and Floor is the interior type 2 (床) of the
+    /// master data; the others match no type of this version's data.
+    /// </summary>
+    public enum BuildingType
+    {
+        All = -1,		// 全て
+        NoType = 0,		// 使用中
+        Floor = 2,		// 床
+        other = 100,	// その他
+        DogTrunk,		// 猫じゃらし (the feather toys)
+        proccessing,	// 加工品
+        medicine,		// 薬
+    };
+
+    /// <summary>
+    /// Tbl_Stage の Game_Mode of each stage set (100 is the created stages).
+    /// </summary>
+    public enum StageCategory
+    {
+        Normal = 1,
+        Event1 = 2,
+        Difficult1 = 3,
+    };
+
+    /// <summary>
+    /// 建物 (category 0) の type that holds bait: 3, the food bowl (in the nursery, care type 3 is that bowl).
+    /// </summary>
+    public enum BuildingGoodsCreateCategory
+    {
+        bait = 3,		// えさ
     };
 
     /// <summary>

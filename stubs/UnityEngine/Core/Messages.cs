@@ -27,12 +27,13 @@ namespace UnityEngine
             found = false;
             MethodInfo[] methods = Find(mb.GetType(), name);
             MethodInfo pick = null;
+            // The most derived declaration wins; a call with an argument prefers a one-parameter method.
             foreach (MethodInfo m in methods)
             {
                 ParameterInfo[] ps = m.GetParameters();
-                if (hasArg && ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg))) { pick = m; break; }
-                if (ps.Length == 0 && (pick == null || !hasArg)) pick = m;
-                if (!hasArg && ps.Length == 1 && pick == null && ps[0].IsOptional) pick = m;
+                bool fits = ps.Length == 1 && (arg == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(arg));
+                if (hasArg ? fits : ps.Length == 0) { pick = m; break; }
+                if (pick == null && (hasArg ? ps.Length == 0 : ps.Length == 1 && ps[0].IsOptional)) pick = m;
             }
             if (pick == null) return null;
             found = true;

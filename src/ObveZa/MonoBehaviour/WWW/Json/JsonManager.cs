@@ -37,8 +37,8 @@ namespace ObveZa.MonoBehaviour.WWW.Json
 			string url,
 			Action<JsonOperation> success,
 			Action<JsonOperation> failure,
-			Action<JsonOperation> @finally,
-			object[] data)
+			Action<JsonOperation> @finally = null,
+			object[] data = null)
 		{
 			string[] parameter = null;
 			if(data != null)
@@ -51,15 +51,6 @@ namespace ObveZa.MonoBehaviour.WWW.Json
 			}
 
 			return Create(url, success, failure, @finally, parameter);
-		}
-
-		public static JsonOperation Create(
-			string url,
-			Action<JsonOperation> success,
-			Action<JsonOperation> failure,
-			object[] data)
-		{
-			return Create(url, success, failure, null, data);
 		}
 
 		public static JsonOperation Create(

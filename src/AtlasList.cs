@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class CatAtlasList : MonoBehaviour {
+public class AtlasList : MonoBehaviour {
 
 	private const int AtlasInCatNum = 8;
 
@@ -19,7 +19,11 @@ public class CatAtlasList : MonoBehaviour {
 
 	private const int buildingCount = 300;
 
-	public CatAtlasList()
+	//サーバー追加分のアトラス（Mst_Item.atlas、Mst_Cat_Effect.atlas の 1 から）
+	public List<UIAtlas> itemAtlasList = new List<UIAtlas>();
+	public List<UIAtlas> catEffectAtlasList = new List<UIAtlas>();
+
+	public AtlasList()
 	{
 
 	}
@@ -44,6 +48,50 @@ public class CatAtlasList : MonoBehaviour {
 			else
 				return catAtlasList[catNo];
 		}
+	}
+
+	/// <summary>
+	/// Mst_Building.atlas 1 to 3 picks Shop, Shop_2 or Shop_3; 0 goes by the id ranges below.
+	/// </summary>
+	public UIAtlas GetBuildingAtlas(Mst_Building building) {
+		if (building == null)
+			return null;
+
+		switch (building.atlas) {
+		case 1:
+			return shopAtlas;
+		case 2:
+			return shop2Atlas;
+		case 3:
+			return shop3Atlas;
+		}
+		return GetBuildingAtlas(building.id);
+	}
+
+	/// <summary>
+	/// Mst_Item.atlas 0 (or no item) is the bundled item atlas; n is the n-th added atlas, and
+	/// one that is missing falls back to the bundled atlas.
+	/// </summary>
+	public UIAtlas GetItemAtlas(Mst_Item item) {
+		if (item == null || item.atlas <= 0 || itemAtlasList == null || item.atlas > itemAtlasList.Count || itemAtlasList[item.atlas - 1] == null)
+			return itemAtlas;
+
+		return itemAtlasList[item.atlas - 1];
+	}
+
+	/// <summary>
+	/// Mst_Cat_Effect.atlas picks from catEffectAtlasList counting from 1; 0 and out-of-range
+	/// values take the first atlas, and an empty list gives null.
+	/// </summary>
+	public UIAtlas GetCatEffectAtlas(Mst_Cat_Effect effect) {
+		if (catEffectAtlasList == null || catEffectAtlasList.Count <= 0)
+			return null;
+
+		int index = effect == null ? 0 : effect.atlas - 1;
+		if (index < 0 || index >= catEffectAtlasList.Count)
+			index = 0;
+
+		return catEffectAtlasList[index];
 	}
 
 	public UIAtlas GetBuildingAtlas(int itemId) {

@@ -1,0 +1,1 @@
+using UnityEngine; public class AchieveManager : MonoBehaviour { public class Achieve {} public enum AchieveType { PlayTime } }

@@ -1,0 +1,1 @@
+using UnityEngine; public class CatManager : MonoBehaviour { public enum MotionType { None } }

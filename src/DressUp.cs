@@ -1,0 +1,1 @@
+using UnityEngine; public class DressUp : MonoBehaviour { public enum Type { head, face, clothes, Max } }

@@ -1,0 +1,1 @@
+public class NormalTweetButton : Cross.Android.TweetButton {}
