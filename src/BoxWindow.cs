@@ -13,6 +13,12 @@ public class BoxWindow : MonoBehaviour
 		Max = 5,
 	}
 
+	// Interior types (Mst_Building.type) that the tabs name.
+	public enum WType
+	{
+		MagicMirror = 4,	// 絵
+	}
+
 	[SerializeField] private Type baseType;
 	[SerializeField] private MessageWindow messageWindow;
 	[SerializeField] private List<BoxItem> materialItemList = new List<BoxItem>();
@@ -101,7 +107,9 @@ public class BoxWindow : MonoBehaviour
 		Create(true);
 	}
 
-	public void Create(bool windowOpen, bool changeType = false)
+	// isDetailRefresh and isReSelected come with a type tab pick; every call rebuilds the whole list,
+	// so they change nothing.
+	public void Create(bool windowOpen = true, bool changeType = false, bool isDetailRefresh = false, bool isReSelected = false)
 	{
 		// The Item tab has no sale mode. This switches to Building, which runs Create again with
 		// tab −1.

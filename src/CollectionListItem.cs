@@ -82,9 +82,9 @@ public class CollectionListItem : MonoBehaviour {
 
         // 全て取れたかどうか
         int rankFlag = SaveData.instance.GetItemCityNum(ORMAccessMst.MstItemCategory.collectionRank, CollectionListWindow.ConvertToCollectionId(mstItem.id));
-        // The saved collectionRank value is the highest reward rank already taken; rank3_3 or
+        // The saved collectionRank value is the highest reward rank already taken; MaxRank or
         // above is shown as complete.
-        completeObject.SetActive(rankFlag >= (int)CollectionListWindow.CollectionRank.rank3_3);
+        completeObject.SetActive(rankFlag >= CollectionListWindow.MaxRank);
 
 
         // 報酬があるかどうか
@@ -142,7 +142,7 @@ public class CollectionListItem : MonoBehaviour {
 
         // 全て取れたかどうか
         int rankFlag = SaveData.instance.GetItemCityNum(ORMAccessMst.MstItemCategory.collectionRank, collectionId);
-        completeObject.SetActive(rankFlag >= (int)CollectionListWindow.CollectionRank.rank3_3);
+        completeObject.SetActive(rankFlag >= CollectionListWindow.MaxRank);
 
 
         // 報酬があるかどうか

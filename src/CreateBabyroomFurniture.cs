@@ -30,8 +30,8 @@ public class CreateBabyroomFurniture : MonoBehaviour {
 
         // 生成
         List<FurnitureManager> furnitureManagerList = null;
-        // Only items marked Place or Get get an object; this list is what BabyroomManager searches
-        // by item id.
+        // Only items marked Cage1 (placed) or Get get an object; this list is what BabyroomManager
+        // searches by item id.
         furnitureManagerList = CreateFurnitureFromCategory(ORMAccess.CategoryType.BabyroomBuilding, ORMAccessMst.BuildingCategory.building);
 
         // 家具ベース非表示
@@ -87,7 +87,7 @@ public class CreateBabyroomFurniture : MonoBehaviour {
         {
             // Null rows are skipped, but a null from Create is still added to the list.
             if (dataItemList[i] == null) { continue; }
-            if (dataItemList[i].use_flag == (int)ORMAccess.UseFlagType.Place
+            if (dataItemList[i].use_flag == (int)ORMAccess.UseFlagType.Cage1
                 || dataItemList[i].use_flag == (int)ORMAccess.UseFlagType.Get)
             {
                 createFurnitureManagerList.Add(Create(buildingCategory, dataItemList[i].item_id, dataItemList[i].state03));

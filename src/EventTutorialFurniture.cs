@@ -263,7 +263,7 @@ public class EventTutorialFurniture : MonoBehaviour, IKitchen, IPlanter, IShorte
 				timeLabel.text = ((int)(restTime/60f/60f) % 60).ToString("00") + ":" + ((int)(restTime/60f) % 60).ToString("00") + ":" + ((int)(restTime%60)).ToString("00");
 			}
 
-			if(buildingCategory == ORMAccessMst.BuildingCategory.BUILDING && buildingItem != null && buildingItem.createNo == 0)
+			if(buildingCategory == ORMAccessMst.BuildingCategory.building && buildingItem != null && buildingItem.createNo == 0)
 			{
 				//	通常建物が製造物を持っていない時はメーターを隠す
 				meterObject.SetActive(false);

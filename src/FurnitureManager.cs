@@ -620,7 +620,7 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
         }
 
         if (tutorialFinger != null) {
-            if (meterObject.activeSelf && CityTutorial.Tutorial && (SaveData.instance.data.tutorial == (int)CityTutorial.CITY_TUTORIAL_STEP.CollectEgg || SaveData.instance.data.tutorial == (int)CityTutorial.CITY_TUTORIAL_STEP.EndCook)) {
+            if (meterObject.activeSelf && CityTutorial.Tutorial && (SaveData.instance.data.tutorial == (int)CityTutorial.Place.SkipCare || SaveData.instance.data.tutorial == (int)CityTutorial.Place.SkipPlant)) {
                 tutorialFinger.SetActive(true);
             } else {
                 tutorialFinger.SetActive(false);
@@ -662,19 +662,19 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
                     return true;
 
                 case ORMAccessMst.BuildingCategory.building:
-                    if (mstBuilding.type != 1 || SaveData.instance.data.tutorial != (int)CityTutorial.CITY_TUTORIAL_STEP.CreateCat) {
+                    if (mstBuilding.type != 1 || SaveData.instance.data.tutorial != (int)CityTutorial.Place.FinishCare) {
                         return true;
                     }
                     break;
 
                 case ORMAccessMst.BuildingCategory.maker:
                     if (mstBuilding.type == 2) {
-                        if (SaveData.instance.data.tutorial != (int)CityTutorial.CITY_TUTORIAL_STEP.CollectPansy &&
-                            SaveData.instance.data.tutorial != (int)CityTutorial.CITY_TUTORIAL_STEP.CropPansy) {
+                        if (SaveData.instance.data.tutorial != (int)CityTutorial.Place.CollectPansy &&
+                            SaveData.instance.data.tutorial != (int)CityTutorial.Place.TapPlanter) {
                             return true;
                         }
                     } else if (mstBuilding.type == 1) {
-                        if (SaveData.instance.data.tutorial != (int)CityTutorial.CITY_TUTORIAL_STEP.CookFood) {
+                        if (SaveData.instance.data.tutorial != (int)CityTutorial.Place.TapKitchen) {
                             return true;
                         }
                     }
@@ -1168,7 +1168,7 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
     }
 
     private void UpdatePlanter() {
-        if (mstBuilding == null || mstBuilding.category != (int)Mst_Building.Category.Maker || mstBuilding.type != 2 ||
+        if (mstBuilding == null || mstBuilding.category != (int)ORMAccessMst.BuildingCategory.maker || mstBuilding.type != 2 ||
             buildingItem == null || buildingItem.createNo == 0 || planterAnimator == null) {
             return;
         }
@@ -1224,7 +1224,7 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
             return;
         }
 
-        if (mstBuilding == null || mstBuilding.category != (int)Mst_Building.Category.Goods || mstBuilding.type != (int)ORMAccessMst.BuildingGoodsCreateCategory.bait) {
+        if (mstBuilding == null || mstBuilding.category != (int)ORMAccessMst.BuildingCategory.building || mstBuilding.type != (int)ORMAccessMst.BuildingGoodsCreateCategory.bait) {
             baitSpriteRenderer.sprite = null;
             return;
         }

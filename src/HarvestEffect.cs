@@ -76,7 +76,7 @@ public class HarvestEffect : MonoBehaviour
         SetHarvestEffect(1, iTween.EaseType.linear, iTween.EaseType.easeOutBack, EffectType.Up, startPos, startScl, string.Empty, dispNum, false, null, 0, NumOnlyTweenTime);
     }
 
-    public bool SetHarvestEffect(int num, iTween.EaseType moveEaseType, iTween.EaseType scaleEaseType, EffectType effectType, Vector3 startPos, Vector3 startScl, string spriteName, int dispNum, bool numOnly, Action finishAction, int coinNum, float tweenTime = TweenTime, string atlasName = "", UIAtlas uiAtlas = null)
+    public bool SetHarvestEffect(int num, iTween.EaseType moveEaseType, iTween.EaseType scaleEaseType, EffectType effectType, Vector3 startPos, Vector3 startScl, string spriteName, int dispNum, bool numOnly, Action finishAction = null, int coinNum = 0, float tweenTime = TweenTime, string atlasName = "", UIAtlas uiAtlas = null)
     {
         // One call launches between 1 and HarvestNum sprites.
         if (num > HarvestNum)

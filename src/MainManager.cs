@@ -1441,9 +1441,10 @@ public class MainManager : MonoBehaviour, IPurchaseListener
         // ロードフラグ切り替え
         if (!LoadUserStatusFirst)
         {
-            int missionNum = (int)CityMissionManager.MissionType.Max;
+            int missionNum = (int)CityMissionManager.MissionType.All;
             int receiveNum = 0;
-            // Mission types are numbered from 1, so the loop checks values 1 through Max.
+            // Mission types are numbered from 1, so the loop checks values 1 through All: the nine
+            // cards and the all-clear.
             for (int i = 0, max = missionNum; i < max; i++)
             {
                 if (CityMissionManager.CheckReceive((CityMissionManager.MissionType)i + 1))
@@ -2478,6 +2479,35 @@ public class MainManager : MonoBehaviour, IPurchaseListener
         Stroke,
         Eat,
         Max
+    }
+
+    // 価格の通貨 (Mst_Building.money_type)
+    public enum MoneyType
+    {
+        Coin = 0,
+    }
+
+    // 効果音: the names of SoundManager's effects. PlaySound components parse their soundName into
+    // one, so only the names matter; None is what a component without a name keeps.
+    public enum SoundType
+    {
+        None = 0,
+        AnimalCatch, AnimalRelease, BigStuffedToy, Bomb, Box, BuildingComplete, BuildingFinish,
+        BuildingHarvest, ChangeShopCategory, CityLevelUp, Clock, CropHarvest, CropPlanting, Damage,
+        Do, Do_High, EnemyExplosion, Fa, FatHouse, FoodHarvest, Gacha, GetExp, HeartSound, La,
+        LevelUp, LineRelease, LoginBonus, Mi, MusicBox, OrangeCatDoll, Piano, Rainbow, Re, Santa,
+        SantaCatDoll, SetFood, Si, Sol, StageOpen, Star, TimeCountDown, TouchSound, TrainingLevelUp,
+        TreeConstruction, TreeFinish, TreeHarvest, UseDiamond,
+    }
+
+    // 効果音再生
+    public void PlaySound(SoundType soundType, bool checkIsPlay)
+    {
+        if (soundType == SoundType.None)
+        {
+            return;
+        }
+        SoundManager.PlaySE(soundType.ToString(), checkIsPlay);
     }
 
     // Notification

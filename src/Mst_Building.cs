@@ -6,6 +6,17 @@ using UnityEngine;
 /// </summary>
 public class Mst_Building : Mst_Shop_Item
 {
+    /// <summary>
+    /// anim_type: which animator states the building has ("run" while working, "tap", "cool" and
+    /// "stop" while idle). 0 has none.
+    /// </summary>
+    public enum AnimType
+    {
+        Loop = 1,
+        Tap = 2,
+        Food = 5,
+        Cooltime = 6,
+    }
 
     public Mst_Building() { }
     public Mst_Building(int id, int category, int type, int color, string name, int item_id, int money, int create_item_id, int create_num,
@@ -256,7 +267,7 @@ public class Mst_Building : Mst_Shop_Item
     /// Tries the server localization first; if that returns the key unchanged, meaning no entry,
     /// falls back to the local table.
     /// </summary>
-    public string GetName(LocalizationCustom.LocalizeType localizeType) {
+    public string GetName(LocalizationCustom.LocalizeType localizeType = LocalizationCustom.LocalizeType.Normal) {
 
 		string localizeName = LocalizationSrv.Get(name, localizeType);
 

@@ -59,7 +59,7 @@ public class Mst_Item
     public int sum_time { get; set; }
     public int atlas { get; set; }
 
-    public string GetName(LocalizationCustom.LocalizeType localizeType)
+    public string GetName(LocalizationCustom.LocalizeType localizeType = LocalizationCustom.LocalizeType.Normal)
     {
         string localize = LocalizationSrv.Get(this.name, localizeType);
         // A result equal to the key counts as not found in LocalizationSrv, and LocalizationCustom

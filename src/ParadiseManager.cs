@@ -9,6 +9,16 @@ using JALNEDOR.Json;
 public class ParadiseManager : MonoBehaviour
 {
 	/// <summary>
+	/// 送受信するメッセージの種類
+	/// </summary>
+	public enum MessageType
+	{
+		Stamp = 1,
+		Text = 2,
+		Emotion = 3,
+	}
+
+	/// <summary>
 	/// Botの人数
 	/// </summary>
 	const int BotNum = 30;

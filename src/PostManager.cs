@@ -1106,7 +1106,7 @@ public class PostManager : MonoBehaviour
 
 	private static bool VisitOperation;
 
-	public static void VisitFromUserId(int userId, int otherOS)
+	public static void VisitFromUserId(int userId, int otherOS = 0)
 	{
 		// Non-positive ids are ignored without touching any static state, so a bad id leaves the
 		// previous visit data intact.

@@ -96,7 +96,7 @@ public class RecipeWindow : MonoBehaviour
 
 		for (int i = 0, length = cityList.Count; i < length; i++)
 		{
-			if (cityList[i].mstBuilding.type == ORMMstBuilding.Type.Kitchen &&
+			if (cityList[i].mstBuilding.type == (int)Global.MakerBuildingCategory.Kitchen &&
 				cityList[i].mstBuilding.id == userItem.item_id)
 			{
 				kitchen = cityList[i];
@@ -135,7 +135,7 @@ public class RecipeWindow : MonoBehaviour
 			for (int i = 0, length = cityList.Count; i < length; i++)
 			{
 				//	２つあった場合で1つ目があったGenerator
-				if (cityList[i].mstBuilding.type == ORMMstBuilding.Type.Kitchen &&
+				if (cityList[i].mstBuilding.type == (int)Global.MakerBuildingCategory.Kitchen &&
 				cityList[i].buildingItem != null &&
 				cityList[i].buildingItem.createNo == 0)
 				{
@@ -189,7 +189,7 @@ public class RecipeWindow : MonoBehaviour
 			{
 				if (EventManager.IsActive)
 				{
-					if (mstItemListAll[j].id != (int)EventManager.MenuItem.STAMP_BOARD)
+					if (mstItemListAll[j].id != EventManager.UseItemId)
 					{
 						continue;
 					}

@@ -289,7 +289,7 @@ public class SaveData : MonoBehaviour
 				return;
 			}
 			ORMAccess access = SaveData.instance.oRMAccess;
-			access.UpdateCityRestTimeAndFoodNo(categoryType, itemNo, identityNo, (int)maxTime, (int)Mathf.Max(restTime, 0f), createNo);
+			access.UpdateCityRestTimeAndFoodNo(categoryType, itemNo, identityNo, (int)maxTime, (int)Math.Max(restTime, 0f), createNo);
 			access.UpdateDataState(categoryType, itemNo, identityNo, 4, catIdentityNo);
 		}
 	}
@@ -478,7 +478,7 @@ public class SaveData : MonoBehaviour
 
 		if (data.collectionGachaTimer > 0f)
 		{
-			data.collectionGachaTimer = Mathf.Max(data.collectionGachaTimer - deltaTime, 0f);
+			data.collectionGachaTimer = Math.Max(data.collectionGachaTimer - deltaTime, 0f);
 		}
 
 		MinusEmergencyOrder(deltaTime);
@@ -536,12 +536,12 @@ public class SaveData : MonoBehaviour
 			for (int i = 0, max = saleTimeList.Count; i < max; i++)
 			{
 				oRMAccess.UpdateRestTime(ORMAccess.CategoryType.Sale, saleTimeList[i].itemNo, saleTimeList[i].identityNo,
-					(int)Mathf.Max(saleTimeList[i].restTime, 0f), (ORMAccess.UseFlagType)saleTimeList[i].useFlag);
+					(int)Math.Max(saleTimeList[i].restTime, 0f), (ORMAccess.UseFlagType)saleTimeList[i].useFlag);
 			}
 			for (int i = 0, max = skillCoolTimeList.Count; i < max; i++)
 			{
 				oRMAccess.UpdateSkillRestTime(ORMAccess.CategoryType.Cat, skillCoolTimeList[i].catNo, skillCoolTimeList[i].identityNo,
-					(int)Mathf.Max(skillCoolTimeList[i].time, 0f));
+					(int)Math.Max(skillCoolTimeList[i].time, 0f));
 			}
 		}
 		Save();
@@ -767,7 +767,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (saleTimeList[i].restTime > 0f)
 			{
-				saleTimeList[i].restTime = Mathf.Max(saleTimeList[i].restTime - diffTime, 0f);
+				saleTimeList[i].restTime = Math.Max(saleTimeList[i].restTime - diffTime, 0f);
 			}
 		}
 	}
@@ -778,7 +778,7 @@ public class SaveData : MonoBehaviour
 		{
 			if (list[i].time > 0f)
 			{
-				list[i].time = Mathf.Max(list[i].time - diffTime, 0f);
+				list[i].time = Math.Max(list[i].time - diffTime, 0f);
 			}
 		}
 	}
@@ -806,7 +806,7 @@ public class SaveData : MonoBehaviour
 	{
 		if (data.emergencyOrderInTimer > 0f)
 		{
-			data.emergencyOrderInTimer = Mathf.Max(data.emergencyOrderInTimer - diffTime, 0f);
+			data.emergencyOrderInTimer = Math.Max(data.emergencyOrderInTimer - diffTime, 0f);
 		}
 		if (data.emergencyOrderOutTimer > 0f)
 		{
@@ -1176,7 +1176,7 @@ public class SaveData : MonoBehaviour
 		max = 0;
 		for (int i = 0, count = mstUserLevelList.Count; i < count; i++)
 		{
-			max = Mathf.Max(max, mstUserLevelList[i].exp);
+			max = Math.Max(max, mstUserLevelList[i].exp);
 		}
 		return true;
 	}
@@ -1669,7 +1669,7 @@ public class SaveData : MonoBehaviour
 		}
 		else
 		{
-			SetItemCityValue(category, id, Mathf.Max(GetItemCityNum(category, id) + num, 0));
+			SetItemCityValue(category, id, Math.Max(GetItemCityNum(category, id) + num, 0));
 		}
 		if (save)
 		{

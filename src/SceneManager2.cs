@@ -7,6 +7,13 @@ public class SceneManager2 : MonoBehaviour
 {
     public static SceneManager2 instance { get; private set; }
 
+    // Scenes by name, for Load(scene.ToString()); NONE loads nothing.
+    public enum Scene
+    {
+        NONE = 0,
+        Cage,
+    }
+
     public GameObject loading;
 
     public UIPanel fadeSprite;
@@ -51,6 +58,14 @@ public class SceneManager2 : MonoBehaviour
         {
             _update();
         }
+    }
+
+    /// <summary>
+    /// Loads the scene named by the enum value (Global.scene.SceneChange from the buttons).
+    /// </summary>
+    public void SceneChange(Enum scene)
+    {
+        Load(scene.ToString());
     }
 
     public void Load(string sceneName)

@@ -84,7 +84,7 @@ public class SelectBuilding : MonoBehaviour {
 		if( boxSprite != null ) {
 			if( flag && StationaryMove.NowStationaryMove.furnitureManager != null && StationaryMove.NowStationaryMove.furnitureManager.userItem != null ) {
 				// Mistery buildings with a createNo above zero can never be boxed.
-				if( StationaryMove.NowStationaryMove.furnitureManager.buildingCategory == FurnitureManager.BuildingCategory.Mistery && StationaryMove.NowStationaryMove.furnitureManager.buildingItem != null && StationaryMove.NowStationaryMove.furnitureManager.buildingItem.createNo > 0 ) {
+				if( StationaryMove.NowStationaryMove.furnitureManager.buildingCategory == ORMAccessMst.BuildingCategory.Mistery && StationaryMove.NowStationaryMove.furnitureManager.buildingItem != null && StationaryMove.NowStationaryMove.furnitureManager.buildingItem.createNo > 0 ) {
 					boxSprite.alpha = 0.5f;
 				} else {
 					boxSprite.alpha = StationaryMove.NowStationaryMove.furnitureManager.userItem.use_flag == -6 ? 0.5f : 1f;

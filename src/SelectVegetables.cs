@@ -132,7 +132,7 @@ public class SelectVegetables : MonoBehaviour
             List<FurnitureManager> makers = CreateFurniture.makerList;
             for (int i = 0, count = makers.Count; i < count; ++i)
             {
-                if (makers[i].mstBuilding.type == (int)MstBuildingType.BoadTable 
+                if (makers[i].mstBuilding.type == (int)Global.MakerBuildingCategory.Planter 
                     && makers[i].buildingItem != null
                     && makers[i].buildingItem.createNo == 0)
                 {

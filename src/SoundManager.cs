@@ -486,6 +486,21 @@ public class SoundManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// 指定のSEを再生. A pitch or delay below zero means the default (the source's own pitch, no
+	/// delay). Each effect has one source here, so index is not used.
+	/// </summary>
+	public static void PlaySE(string name, float pitch, float delay, int index)
+	{
+		if (pitch < 0f && delay < 0f)
+		{
+			PlaySE(name);
+			return;
+		}
+
+		PlayDelayedSE(name, pitch < 0f ? 1f : pitch, delay < 0f ? 0f : delay);
+	}
+
+	/// <summary>
 	/// 指定のSEを再生_遅延あり
 	/// </summary>
 	public static void PlayDelayedSE(string name, float pitch, float delay)

@@ -11,6 +11,19 @@ public class StampShopWindow : MonoBehaviour
 	public static StampShopJson StampShopData = null;
 	const int newItemVersion = 9;
 
+	/// <summary>
+	/// 広場の言語 (SaveData.data.paradiseLanguage): 0 is not chosen yet.
+	/// </summary>
+	public enum StampLanguageType
+	{
+		Japanese = 1,
+		English,
+		Russian,
+		Spanish,
+		French,
+		German,
+	}
+
 	[SerializeField] private MessageWindow listWindow;
 	[SerializeField] private UILabel coinLabel;
 	[SerializeField] private UILabel diamondLabel;

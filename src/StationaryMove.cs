@@ -923,17 +923,17 @@ public class StationaryMove : MonoBehaviour
     /// <summary>
     /// タイルをチェックする
     /// </summary>
-    /// <param name="tileCheckFlag"></param>
-    public void TileCheck(bool tileCheckFlag)
+    /// <param name="bHitPosMove"></param>
+    public void TileCheck(bool bHitPosMove)
     {
-        TileCheck(gameObject, spriteRendererList, null, tileList, furnitureManager, catchFlag, tileCheckFlag, moveParent, bottom);
+        TileCheck(gameObject, spriteRendererList, null, tileList, furnitureManager, catchFlag, bHitPosMove, moveParent, bottom);
         if (spriteRendererList != null && spriteRendererList.Count > 0)
         {
             this.furnitureSortingOrder = spriteRendererList[0].sortingOrder;
         }
     }
 
-    public static void TileCheck(GameObject gameObject, List<SpriteRenderer> spriteRendererList, SpriteRenderer spriteRenderer, List<SpriteRenderer> tileList, FurnitureManager furnitureManager, bool catchFlag, bool tileCheckFlag, GameObject moveParent, bool bottom)
+    public static void TileCheck(GameObject gameObject, List<SpriteRenderer> spriteRendererList, SpriteRenderer spriteRenderer = null, List<SpriteRenderer> tileList = null, FurnitureManager furnitureManager = null, bool catchFlag = false, bool tileCheckFlag = false, GameObject moveParent = null, bool bottom = false)
     {
         // 位置情報
         Vector3 pos = gameObject.transform.localPosition;

@@ -335,7 +335,7 @@ public class TouchMove : MonoBehaviour {
     /// <param name="min">最小近づきすぎない値</param>
     /// <param name="max">最大遠くない値(MAX)</param>
     /// <param name="minSizeMinus">初期位置に戻った時の微調整(負の値)</param>
-    public void SetSize( float min, float max, float minSizeMinus )
+    public void SetSize( float min, float max, float minSizeMinus = -1.0f )
     {
         minSize = min;
         // SetMoveLimit also writes maxSize, so whichever of the two is called last decides it.

@@ -27,7 +27,7 @@ public class TouchUtility : MonoBehaviour
 
 	public int limit = -1;
 
-	public SceneManager.Scene scene;
+	public SceneManager2.Scene scene;
 
 	private bool isClick;
 
@@ -66,10 +66,10 @@ public class TouchUtility : MonoBehaviour
 		// Set before the scene branch so a tap that changes scene is still reported by GetClick.
 		isClick = true;
 
-		if (scene != SceneManager.Scene.NONE)
+		if (scene != SceneManager2.Scene.NONE)
 		{
 			// Returns early, so a scene change sends no messages and plays no tap sound.
-			Global.scene.SceneChange(scene);
+			SceneManager2.instance.Load(scene.ToString());
 			return;
 		}
 		else

@@ -33,7 +33,7 @@ public class UINotice : MonoBehaviour
 	/// </summary>
 	public static void SetNotice(UINoticeType type, int count)
 	{
-		noticeCounts[type] = Mathf.Max(count, 0);
+		noticeCounts[type] = System.Math.Max(count, 0);
 	}
 
 	/// <summary>

@@ -383,8 +383,8 @@ public class UnityAdsButton : MonoBehaviour
                 getItemWindow.openFlag = true;
             }
 
-            // Only the Recover type starts the cooldown that greys out the button.
-            if (CurrentHeartType == DiamondShop.HeartType.Recover)
+            // Only the Life type starts the cooldown that greys out the button.
+            if (CurrentHeartType == DiamondShop.HeartType.Life)
             {
                 SaveData.instance.data.lifeVideoTimer = DiamondShop.GetUnityAdsHeartTime(CurrentHeartType);
             }
