@@ -84,8 +84,8 @@ INSERT INTO mst_mix (id, probability1, probability2, probability3, probability4,
     (1, 50, 30, 20, 0, 0, 1, 2, 4, 0, 0),
     (2, 40, 40, 20, 0, 0, 2, 3, 4, 0, 0);
 
--- Coins for clearing a stage. Its row class (Mst_Stage_Coin) is not in src and nothing calls
--- GetMstStageCoinAll; the columns here are id, stage, coin.
+-- Coins for clearing a stage: row class Mst_Stage_Coin (id, stage, coin). Nothing calls
+-- GetMstStageCoinAll.
 CREATE TABLE mst_stage_coin (
     id INTEGER PRIMARY KEY,
     stage INTEGER,

@@ -247,6 +247,15 @@ public class CityHeader : MonoBehaviour {
 		MinusCoin += minusCoin;
 	}
 
+	// Whether the player's level is needLevel or more; if not, openWindow makes the level label pop.
+	public bool CheckLevel(int needLevel, bool openWindow){
+		bool ok = SaveData.instance.GetCurrentLevelNum () >= needLevel;
+		if (!ok && openWindow && levelLabel != null) {
+			iTween.ScaleFrom (levelLabel.gameObject, iTween.Hash ("x", 1.5f, "y", 1.5f, "time", 0.5f, "easetype", iTween.EaseType.easeOutBack));
+		}
+		return ok;
+	}
+
 	private void UpdateDiamond(){
 
 		// The dummy label moves diamondDummyNow one per frame toward diamondDummy and shows

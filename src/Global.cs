@@ -70,14 +70,6 @@ public static class Global
 	public static string tweetURL_android { get { return "https://play.google.com/store/apps/details?id=" + Application.identifier; } }
 	public static string tweetURL_ios = string.Empty;
 
-	/// <summary>
-	/// シーン切り替え.
-	/// </summary>
-	public static SceneManager2 scene
-	{
-		get { return SceneManager2.instance; }
-	}
-
 	private static string _deviceId = null;
 
 	/// <summary>

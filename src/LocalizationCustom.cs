@@ -5,7 +5,8 @@ using System.Collections.Generic;
 /// 文言の多言語化. The texts are read once from the TextAsset "Localization/localization": one line
 /// per key, the key then one column per language, separated by tabs, in the order of Languages
 /// (a first line starting with "key" may name the columns instead). Normal text and button text
-/// each have their own language, kept in PlayerPrefs under MainManager's setting keys.
+/// each have their own language, kept in PlayerPrefs under the setting keys MainManager reads
+/// (the value is the Global.LanguageFlg of the language).
 /// </summary>
 public static class LocalizationCustom
 {
@@ -17,9 +18,16 @@ public static class LocalizationCustom
 
 	private const string ResourcePath = "Localization/localization";
 
+	// MainManager.settingLanguageKey / settingButtonLanguageKey
+	private const string SettingLanguageKey = "Setting_Language_Key";
+	private const string SettingButtonLanguageKey = "Setting_Language_Button_Key";
+
+	private const int JapaneseIndex = 0;
+	private const int EnglishIndex = 1;
+
 	/// <summary>
 	/// 対応言語. The index is the language's column, the same as Global.LanguageFlg and the
-	/// server's localisation rows.
+	/// server's localisation rows. English is MainManager.DefaultLanguage.
 	/// </summary>
 	public static readonly string[] Languages = { "Japanese", "English", "Chinese", "Taiwan" };
 
@@ -53,20 +61,20 @@ public static class LocalizationCustom
 		{
 			return texts[index];
 		}
-		if (!string.IsNullOrEmpty(texts[(int)Global.LanguageFlg.English]))
+		if (!string.IsNullOrEmpty(texts[EnglishIndex]))
 		{
-			return texts[(int)Global.LanguageFlg.English];
+			return texts[EnglishIndex];
 		}
-		if (!string.IsNullOrEmpty(texts[(int)Global.LanguageFlg.Japanese]))
+		if (!string.IsNullOrEmpty(texts[JapaneseIndex]))
 		{
-			return texts[(int)Global.LanguageFlg.Japanese];
+			return texts[JapaneseIndex];
 		}
 		return key;
 	}
 
 	public static bool Japanese(LocalizeType localizeType = LocalizeType.Normal)
 	{
-		return GetLanguageIndex(localizeType) == (int)Global.LanguageFlg.Japanese;
+		return GetLanguageIndex(localizeType) == JapaneseIndex;
 	}
 
 	/// <summary>
@@ -78,14 +86,14 @@ public static class LocalizationCustom
 	}
 
 	/// <summary>
-	/// 言語を設定して保存. A name that is not one of Languages sets MainManager.DefaultLanguage.
+	/// 言語を設定して保存. A name that is not one of Languages sets English.
 	/// </summary>
 	public static void SetLanguage(string language, LocalizeType localizeType)
 	{
 		int index = System.Array.IndexOf(Languages, language);
 		if (index < 0)
 		{
-			index = System.Array.IndexOf(Languages, MainManager.DefaultLanguage);
+			index = EnglishIndex;
 		}
 
 		InitLanguage();
@@ -103,7 +111,7 @@ public static class LocalizationCustom
 
 	private static string GetSettingKey(LocalizeType localizeType)
 	{
-		return localizeType == LocalizeType.Button ? MainManager.settingButtonLanguageKey : MainManager.settingLanguageKey;
+		return localizeType == LocalizeType.Button ? SettingButtonLanguageKey : SettingLanguageKey;
 	}
 
 	/// <summary>
@@ -129,14 +137,14 @@ public static class LocalizationCustom
 		switch (Application.systemLanguage)
 		{
 			case SystemLanguage.Japanese:
-				return (int)Global.LanguageFlg.Japanese;
+				return JapaneseIndex;
 			case SystemLanguage.Chinese:
 			case SystemLanguage.ChineseSimplified:
-				return (int)Global.LanguageFlg.Chinese;
+				return System.Array.IndexOf(Languages, "Chinese");
 			case SystemLanguage.ChineseTraditional:
-				return (int)Global.LanguageFlg.Taiwan;
+				return System.Array.IndexOf(Languages, "Taiwan");
 		}
-		return System.Array.IndexOf(Languages, MainManager.DefaultLanguage);
+		return EnglishIndex;
 	}
 
 	/// <summary>

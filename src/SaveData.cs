@@ -19,6 +19,7 @@ public class SaveData : MonoBehaviour
 	public static SaveData instance { get; private set; }
 
 	private const string FileName = "SaveData.xml";
+	private static XmlSerializer serializer = null;
 
 	//トレーニングのスタミナ1つの回復時間（秒）の初期値
 	private const int DefaultStaminaTime = 300;
@@ -99,6 +100,7 @@ public class SaveData : MonoBehaviour
 	/// 保存する状態. Every field is written to the save file.
 	/// </summary>
 	[Serializable]
+	[XmlType("UserData")]	// RequestItem.Data is also "Data"
 	public class Data
 	{
 		// ユーザー
@@ -418,6 +420,8 @@ public class SaveData : MonoBehaviour
 	private Dictionary<ORMAccessMst.MstItemCategory, List<int>> itemCityList = new Dictionary<ORMAccessMst.MstItemCategory, List<int>>();
 	private List<SaleTime> saleTimeList = new List<SaleTime>();
 	private List<CatTime> skillCoolTimeList = new List<CatTime>();
+	//最後に読み書きした state06（これと違えば、ほかの処理が書き込んだ新しいクールタイム）
+	private Dictionary<long, int> skillCoolTimeSaved = new Dictionary<long, int>();
 
 	public List<Tbl_User_Item> tbl_user_catList { get { LoadIfNeeded(); return _tbl_user_catList; } }
 	public List<BuildingItem> buildingData { get { LoadIfNeeded(); return _buildingData; } }
@@ -507,10 +511,9 @@ public class SaveData : MonoBehaviour
 			string path = FilePath;
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			string temp = path + ".tmp";
-			XmlSerializer serializer = new XmlSerializer(typeof(SaveFile));
 			using (StreamWriter writer = new StreamWriter(temp, false, new UTF8Encoding(false)))
 			{
-				serializer.Serialize(writer, saveFile);
+				GetSerializer().Serialize(writer, saveFile);
 			}
 			// Written whole first and then moved, so a save cut short never leaves half a file.
 			File.Copy(temp, path, true);
@@ -540,8 +543,9 @@ public class SaveData : MonoBehaviour
 			}
 			for (int i = 0, max = skillCoolTimeList.Count; i < max; i++)
 			{
-				oRMAccess.UpdateSkillRestTime(ORMAccess.CategoryType.Cat, skillCoolTimeList[i].catNo, skillCoolTimeList[i].identityNo,
-					(int)Math.Max(skillCoolTimeList[i].time, 0f));
+				int time = (int)Math.Max(skillCoolTimeList[i].time, 0f);
+				oRMAccess.UpdateSkillRestTime(ORMAccess.CategoryType.Cat, skillCoolTimeList[i].catNo, skillCoolTimeList[i].identityNo, time);
+				skillCoolTimeSaved[CatKey(skillCoolTimeList[i].catNo, skillCoolTimeList[i].identityNo)] = time;
 			}
 		}
 		Save();
@@ -559,10 +563,9 @@ public class SaveData : MonoBehaviour
 		{
 			try
 			{
-				XmlSerializer serializer = new XmlSerializer(typeof(SaveFile));
 				using (StreamReader reader = new StreamReader(path, Encoding.UTF8))
 				{
-					loaded = serializer.Deserialize(reader) as SaveFile;
+					loaded = GetSerializer().Deserialize(reader) as SaveFile;
 				}
 			}
 			catch (Exception e)
@@ -587,6 +590,15 @@ public class SaveData : MonoBehaviour
 			loaded.stageStarsData = new StageStarsData();
 		}
 		saveFile = loaded;
+	}
+
+	private static XmlSerializer GetSerializer()
+	{
+		if (serializer == null)
+		{
+			serializer = new XmlSerializer(typeof(SaveFile));
+		}
+		return serializer;
 	}
 
 	/// <summary>
@@ -1257,19 +1269,28 @@ public class SaveData : MonoBehaviour
 		}
 		_tbl_user_catList = oRMAccess.GetDataItemList(ORMAccess.CategoryType.Cat).FindAll(c => c.use_flag != (int)ORMAccess.UseFlagType.Sell);
 
-		// スキルのクールタイム (state06, seconds left)
+		// スキルのクールタイム (state06, seconds left). The running time is kept unless state06
+		// was changed since it was last read or written, which starts a new cool time.
 		List<CatTime> coolTimes = new List<CatTime>();
 		for (int i = 0, max = _tbl_user_catList.Count; i < max; i++)
 		{
 			Tbl_User_Item cat = _tbl_user_catList[i];
+			long key = CatKey(cat.item_id, cat.state03);
 			CatTime coolTime = skillCoolTimeList.Find(c => c.catNo == cat.item_id && c.identityNo == cat.state03);
-			if (coolTime == null)
+			int saved;
+			if (coolTime == null || !skillCoolTimeSaved.TryGetValue(key, out saved) || saved != cat.state06)
 			{
 				coolTime = new CatTime { catNo = cat.item_id, identityNo = cat.state03, time = cat.state06 };
 			}
+			skillCoolTimeSaved[key] = cat.state06;
 			coolTimes.Add(coolTime);
 		}
 		skillCoolTimeList = coolTimes;
+	}
+
+	private static long CatKey(int catNo, int identityNo)
+	{
+		return ((long)catNo << 32) | (uint)identityNo;
 	}
 
 	/// <summary>
@@ -1650,7 +1671,7 @@ public class SaveData : MonoBehaviour
 	/// <summary>
 	/// 所持数を増減 (never below 0). A recipe that is added is marked new.
 	/// </summary>
-	public void AddItemCity(ORMAccessMst.MstItemCategory category, int id, int num, bool save)
+	public void AddItemCity(ORMAccessMst.MstItemCategory category, int id, int num, bool save = true)
 	{
 		if (id <= 0)
 		{

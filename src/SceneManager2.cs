@@ -60,14 +60,6 @@ public class SceneManager2 : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Loads the scene named by the enum value (Global.scene.SceneChange from the buttons).
-    /// </summary>
-    public void SceneChange(Enum scene)
-    {
-        Load(scene.ToString());
-    }
-
     public void Load(string sceneName)
     {
         // Calls made while a load is running are ignored; _nextSceneName is cleared only at the

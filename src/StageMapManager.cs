@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Cross.Android.Analytics;
+using static WorldManager;
 
 public class StageMapManager : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DataOffset = StageData.DataOffset;
 
 public class UserStage : MonoBehaviour {
 	public UILabel producerNameLabel;
@@ -8,27 +9,6 @@ public class UserStage : MonoBehaviour {
 	public string userName;
 	public int id;
 	public StageSelectManager stageSelectManager;
-
-	public enum DataOffset {
-		BlockColorTotal,
-		TouchTotal,
-		ScoreTotal,
-		Star1,
-		Star2,
-		TimeTotal,
-		ClearBlockExistTotal,
-		ClearBlockA,
-		ClearBlockB,
-		ClearBlockC,
-		ReleaseColor1,
-		ReleaseColor2,
-		ReleaseColor3,
-		ReleaseColor4,
-		ReleaseColor5,
-		ReleaseColor6,
-		Blocks,
-		Total
-	}
 
 	float blockOffsetX = 17f;
 	float blockOffsetY = 17f;

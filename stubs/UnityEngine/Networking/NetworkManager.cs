@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: UNet's NetworkManager, NetworkConnection, PlayerController,
 // NetworkServer, NetworkClient, ClientScene, NetworkBehaviour and NetworkInstanceId, the members the
 // game calls. There is no network: joining a match of the matchmaker connects this machine's client
-// at once and makes it ready; one player.
+// at once, makes it ready and spawns a copy of playerPrefab (the scene's link) as its local player;
+// stopping the client destroys it. One player.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using UnityEngine.Networking.Match;
@@ -13,6 +14,9 @@ namespace UnityEngine.Networking
         NetworkConnection clientConnection;
 
         public NetworkMatch matchMaker { get; set; }
+
+        public GameObject playerPrefab;
+        public bool autoCreatePlayer = true;
 
         public void StartMatchMaker() { matchMaker = gameObject.AddComponent<NetworkMatch>(); }
 
@@ -30,6 +34,12 @@ namespace UnityEngine.Networking
             clientConnection = new NetworkConnection { isReady = true };
             NetworkClient.active = true;
             ClientScene.ready = true;
+            if (autoCreatePlayer && playerPrefab != null)
+            {
+                GameObject player = Instantiate(playerPrefab);
+                player.SetActive(true);
+                clientConnection.playerControllers.Add(new PlayerController { gameObject = player });
+            }
         }
 
         public virtual void OnStopHost() { }
@@ -55,7 +65,12 @@ namespace UnityEngine.Networking
         public void StopClient()
         {
             OnStopClient();
-            if (clientConnection != null) clientConnection.isReady = false;
+            if (clientConnection != null)
+            {
+                clientConnection.isReady = false;
+                foreach (PlayerController p in clientConnection.playerControllers) if (p.gameObject != null) Destroy(p.gameObject);
+                clientConnection.playerControllers.Clear();
+            }
             clientConnection = null;
             NetworkClient.active = false;
             ClientScene.ready = false;
