@@ -72,16 +72,16 @@ INSERT INTO mst_baby_care (id, data, version, need_ver) VALUES
     (3, '3[spl]2', 1, 1),
     (6, '4[spl]2', 1, 1);
 
--- Puzzle stages, id = stage number. Fields in UserStage.DataOffset order (StageData.DataOffset is
--- read the same way): BlockColorTotal[spl]TouchTotal[spl]ScoreTotal[spl]Star1[spl]Star2[spl]TimeTotal[spl]
+-- Puzzle stages, id = stage number. Fields in StageData.DataOffset order (UserStage reads the
+-- same): BlockColorTotal[spl]TouchTotal[spl]ScoreTotal[spl]Star1[spl]Star2[spl]TimeTotal[spl]
 -- ClearBlockExistTotal[spl]ClearBlockA[spl]ClearBlockB[spl]ClearBlockC[spl]ReleaseColor1 .. ReleaseColor6[spl]Blocks.
 -- Blocks is 11 rows of 9 characters, row-major (cell (i, j) at i * 9 + j); rows 0 and 10 are not
 -- read. '0'-'8' are block modes (CreateBlock.ChangeBubbleColor), letters and marks special blocks.
 CREATE TABLE mst_puzzle_stage (id INTEGER PRIMARY KEY, data TEXT, version INTEGER, need_ver INTEGER);
 INSERT INTO mst_puzzle_stage (id, data, version, need_ver) VALUES
-    (1, '4[spl]20[spl]1000[spl]500[spl]800[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]000000000111111111111111111111111111111111111111111111111111111111111111111111111111111111000000000', 1, 1),
-    (2, '4[spl]20[spl]1500[spl]700[spl]1100[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]000000000111111111111101111111000111110000011111101111111111111112111211111111111111111111000000000', 1, 1),
-    (3, '5[spl]25[spl]2000[spl]1000[spl]1500[spl]60[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]000000000121212121212121212111111111111222111111121111111222111111111111212121212121212121000000000', 1, 1);
+    (1, '4[spl]15[spl]2000[spl]300[spl]1200[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000000', 1, 1),
+    (2, '4[spl]22[spl]2500[spl]0[spl]1500[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]0[spl]000000000000000000000000000000000000000000000000000000000000000111111111111111111111111111000000000', 1, 1),
+    (3, '4[spl]30[spl]2500[spl]0[spl]1500[spl]60[spl]1[spl]0[spl]0[spl]0[spl]15[spl]15[spl]0[spl]0[spl]0[spl]0[spl]0000000000000a0000000000000000000000003000300000000000000606000000000000000000000000000000000000000', 1, 1);
 
 -- Stage rewards (Mst_Stage_Item(Mst_Srv)): stage[spl]recipe[spl]recipe_id.
 CREATE TABLE mst_stage_item (id INTEGER PRIMARY KEY, data TEXT, version INTEGER, need_ver INTEGER);

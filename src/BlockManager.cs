@@ -94,7 +94,7 @@ public class BlockManager : MonoBehaviour
 	const int BombGroup = 7;
 	const int RainbowGroup = 9;
 	const int ScorePerBlock = 10;
-	const float ComboTime = 1.5f;
+	const float ComboTime = 1.0f;
 	const int EnemyLife = 2;
 	const int TimeBombDamage = 3;
 	const int HoleMode = 12;
@@ -145,11 +145,7 @@ public class BlockManager : MonoBehaviour
 		blockAttributeList.Add(BlockType.Rainbow, new BlockAttribute(string.Empty, "block_30_1"));
 	}
 
-	/// <summary>
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// 盤面の作成
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// </summary>
+	// 盤面の作成
 	public void Init()
 	{
 		InitAttribute();
@@ -342,11 +338,7 @@ public class BlockManager : MonoBehaviour
 		return 0;
 	}
 
-	/// <summary>
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// 鍵付きの扉
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// </summary>
+	// 鍵付きの扉
 	void InitDoors()
 	{
 		foreach (LockDoor door in lockDoorList)
@@ -469,11 +461,7 @@ public class BlockManager : MonoBehaviour
 		SoundManager.PlaySE("Box");
 	}
 
-	/// <summary>
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// タッチ
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// </summary>
+	// タッチ
 	public void TouchBlock(Block block)
 	{
 		if (!enabled || stopFlag || blocks == null || block == null || IsTouchOut())
@@ -839,11 +827,7 @@ public class BlockManager : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// 落下と補充
-	/// = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = * = *
-	/// </summary>
+	// 落下と補充
 	void ApplyGravity()
 	{
 		// While clear blocks are still needed and none is on the board, the next new block is one.

@@ -167,7 +167,10 @@ public class BuyDiamondWindow : MonoBehaviour
 
 		currentButton.MinusPrice();
 		currentButton.BuySccessItem();
-		SoundManager.PlaySE(BuyDiamondButton.GetCurrencyType(itemType) == BuyDiamondButton.CurrencyType.Coin ? "UseCoin" : "UseDiamond");
+		if (BuyDiamondButton.GetCurrencyType(itemType) == BuyDiamondButton.CurrencyType.Diamond)
+		{
+			SoundManager.PlaySE("UseDiamond");
+		}
 
 		Close();
 	}

@@ -265,7 +265,6 @@ public class CatManager : MonoBehaviour
     private const float StrollSpeed = 30f;
     /// <summary>A held cat draws above everything in the room.</summary>
     private const int CatchSortingOrder = 1000;
-    private const string LoveMaxAnimalNoKey = "LoveMaxAnimalNo";
 
     #endregion
 

@@ -228,7 +228,7 @@ public class CreateFurniture : MonoBehaviour {
         int category = (int)buildingCategory;
         if (category < 0 || category >= furnitureNum.Length) { return; }
 
-        furnitureNum[category] = Mathf.Max(furnitureNum[category] + add, 0);
+        furnitureNum[category] = System.Math.Max(furnitureNum[category] + add, 0);
 
         List<FurnitureManager> list = null;
         if (buildingCategory == ORMAccessMst.BuildingCategory.maker)
@@ -237,7 +237,7 @@ public class CreateFurniture : MonoBehaviour {
             int type = furnitureManager != null && furnitureManager.mstBuilding != null ? furnitureManager.mstBuilding.type : 0;
             if (type >= 1 && type <= MakerNum.Length)
             {
-                MakerNum[type - 1] = Mathf.Max(MakerNum[type - 1] + add, 0);
+                MakerNum[type - 1] = System.Math.Max(MakerNum[type - 1] + add, 0);
             }
         }
         else if (buildingCategory == ORMAccessMst.BuildingCategory.building)

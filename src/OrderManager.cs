@@ -328,12 +328,13 @@ public class OrderManager : MonoBehaviour
 			{
 				continue;
 			}
-			if (animalId >= 0 && (order.state02 != animalId || GetOrderIdentityNo(order.state02, order.state08) != identityNo))
+			// An order for any copy of the cat takes every copy.
+			if (animalId >= 0 && (order.state02 != animalId || (order.state08 > 0 && GetOrderIdentityNo(order.state02, order.state08) != identityNo)))
 			{
 				continue;
 			}
 
-			order.state06 = Mathf.Min(isSet ? num : order.state06 + num, order.state05);
+			order.state06 = System.Math.Min(isSet ? num : order.state06 + num, order.state05);
 			SaveData.instance.oRMAccess.UpdateOrderData(order);
 		}
 	}

@@ -999,6 +999,14 @@ public class SaveData : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A reward's shop category (Building..Goods) names the building category in the same order.
+	/// </summary>
+	public Mst_Building GetMstBuilding(BuyDiamondWindow.Category category, int id)
+	{
+		return GetMstBuilding((ORMAccessMst.BuildingCategory)((int)category - (int)BuyDiamondWindow.Category.Building), id);
+	}
+
+	/// <summary>
 	/// 種類・タイプ・色で探す (for example the planter of a plant's variety).
 	/// </summary>
 	public Mst_Building GetMstBuilding(int category, int type, int color)

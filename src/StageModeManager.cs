@@ -14,8 +14,18 @@ public class StageModeManager : MonoBehaviour
 	public static bool CreateFlag = false;
 	// 作成したステージのお試しプレイ. クリアは作成ステージ (Game_Mode 100) に残す
 	public static bool TryFlag = false;
-	// ショップを開く前のバナーの強制非表示. プレイ開始で戻す
-	public static bool StageAdForceHide = false;
+	// ショップを開く前のバナーの強制非表示. BuyCheckWindowがバナーを隠すときに入れ、プレイ開始で戻す
+	public static bool StageAdForceHide
+	{
+		get { return stageAdForceHide; }
+		set
+		{
+			stageAdForceHide = value;
+			bannerHidden = true;
+		}
+	}
+	private static bool stageAdForceHide = false;
+	private static bool bannerHidden = false;
 
 	public BlockManager blockManager;
 	public TimeGauge timeGauge;
@@ -41,11 +51,6 @@ public class StageModeManager : MonoBehaviour
 	private bool playing;
 	// 点数以外のミッションがある
 	private bool mission;
-
-	void Start()
-	{
-		StageAdForceHide = BannerAdBalance.ForceHide;
-	}
 
 	void OnDestroy()
 	{
@@ -91,9 +96,10 @@ public class StageModeManager : MonoBehaviour
 		playing = true;
 
 		// The shop opened from the ready window hid the banner; play brings back the state before it.
-		if (BannerAdBalance.ForceHide != StageAdForceHide)
+		if (bannerHidden)
 		{
-			BannerAdBalance.SetBanner(!StageAdForceHide);
+			bannerHidden = false;
+			BannerAdBalance.SetBanner(!stageAdForceHide);
 		}
 		missionWindow.Open();
 	}

@@ -8,7 +8,7 @@ namespace Cross
 		/// Makes a texture from image bytes (PNG or JPG) kept as a TextAsset; null when there are
 		/// no bytes.
 		/// </summary>
-		public static Texture2D ToTexture2D(TextAsset textAsset, FilterMode filterMode)
+		public static Texture2D ToTexture2D(this TextAsset textAsset, FilterMode filterMode)
 		{
 			if (textAsset == null || textAsset.bytes == null)
 			{

@@ -41,8 +41,13 @@ namespace LocalServer
             };
             r["/user/loadGaccaList"] = c => new JsonObject { ["gacca_list"] = Shaped(c, "gaccaList", "id gacca_id piece_id piece_weight weight e_cat e_id e_vol rare", "name") };
             r["/user/losdPostingStageList"] = c => new JsonObject { ["stageList"] = Shaped(c, "postingStages", "id user_id play_count star3 star2 star1 good", "user_name stage_data") };
-            r["/Share/Tweet"] = c => new JsonObject { ["count"] = c.S.ByDevice(c.Str("generate_id")).CountToday("tweet" + c.Str("type"), c.Now, 1) };
-            r["/Share/SendMessage"] = c => new JsonObject { ["count"] = c.S.ByDevice(c.Str("generate_id")).CountToday("line" + c.Str("type"), c.Now, 1) };
+            r["/Version/GetVersion"] = c => new JsonObject { ["versionList"] = Shaped(c, "mstVersions", "id version", "") };
+            r["/Version/GetMstData"] = c => new JsonObject
+            {
+                ["mstDataList"] = Store.List(c.S.Array("mstData").Where(n => (int?)n["category_id"] == c.Int("category_id")), n => Store.Shape(n, "id version need_app_ver", "data")),
+            };
+            r["/twitter/tweet"] = c => new JsonObject { ["count"] = c.S.ByDevice(c.Str("generate_id")).CountToday("tweet" + c.Str("type"), c.Now, 1) };
+            r["/line/sendMessage"] = c => new JsonObject { ["count"] = c.S.ByDevice(c.Str("generate_id")).CountToday("line" + c.Str("type"), c.Now, 1) };
             foreach (string log in new[] { "/history/insertUserLogin", "/history/insertUserAction", "/history/insertUserAction_2", "/history/insertUserItems", "/User/SendCrashLog" })
                 r[log] = c => new JsonObject { ["status"] = true };
         }

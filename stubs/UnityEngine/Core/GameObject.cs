@@ -58,6 +58,8 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type, true);
             c.owner = this;
             components.Add(c);
+            // As in Unity, a particle system always comes with its renderer.
+            if (c is ParticleSystem && GetComponent<Renderer>() == null) AddComponentQuiet(typeof(Renderer));
             return c;
         }
 

@@ -9,13 +9,17 @@ namespace UnityEngine
     internal static class Placeholders
     {
         const int MaxDepth = 3;
+        static List<Object> inScene;
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static void Fill(List<GameObject> roots)
         {
             List<Component> all = new List<Component>();
             foreach (GameObject root in roots) foreach (Component c in root.GetComponentsInChildren<Component>(true)) all.Add(c);
+            // Only what the scene itself holds is linked to; a placeholder is never shared.
+            inScene = new List<Object>(EngineHost.FindAll(typeof(Component), true));
             foreach (Component c in all) Fill(c, 0);
+            inScene = null;
         }
 
         static bool IsGameType(Type t) { return t.Assembly != typeof(Object).Assembly && !t.Assembly.GetName().Name.StartsWith("Plugins"); }
@@ -45,6 +49,7 @@ namespace UnityEngine
         // A serialized array or list is never null in Unity, nor a serializable class such as AnimationCurve.
         static object Blank(Type type)
         {
+            if (type.IsArray && type.GetArrayRank() > 1) return null;
             if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
             if (type == typeof(string) || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
             bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
@@ -63,7 +68,7 @@ namespace UnityEngine
             {
                 if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
                 if (IsGameType(type))
-                    foreach (Object existing in EngineHost.FindAll(type, true)) return existing;
+                    foreach (Object existing in inScene) if (type.IsInstanceOfType(existing)) return existing;
                 GameObject go = Child(owner, name);
                 Component made = go.AddComponentQuiet(type);
                 Fill(made, depth + 1);

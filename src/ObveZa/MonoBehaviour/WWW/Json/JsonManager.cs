@@ -38,7 +38,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json
 			Action<JsonOperation> success,
 			Action<JsonOperation> failure,
 			Action<JsonOperation> @finally = null,
-			object[] data = null)
+			params object[] data)
 		{
 			string[] parameter = null;
 			if(data != null)

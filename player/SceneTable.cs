@@ -1,0 +1,127 @@
+// The scene table: each scene the game names, in its plainest form — the root objects with the game's
+// components on them, and only the field links a blank placeholder can't stand for (DESIGN.md).
+using System;
+using SimpleSQL;
+using UnityEngine;
+
+public static class SceneTable
+{
+    public static void Register()
+    {
+        EngineHost.RegisterScene("Start", BuildStart);
+        EngineHost.RegisterScene("AssetBundleLoad", () => Root("AssetBundleLoadManager", typeof(AssetBundleLoadManager)));
+        EngineHost.RegisterScene("Title", BuildTitle);
+        EngineHost.RegisterScene("Cage", BuildCage);
+        EngineHost.RegisterScene("Stage", BuildStage);
+        EngineHost.RegisterScene("StageSelect000", BuildStageSelect);
+        EngineHost.RegisterScene("Babyroom", BuildBabyroom);
+        EngineHost.RegisterScene("Paradise", BuildParadise);
+        EngineHost.RegisterScene("Showroom", () => Roots(typeof(ShowroomManager), typeof(ShowroomFloor), typeof(CreateShowroomFurniture), typeof(ShowroomFurnitureManager), typeof(ShowroomTouchMove), typeof(HelpManager)));
+        EngineHost.RegisterScene("Shareroom", () => Roots(typeof(ShareroomManager), typeof(ShareroomFloor), typeof(CreateShareroomFloor), typeof(HelpManager)));
+        EngineHost.RegisterScene("EventTutorial", () => Roots(typeof(EventTutorialFurniture)));
+    }
+
+    /// <summary>A root object named after its first component, carrying the given components.</summary>
+    public static GameObject Root(string name, params Type[] components)
+    {
+        GameObject go = new GameObject(name);
+        foreach (Type t in components) go.AddComponent(t);
+        return go;
+    }
+
+    static void Roots(params Type[] components)
+    {
+        foreach (Type t in components) Root(t.Name, t);
+    }
+
+    // The persistent objects live through every scene: SceneManager2's object is kept by its
+    // DontDestroyOnLoad, so MainManager, SoundManager and SaveData ride on it; each database
+    // accessor keeps its own object.
+    static void BuildStart()
+    {
+        Root("StartManager", typeof(StartManager));
+        Root("SceneManager2", typeof(SceneManager2), typeof(MainManager), typeof(SoundManager), typeof(SaveData));
+        Database("DBManagerBasic", typeof(DBManagerBasic), "user.bytes", typeof(ORMAccess));
+        Database("DBManagerBasicMst", typeof(DBManagerBasicMst), "mst.bytes", typeof(ORMAccessMst));
+        Database("DBManagerBasicSrv", typeof(DBManagerBasicSrv), "srv.bytes", typeof(ORMAccessSrv));
+        Database("DBManagerBasicDeviceId", typeof(DBManagerBasicDeviceId), "deviceid.bytes", typeof(ORMAccessDeviceId));
+        Root("JsonManager", typeof(ObveZa.MonoBehaviour.WWW.Json.JsonManager));
+        Root("NetworkManagerCustom", typeof(NetworkManagerCustom)).GetComponent<NetworkManagerCustom>().playerPrefab = Prefab("NetworkPlayer", typeof(NetworkPlayer));
+    }
+
+    static void Database(string name, Type manager, string file, Type access)
+    {
+        GameObject go = Root(name, manager, typeof(SimpleSQLManager));
+        SimpleSQLManager db = go.GetComponent<SimpleSQLManager>();
+        db.databaseName = file;
+        Component accessor = Root(access.Name, access).GetComponent(access);
+        access.GetField("dbManager").SetValue(accessor, db);
+        System.Reflection.FieldInfo database = access.GetField("database");
+        if (database != null) database.SetValue(accessor, new TextAsset(new byte[0]) { name = System.IO.Path.GetFileNameWithoutExtension(file) });
+    }
+
+    /// <summary>An inactive object kept out of the scene, whose copies carry the given components.</summary>
+    public static GameObject Prefab(string name, params Type[] components)
+    {
+        GameObject go = Root(name, components);
+        go.SetActive(false);
+        DontDestroyOnLoadPrefab(go);
+        return go;
+    }
+
+    static void DontDestroyOnLoadPrefab(GameObject go) { UnityEngine.Object.DontDestroyOnLoad(go); }
+
+    static void BuildTitle()
+    {
+        Roots(typeof(TitleManager), typeof(Cross.Android.AndroidButtonDialogQuitCustom), typeof(TitleAdOpner));
+    }
+
+    static void BuildCage()
+    {
+        Roots(typeof(CageManager), typeof(CageWindowManager), typeof(CityHeader), typeof(CityFooter), typeof(CityMenuWindow),
+            typeof(CityCamera), typeof(BowlManager), typeof(BedManager), typeof(WheelManager), typeof(SwingManager), typeof(FeatherToyManager),
+            typeof(BoxWindow), typeof(RecipeWindow), typeof(SelectVegetables), typeof(CareSelectWindow), typeof(CatStatusWindow),
+            typeof(CatInfoWindow), typeof(EmergencyOrderManager), typeof(CityMissionManager), typeof(CityLevelUpManager),
+            typeof(TrainingLevelManager), typeof(CollectionListWindow), typeof(CatEffectWindow), typeof(LoginBonus), typeof(NewsManager),
+            typeof(GiftWinodw), typeof(PostManager), typeof(FriendManager), typeof(SendStampManager), typeof(StampShopWindow),
+            typeof(VisitManager), typeof(VisitHeader), typeof(EventManager), typeof(RouletteManager), typeof(AlbumManager),
+            typeof(InviteManager), typeof(DiamondShop), typeof(UnityAdsButton), typeof(TapjoyPlacement), typeof(CityTutorial),
+            typeof(HelpManager), typeof(ShopWindow), typeof(CreateFurniture), typeof(ExtensionManager), typeof(NameInputWindow),
+            typeof(DeviceChangeCode), typeof(GuildManager), typeof(ShorterWorkingWindow), typeof(CollectionWindow), typeof(CollectionManager));
+        // The room's first floor: cats and furniture are placed inside it.
+        ExtensionManager extension = UnityEngine.Object.FindObjectOfType<ExtensionManager>();
+        FloorManager floor = Child(extension.gameObject, "Floor1").AddComponent<FloorManager>();
+        floor.floorId = 1;
+        extension.floorManagers = new[] { floor };
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static void BuildStage()
+    {
+        Roots(typeof(GameManager), typeof(ReadyWindow), typeof(ResultWindow), typeof(MissionWindow), typeof(TimeGauge), typeof(Score),
+            typeof(LevelMeter), typeof(StarManager), typeof(CreateBlockManager), typeof(CatSkillSelectWindow), typeof(TalkEvent),
+            typeof(StageShareButton), typeof(Heart), typeof(NoLifeWindow), typeof(BuyCheckWindow), typeof(DiamondShop),
+            typeof(StageModeManager), typeof(BlockManager), typeof(CityHeader), typeof(UnityAdsButton));
+    }
+
+    static void BuildStageSelect()
+    {
+        Roots(typeof(StageMapManager), typeof(Heart), typeof(TouchParticle), typeof(UserStageManager));
+    }
+
+    static void BuildBabyroom()
+    {
+        Roots(typeof(BabyroomManager), typeof(BabyroomListWindow), typeof(CreateBabyroomFurniture), typeof(CityHeader), typeof(TouchMove));
+    }
+
+    static void BuildParadise()
+    {
+        Roots(typeof(ParadiseManager), typeof(ParadiseTrainManager), typeof(SendMessageWindow));
+    }
+}

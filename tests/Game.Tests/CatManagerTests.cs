@@ -1,0 +1,116 @@
+using System.Reflection;
+using SimpleSQL;
+using UnityEngine;
+using Xunit;
+
+// A cat's strokes and meals go to its Tbl_User_Item row (state01 / state02) and are read back.
+// Pending until CatManager, SaveData and CageManager are in the build.
+public class CatManagerTests
+{
+    static T Db<T>(string file) where T : Component
+    {
+        GameObject go = new GameObject(file);
+        go.SetActive(false);
+        go.AddComponent<SimpleSQLManager>().databaseName = file;
+        return go.AddComponent<T>();
+    }
+
+    static SaveData MakeSaveData()
+    {
+        GameObject go = new GameObject("SaveData");
+        go.SetActive(false);
+        SaveData save = go.AddComponent<SaveData>();
+        save.oRMAccess = Db<ORMAccess>("user.bytes");
+        save.oRMAccess.dbManager = save.oRMAccess.GetComponent<SimpleSQLManager>();
+        save.oRMAccessMst = Db<ORMAccessMst>("mst.bytes");
+        save.oRMAccessMst.dbManager = save.oRMAccessMst.GetComponent<SimpleSQLManager>();
+        save.oRMAccessSrv = Db<ORMAccessSrv>("srv.bytes");
+        save.oRMAccessSrv.dbManager = save.oRMAccessSrv.GetComponent<SimpleSQLManager>();
+        save.oRMAccessDeviceId = Db<ORMAccessDeviceId>("deviceid.bytes");
+        save.oRMAccessDeviceId.dbManager = save.oRMAccessDeviceId.GetComponent<SimpleSQLManager>();
+        go.SetActive(true);
+        EngineHost.RunFrames(1);
+        return save;
+    }
+
+    // The starting cat of data/user.sql: cat 1, identity 1. Its room stays inactive (only its
+    // checks are used).
+    static CatManager MakeCat()
+    {
+        GameObject room = new GameObject("CageManager");
+        room.SetActive(false);
+        CageManager cage = room.AddComponent<CageManager>();
+
+        GameObject go = new GameObject("Cat1");
+        go.SetActive(false);
+        CatManager cat = go.AddComponent<CatManager>();
+        typeof(CatManager).GetField("cageManager", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cat, cage);
+        cat.catNo = 1;
+        cat.identityNo = 1;
+        Mst_Cat mst = SaveData.instance.GetMstCat(1);
+        cat.ChangeInfo(0, 0, mst.need_stroke, mst.need_eat);
+        go.SetActive(true);
+        return cat;
+    }
+
+    static void Touch(CatManager cat, string message, float x, TouchPhase phase)
+    {
+        Input.SetTouches(new UnityEngine.Touch { position = new Vector2(x, 100f), phase = phase });
+        cat.gameObject.SendMessage(message);
+    }
+
+    [Fact]
+    public void StrokesAreSavedAndReadBack()
+    {
+        using (new GameData())
+        {
+            SaveData save = MakeSaveData();
+            CatManager cat = MakeCat();
+
+            // Down, then three moves of 100 pixels (a stroke is 80), then up.
+            Touch(cat, "TouchEventDown", 100f, TouchPhase.Began);
+            Touch(cat, "TouchEventMove", 200f, TouchPhase.Moved);
+            Touch(cat, "TouchEventMove", 300f, TouchPhase.Moved);
+            Touch(cat, "TouchEventMove", 400f, TouchPhase.Moved);
+            Touch(cat, "TouchEventUp", 400f, TouchPhase.Ended);
+
+            Assert.Equal(3, save.oRMAccess.GetDataItemOne(ORMAccess.CategoryType.Cat, 1, 1).state01);
+            Assert.Equal(3, cat.thisStrokeNum);
+            Assert.Equal(3, save.loginStrokeNum);
+            Assert.Equal(3, CatManager.StrokeNum);
+
+            save.LoadUserCat();
+            Assert.Equal(3, save.tbl_user_catList.Find(c => c.item_id == 1 && c.state03 == 1).state01);
+        }
+    }
+
+    [Fact]
+    public void AMealIsSavedAndTheFoodIsGone()
+    {
+        using (new GameData())
+        {
+            SaveData save = MakeSaveData();
+            CatManager cat = MakeCat();
+            FurnitureManager food = new GameObject("Food").AddComponent<FurnitureManager>();
+            cat.AddCityFoodList(food);
+
+            // The cat's first motion ends within 3 s, then it eats for 3 s.
+            EngineHost.RunFrames(300);
+
+            Assert.True(food == null);
+            Assert.Equal(1, save.oRMAccess.GetDataItemOne(ORMAccess.CategoryType.Cat, 1, 1).state02);
+            Assert.Equal(1, save.loginEatNum);
+            Assert.Equal(1, CatManager.EatNum);
+        }
+    }
+
+    [Fact]
+    public void LoveIsFullWhenStrokesAndMealsAreEnough()
+    {
+        Assert.Equal(0.75f, CatManager.CheckLoveFillAmount(10, 5, 1, 0, 10, 10), 3);
+        Assert.False(CatManager.CheckLoveMax(10, 5, 1, 0, 10, 10));
+        Assert.True(CatManager.CheckLoveMax(12, 10, 1, 0, 10, 10));
+        // Cats that are not the player's have no love.
+        Assert.False(CatManager.CheckLoveMax(12, 10, 1, -1, 10, 10));
+    }
+}
