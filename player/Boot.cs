@@ -7,9 +7,11 @@ using LocalServer;
 
 public static class Boot
 {
-    /// <summary>Starts the game server's stand-in on a loopback port and points the game at it.</summary>
+    /// <summary>Starts the game server's stand-in on a loopback port and points the game at it;
+    /// none when GAME_SERVER_URL already names a server (as the tests' own).</summary>
     public static GameServer StartServer()
     {
+        if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL"))) return null;
         GameServer server = new GameServer();
         string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
         server.Start(string.IsNullOrEmpty(port) ? 0 : int.Parse(port));

@@ -89,10 +89,34 @@ public static class SceneTable
             typeof(HelpManager), typeof(ShopWindow), typeof(CreateFurniture), typeof(ExtensionManager), typeof(NameInputWindow),
             typeof(DeviceChangeCode), typeof(GuildManager), typeof(ShorterWorkingWindow), typeof(CollectionWindow), typeof(CollectionManager));
         // The room's first floor: cats and furniture are placed inside it.
-        ExtensionManager extension = UnityEngine.Object.FindObjectOfType<ExtensionManager>();
+        ExtensionManager extension = Find<ExtensionManager>();
         FloorManager floor = Child(extension.gameObject, "Floor1").AddComponent<FloorManager>();
         floor.floorId = 1;
         extension.floorManagers = new[] { floor };
+        // Lists the code reads at fixed places: one visitor marker, a tab sprite for each box tab.
+        Set(Find<EventManager>(), "visitorOnObjects", new[] { Child(Find<EventManager>().gameObject, "visitorOn") });
+        Set(Find<BoxWindow>(), "tabBackSpriteList", Parts<UISprite>(Find<BoxWindow>().gameObject, "tabBack", (int)BoxWindow.Type.Max));
+    }
+
+    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    /// <summary>Sets a field the scene would set, private ones included.</summary>
+    static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, field);
+    }
+
+    /// <summary>Count children of a parent, each carrying a T, as a list.</summary>
+    static System.Collections.Generic.List<T> Parts<T>(GameObject parent, string name, int count) where T : Component
+    {
+        System.Collections.Generic.List<T> list = new System.Collections.Generic.List<T>();
+        for (int i = 0; i < count; i++) list.Add(Child(parent, name + i).AddComponent<T>());
+        return list;
     }
 
     static GameObject Child(GameObject parent, string name)

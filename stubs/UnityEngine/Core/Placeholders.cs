@@ -8,7 +8,8 @@ namespace UnityEngine
 {
     internal static class Placeholders
     {
-        const int MaxDepth = 3;
+        const int MaxDepth = 12;
+        const int MaxCopies = 3;
         static List<Object> inScene;
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -16,7 +17,6 @@ namespace UnityEngine
         {
             List<Component> all = new List<Component>();
             foreach (GameObject root in roots) foreach (Component c in root.GetComponentsInChildren<Component>(true)) all.Add(c);
-            // Only what the scene itself holds is linked to; a placeholder is never shared.
             inScene = new List<Object>(EngineHost.FindAll(typeof(Component), true));
             foreach (Component c in all) Fill(c, 0);
             inScene = null;
@@ -67,10 +67,23 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+                // One object of a game class stands for every link to it, as a scene holds one
+                // window or manager that many refer to; a template the owner copies is never one
+                // that holds the owner itself, or each copy would copy itself again.
                 if (IsGameType(type))
-                    foreach (Object existing in inScene) if (type.IsInstanceOfType(existing)) return existing;
+                {
+                    int copies = 0;
+                    foreach (Object existing in inScene)
+                    {
+                        if (!type.IsInstanceOfType(existing)) continue;
+                        if (!Template(name) || !owner.transform.IsChildOf(((Component)existing).transform)) return existing;
+                        copies++;
+                    }
+                    if (copies >= MaxCopies) return null;
+                }
                 GameObject go = Child(owner, name);
                 Component made = go.AddComponentQuiet(type);
+                inScene.Add(made);
                 Fill(made, depth + 1);
                 return made;
             }
@@ -78,6 +91,12 @@ namespace UnityEngine
             Object art = (Object)Activator.CreateInstance(type);
             art.name = name;
             return art;
+        }
+
+        static bool Template(string field)
+        {
+            string f = field.ToLowerInvariant();
+            return f.EndsWith("base") || f.EndsWith("prefab") || f.EndsWith("origin") || f.EndsWith("original");
         }
 
         static GameObject Child(Component owner, string name)
