@@ -4,7 +4,7 @@ using System;
 using SimpleSQL;
 using UnityEngine;
 
-public static class SceneTable
+public static partial class SceneTable
 {
     public static void Register()
     {
@@ -16,9 +16,9 @@ public static class SceneTable
         EngineHost.RegisterScene("StageSelect000", BuildStageSelect);
         EngineHost.RegisterScene("Babyroom", BuildBabyroom);
         EngineHost.RegisterScene("Paradise", BuildParadise);
-        EngineHost.RegisterScene("Showroom", () => Roots(typeof(ShowroomManager), typeof(ShowroomFloor), typeof(CreateShowroomFurniture), typeof(ShowroomFurnitureManager), typeof(ShowroomTouchMove), typeof(HelpManager)));
-        EngineHost.RegisterScene("Shareroom", () => Roots(typeof(ShareroomManager), typeof(ShareroomFloor), typeof(CreateShareroomFloor), typeof(HelpManager)));
-        EngineHost.RegisterScene("EventTutorial", () => Roots(typeof(EventTutorialFurniture)));
+        EngineHost.RegisterScene("Showroom", BuildShowroom);
+        EngineHost.RegisterScene("Shareroom", BuildShareroom);
+        EngineHost.RegisterScene("EventTutorial", BuildEventTutorial);
     }
 
     /// <summary>A root object named after its first component, carrying the given components.</summary>
@@ -76,32 +76,10 @@ public static class SceneTable
         Roots(typeof(TitleManager), typeof(Cross.Android.AndroidButtonDialogQuitCustom), typeof(TitleAdOpner));
     }
 
-    static void BuildCage()
-    {
-        Roots(typeof(CageManager), typeof(CageWindowManager), typeof(CityHeader), typeof(CityFooter), typeof(CityMenuWindow),
-            typeof(CityCamera), typeof(BowlManager), typeof(BedManager), typeof(WheelManager), typeof(SwingManager), typeof(FeatherToyManager),
-            typeof(BoxWindow), typeof(RecipeWindow), typeof(SelectVegetables), typeof(CareSelectWindow), typeof(CatStatusWindow),
-            typeof(CatInfoWindow), typeof(EmergencyOrderManager), typeof(CityMissionManager), typeof(CityLevelUpManager),
-            typeof(TrainingLevelManager), typeof(CollectionListWindow), typeof(CatEffectWindow), typeof(LoginBonus), typeof(NewsManager),
-            typeof(GiftWinodw), typeof(PostManager), typeof(FriendManager), typeof(SendStampManager), typeof(StampShopWindow),
-            typeof(VisitManager), typeof(VisitHeader), typeof(EventManager), typeof(RouletteManager), typeof(AlbumManager),
-            typeof(InviteManager), typeof(DiamondShop), typeof(UnityAdsButton), typeof(TapjoyPlacement), typeof(CityTutorial),
-            typeof(HelpManager), typeof(ShopWindow), typeof(CreateFurniture), typeof(ExtensionManager), typeof(NameInputWindow),
-            typeof(DeviceChangeCode), typeof(GuildManager), typeof(ShorterWorkingWindow), typeof(CollectionWindow), typeof(CollectionManager));
-        // The room's first floor: cats and furniture are placed inside it.
-        ExtensionManager extension = Find<ExtensionManager>();
-        FloorManager floor = Child(extension.gameObject, "Floor1").AddComponent<FloorManager>();
-        floor.floorId = 1;
-        extension.floorManagers = new[] { floor };
-        // Lists the code reads at fixed places: one visitor marker, a tab sprite for each box tab.
-        Set(Find<EventManager>(), "visitorOnObjects", new[] { Child(Find<EventManager>().gameObject, "visitorOn") });
-        Set(Find<BoxWindow>(), "tabBackSpriteList", Parts<UISprite>(Find<BoxWindow>().gameObject, "tabBack", (int)BoxWindow.Type.Max));
-    }
-
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+    public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     /// <summary>Sets a field the scene would set, private ones included.</summary>
-    static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
@@ -112,40 +90,17 @@ public static class SceneTable
     }
 
     /// <summary>Count children of a parent, each carrying a T, as a list.</summary>
-    static System.Collections.Generic.List<T> Parts<T>(GameObject parent, string name, int count) where T : Component
+    public static System.Collections.Generic.List<T> Parts<T>(GameObject parent, string name, int count) where T : Component
     {
         System.Collections.Generic.List<T> list = new System.Collections.Generic.List<T>();
         for (int i = 0; i < count; i++) list.Add(Child(parent, name + i).AddComponent<T>());
         return list;
     }
 
-    static GameObject Child(GameObject parent, string name)
+    public static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
         return go;
-    }
-
-    static void BuildStage()
-    {
-        Roots(typeof(GameManager), typeof(ReadyWindow), typeof(ResultWindow), typeof(MissionWindow), typeof(TimeGauge), typeof(Score),
-            typeof(LevelMeter), typeof(StarManager), typeof(CreateBlockManager), typeof(CatSkillSelectWindow), typeof(TalkEvent),
-            typeof(StageShareButton), typeof(Heart), typeof(NoLifeWindow), typeof(BuyCheckWindow), typeof(DiamondShop),
-            typeof(StageModeManager), typeof(BlockManager), typeof(CityHeader), typeof(UnityAdsButton));
-    }
-
-    static void BuildStageSelect()
-    {
-        Roots(typeof(StageMapManager), typeof(Heart), typeof(TouchParticle), typeof(UserStageManager));
-    }
-
-    static void BuildBabyroom()
-    {
-        Roots(typeof(BabyroomManager), typeof(BabyroomListWindow), typeof(CreateBabyroomFurniture), typeof(CityHeader), typeof(TouchMove));
-    }
-
-    static void BuildParadise()
-    {
-        Roots(typeof(ParadiseManager), typeof(ParadiseTrainManager), typeof(SendMessageWindow));
     }
 }
