@@ -41,6 +41,8 @@ public class TitleManager : MonoBehaviour
 		// MORE ボタン初期化.
 		InitMoreButton ();
 
+		UpdateSNS ();
+
 		// なかよしカウント.
 		FriendManager.StrokeAnimal ( PostManager.UserId, PostManager.OtherOS );
 	}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json.Nodes;
 using LocalServer;
 
 /// <summary>
@@ -13,13 +14,23 @@ using LocalServer;
 public sealed class GameProcess : IDisposable
 {
     public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-run-" + Guid.NewGuid().ToString("N"));
-    public readonly GameServer Server = new GameServer();
+    public readonly GameServer Server;
     public string Output { get; private set; }
     public string Log { get; private set; }
 
-    public GameProcess()
+    /// <summary>A run against the seed in data/, or against a copy of it that <paramref name="seed"/> edits.</summary>
+    public GameProcess(Action<JsonObject> seed = null)
     {
         Directory.CreateDirectory(Dir);
+        string seedPath = null;
+        if (seed != null)
+        {
+            JsonObject json = JsonNode.Parse(File.ReadAllText(Path.Combine(GameServer.DataFolder(), "server-seed.json"))).AsObject();
+            seed(json);
+            seedPath = Path.Combine(Dir, "server-seed.json");
+            File.WriteAllText(seedPath, json.ToJsonString());
+        }
+        Server = new GameServer(seedPath);
         Server.Start();
     }
 
