@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class StartTests
@@ -13,6 +14,9 @@ public class StartTests
             Assert.StartsWith("+ TitleManager", lines[1]);
             Assert.Contains("\nCage\n+ CageManager", output.Replace("\r", ""));
             Assert.DoesNotContain("Exception", game.Log);
+            // MainManager.Init's boot calls all reach the server's stand-in and are answered.
+            foreach (string boot in new[] { "/user/updateUserStatus", "/user/loadAdStatus", "/user/loadIncentiveFlgResource", "/user/loadProductInfo", "/user/loadGaccaList", "/Version/GetVersion" })
+                Assert.Contains(game.Server.Received, r => r.Path == boot && r.Status == 200);
         }
     }
 }
