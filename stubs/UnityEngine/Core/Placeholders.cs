@@ -26,7 +26,8 @@ namespace UnityEngine
 
         static void Fill(Component c, int depth)
         {
-            if (!(c is MonoBehaviour) || depth > MaxDepth) return;
+            if (!(c is MonoBehaviour)) { FillArt(c); return; }
+            if (depth > MaxDepth) return;
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 bool game = IsGameType(t);
@@ -43,6 +44,18 @@ namespace UnityEngine
                     Object made = Make(c, f.Name, f.FieldType, depth);
                     if (made != null) f.SetValue(c, made);
                 }
+            }
+        }
+
+        // An engine component's missing art (a sprite renderer's sprite, an audio source's clip) is a
+        // blank placeholder, as the scene would have assigned one.
+        static void FillArt(Component c)
+        {
+            foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+            {
+                Type t = p.PropertyType;
+                if (!p.CanWrite || !p.CanRead || p.GetIndexParameters().Length > 0 || !(t == typeof(Sprite) || t == typeof(AudioClip))) continue;
+                if (p.GetValue(c) as Object == null) p.SetValue(c, Activator.CreateInstance(t));
             }
         }
 
