@@ -48,18 +48,31 @@ public static class Commands
         return true;
     }
 
-    /// <summary>The object at a path of names from a root, inactive ones included.</summary>
+    /// <summary>The object at a path of names from a root, inactive ones included; "name[i]" is the
+    /// i-th (from 0) of the objects of that name at that place, as copies of a list item share one.</summary>
     public static GameObject FindPath(string path)
     {
-        string[] names = path.Trim('/').Split(new[] { '/' }, 2);
-        foreach (GameObject go in EngineHost.RootObjects())
+        Transform found = null;
+        foreach (string part in path.Trim('/').Split('/'))
         {
-            if (go.name != names[0]) continue;
-            if (names.Length == 1) return go;
-            Transform t = go.transform.Find(names[1]);
-            if (t != null) return t.gameObject;
+            string name = part;
+            int index = 0;
+            int open = part.LastIndexOf('[');
+            if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index)) name = part.Substring(0, open);
+            Transform next = null;
+            foreach (Transform t in found == null ? Array.ConvertAll(EngineHost.RootObjects(), g => g.transform) : Children(found))
+                if (t.gameObject.name == name && index-- == 0) { next = t; break; }
+            if (next == null) return null;
+            found = next;
         }
-        return null;
+        return found == null ? null : found.gameObject;
+    }
+
+    static Transform[] Children(Transform parent)
+    {
+        Transform[] children = new Transform[parent.childCount];
+        for (int i = 0; i < children.Length; i++) children[i] = parent.GetChild(i);
+        return children;
     }
 
     /// <summary>The hierarchy with active flags, label texts and sprite names.</summary>
