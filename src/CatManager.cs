@@ -1887,16 +1887,24 @@ public class CatManager : MonoBehaviour
     }
 
     /// <summary>
-    /// In a friend's room the cats marked by SetVisitStroke take one stroke each for the friend.
+    /// In a friend's room the cats marked by SetVisitStroke take one stroke each for the friend; in
+    /// a random home (VisitManager) every stroke fills the heart meter.
     /// </summary>
     private void VisitStroke()
     {
-        if (!PostManager.VisitMode || !visitStrokeFlag)
+        if (VisitManager.VisitMode)
+        {
+            VisitManager.AddFriendStrokeValue(VisitManager.StrokeType.Stroke);
+        }
+        else if (!PostManager.VisitMode || !visitStrokeFlag)
         {
             return;
         }
-        visitStrokeFlag = false;
-        FriendManager.StrokeCount++;
+        else
+        {
+            visitStrokeFlag = false;
+            FriendManager.StrokeCount++;
+        }
         ChangeMotion(MotionType.Stroke);
         ShowHeart();
         SoundManager.PlaySE("Stroke");
@@ -1927,6 +1935,11 @@ public class CatManager : MonoBehaviour
     {
         if (!IsOwnCat())
         {
+            // A meal in a random home fills the heart meter twice as much as a stroke.
+            if (VisitManager.VisitMode)
+            {
+                VisitManager.AddFriendStrokeValue(VisitManager.StrokeType.Eat);
+            }
             return;
         }
         int value = SaveData.instance.oRMAccess.AddDataState(ORMAccess.CategoryType.Cat, catNo, identityNo, (int)ORMAccess.StateType.Eat, 1);

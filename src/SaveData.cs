@@ -418,6 +418,8 @@ public class SaveData : MonoBehaviour
 	private List<Tbl_User_Item> _tbl_user_catList = new List<Tbl_User_Item>();
 	private List<BuildingItem> _buildingData = new List<BuildingItem>();
 	private Dictionary<ORMAccessMst.MstItemCategory, List<int>> itemCityList = new Dictionary<ORMAccessMst.MstItemCategory, List<int>>();
+	// Categories whose counts changed without being written (AddItemCity with save false).
+	private HashSet<ORMAccessMst.MstItemCategory> itemCityUnsaved = new HashSet<ORMAccessMst.MstItemCategory>();
 	private List<SaleTime> saleTimeList = new List<SaleTime>();
 	private List<CatTime> skillCoolTimeList = new List<CatTime>();
 	//最後に読み書きした state06（これと違えば、ほかの処理が書き込んだ新しいクールタイム）
@@ -506,6 +508,11 @@ public class SaveData : MonoBehaviour
 	public void Save()
 	{
 		SaveCollectionNumListPadding();
+		foreach (ORMAccessMst.MstItemCategory category in itemCityUnsaved)
+		{
+			SaveItemCityList(category);
+		}
+		itemCityUnsaved.Clear();
 		try
 		{
 			string path = FilePath;
@@ -1700,10 +1707,7 @@ public class SaveData : MonoBehaviour
 		{
 			SetItemCityValue(category, id, Math.Max(GetItemCityNum(category, id) + num, 0));
 		}
-		if (save)
-		{
-			SaveItemCityList(category);
-		}
+		SaveItemCity(category, save);
 	}
 
 	public void AddItemCityFromItemId(int itemId, int num, bool save)
@@ -1722,9 +1726,21 @@ public class SaveData : MonoBehaviour
 			return;
 		}
 		SetItemCityValue(category, id, num);
+		SaveItemCity(category, save);
+	}
+
+	/// <summary>
+	/// Writes the counts now, or (save false) with the next Save.
+	/// </summary>
+	private void SaveItemCity(ORMAccessMst.MstItemCategory category, bool save)
+	{
 		if (save)
 		{
 			SaveItemCityList(category);
+		}
+		else
+		{
+			itemCityUnsaved.Add(category);
 		}
 	}
 

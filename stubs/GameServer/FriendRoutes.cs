@@ -116,16 +116,16 @@ namespace LocalServer
             return answer;
         }
 
-        // Read by the game both as FriendInfoJson (int1 points left, int2 1 bought, 2 too few points,
-        // 0 sold out for today) and as FriendShopJson (the shop again).
+        // Read by the game both as FriendInfoJson (int1 points left, int2 1 bought, 0 too few points,
+        // 2 not sold: gone or sold out for today) and as FriendShopJson (the shop again).
         static JsonObject BuyFriendShop(Call c)
         {
             Player me = c.Me;
             JsonNode item = c.S.Array("friendShop").FirstOrDefault(n => Store.Int(n, "id") == c.Int("mstShopId"));
             int result;
-            if (item == null) result = 0;
-            else if (Store.Int(item, "dayLimitMax") > 0 && me.CountToday("friendShop" + Store.Int(item, "id"), c.Now) >= Store.Int(item, "dayLimitMax")) result = 0;
-            else if (me.FriendPoint < Store.Int(item, "buyPrice")) result = 2;
+            if (item == null) result = 2;
+            else if (Store.Int(item, "dayLimitMax") > 0 && me.CountToday("friendShop" + Store.Int(item, "id"), c.Now) >= Store.Int(item, "dayLimitMax")) result = 2;
+            else if (me.FriendPoint < Store.Int(item, "buyPrice")) result = 0;
             else
             {
                 me.FriendPoint -= Store.Int(item, "buyPrice");

@@ -19,6 +19,9 @@ public class UIInput : MonoBehaviour
         set { mDefaultText = value; UpdateLabel(); }
     }
 
+    // Text the player types while the field has the focus goes in at its end (`send PATH Insert TEXT`).
+    protected virtual void Insert(string text) { value = mValue + text; }
+
     void UpdateLabel()
     {
         if (label == null) return;
