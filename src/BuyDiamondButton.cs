@@ -24,6 +24,9 @@ public class BuyDiamondButton : MonoBehaviour
 		Decoration1			= 9,
 		Interior			= 10,
 		Goods				= 11,
+		Bomb				= 12,	// パズルのアイテム (ReadyWindowのStageItem)
+		Cross				= 13,
+		Rainbow				= 14,
 		TrainingStamina		= 18,	// なでなでスタミナ回復
 		CollectionGacha		= 19,
 		DressUpGacha		= 20,
@@ -89,6 +92,9 @@ public class BuyDiamondButton : MonoBehaviour
 		list[(int)ItemType.Decoration1]			= new BuyItem(BuyDiamondWindow.Category.Decoration, 0, CurrencyType.Coin, 0, string.Empty);
 		list[(int)ItemType.Interior]			= new BuyItem(BuyDiamondWindow.Category.Interior, 0, CurrencyType.Coin, 0, string.Empty);
 		list[(int)ItemType.Goods]				= new BuyItem(BuyDiamondWindow.Category.Goods, 0, CurrencyType.Coin, 0, string.Empty);
+		list[(int)ItemType.Bomb]				= new BuyItem(BuyDiamondWindow.Category.Bomb, 10, CurrencyType.Diamond, 1, "shop_icon_bomb_1");
+		list[(int)ItemType.Cross]				= new BuyItem(BuyDiamondWindow.Category.Cross, 10, CurrencyType.Diamond, 1, "shop_icon_cross_1");
+		list[(int)ItemType.Rainbow]				= new BuyItem(BuyDiamondWindow.Category.Rainbow, 10, CurrencyType.Diamond, 1, "shop_icon_rainbow_1");
 		list[(int)ItemType.TrainingStamina]		= new BuyItem(BuyDiamondWindow.Category.None, 5, CurrencyType.Diamond, 1, "shop_icon_stamina_1");
 		list[(int)ItemType.CollectionGacha]		= new BuyItem(BuyDiamondWindow.Category.None, 300, CurrencyType.Diamond, 1, "shop_icon_gacha_1");
 		list[(int)ItemType.DressUpGacha]		= new BuyItem(BuyDiamondWindow.Category.None, 300, CurrencyType.Diamond, 1, "shop_icon_gacha_2");
