@@ -103,6 +103,23 @@ public class StageJobTests
     }
 
     [Fact]
+    public void WhenTheTimeRunsOutAStageWithItsGoalsNotMetKeepsNoStars()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            game.Run("send TitleManager TouchToStart", "frames 30");
+            Save(game, "stageStars", Stars(1, 1));
+            // Stage 3 has 60 seconds and goals (a clear block, plates, colours) that no tap is made for.
+            string output = game.Run(With("send ReadyWindow EndPaper", "tree ReadyWindow/paperTutorial", "send ReadyWindow Play", "frames 30",
+                "tree TimeGauge/restTimeLabel", "tree ResultWindow", "frames 1800", "tree TimeGauge/restTimeLabel", "tree ResultWindow/scoreLabel")).Replace("\r", "");
+
+            Assert.DoesNotContain("Exception", game.Log);
+            Contains(output, "- paperTutorial", "+ restTimeLabel \"60\"\n- ResultWindow", "+ restTimeLabel \"0\"\n+ scoreLabel \"0\"");
+            Assert.Equal(Stars(1, 1), Regex.Replace(Tag(game, "stageStars"), "\\s", ""));
+        }
+    }
+
+    [Fact]
     public void WithNoLivesThePlayIsRefusedAndAVideoOrTheShopGivesThemBack()
     {
         using (GameProcess game = new GameProcess())
