@@ -57,6 +57,7 @@ namespace LocalServer
             PostRoutes.Add(routes);
             RoomRoutes.Add(routes);
             GuildRoutes.Add(routes);
+            AdRoutes.Add(routes);
         }
 
         public int Port { get; private set; }
@@ -206,7 +207,7 @@ namespace LocalServer
                     {
                         JsonObject answer = handler(call);
                         r.Status = call.Status;
-                        r.Response = (answer ?? new JsonObject()).ToJsonString(JsonOptions);
+                        r.Response = call.Text ?? (answer ?? new JsonObject()).ToJsonString(JsonOptions);
                     }
                     catch (Exception e)
                     {

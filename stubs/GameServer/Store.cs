@@ -255,6 +255,8 @@ namespace LocalServer
         public readonly Store S;
         public readonly ReceivedRequest Request;
         public int Status = 200;
+        // An answer that is not JSON (a route sets it instead of returning an object).
+        public string Text;
         public readonly DateTime Now = DateTime.Now;
         Player me;
 

@@ -1,5 +1,5 @@
 // Replacement for the Tapjoy SDK: TapjoyUnity.TJPlacement, an offer-wall placement whose content loads at once and is
-// shown and dismissed at once (printing one line).
+// shown and dismissed at once (printing one line), with one offer completed on the wall.
 using System;
 
 namespace TapjoyUnity
@@ -34,6 +34,7 @@ namespace TapjoyUnity
             contentReady = false;
             Console.Error.WriteLine("[tapjoy] placement '" + placementName + "' shown");
             OnContentShow?.Invoke(this);
+            Tapjoy.CompleteOffer();
             OnContentDismiss?.Invoke(this);
         }
     }

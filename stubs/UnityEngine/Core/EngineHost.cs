@@ -36,6 +36,15 @@ namespace UnityEngine
         public static bool HasScene(string name) { return scenes.ContainsKey(name); }
         public static IEnumerable<string> SceneNames() { return scenes.Keys; }
 
+        static readonly HashSet<(Object, string)> leftEmpty = new HashSet<(Object, string)>();
+        static readonly HashSet<Object> linkedOnly = new HashSet<Object>();
+        /// <summary>A link the scene leaves empty on purpose: no placeholder is made for it.</summary>
+        public static void LeaveEmpty(Object owner, string field) { leftEmpty.Add((owner, field)); }
+        internal static bool LeftEmpty(Object owner, string field) { return leftEmpty.Contains((owner, field)); }
+        /// <summary>A component only the links the scene sets reach: no placeholder link is given to it.</summary>
+        public static void LinkedOnly(Object component) { linkedOnly.Add(component); }
+        internal static bool IsLinkedOnly(Object component) { return linkedOnly.Contains(component); }
+
         /// <summary>Destroys every object and sets the clock back; scene table stays.</summary>
         public static void Reset()
         {
@@ -140,6 +149,8 @@ namespace UnityEngine
             finally { building = false; }
             List<GameObject> created = roots.FindAll(g => g.sceneHandle == sceneHandle);
             Placeholders.Fill(created);
+            leftEmpty.Clear();
+            linkedOnly.Clear();
             foreach (GameObject go in created) if (go.activeInHierarchy) Activate(go);
             Console.Error.WriteLine("[scene] " + name);
         }

@@ -33,6 +33,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
                     if (!(game ? Cloner.Serialized(f) : f.IsPublic && !f.IsStatic && !f.IsInitOnly)) continue;
+                    if (EngineHost.LeftEmpty(c, f.Name)) continue;
                     if (!typeof(Object).IsAssignableFrom(f.FieldType))
                     {
                         if (f.GetValue(c) == null) f.SetValue(c, Blank(f.FieldType));
@@ -75,7 +76,7 @@ namespace UnityEngine
                     int copies = 0;
                     foreach (Object existing in inScene)
                     {
-                        if (!type.IsInstanceOfType(existing)) continue;
+                        if (!type.IsInstanceOfType(existing) || EngineHost.IsLinkedOnly(existing)) continue;
                         if (!Template(name) || !owner.transform.IsChildOf(((Component)existing).transform)) return existing;
                         copies++;
                     }
