@@ -152,7 +152,7 @@ public class TapjoyPlacement : MonoBehaviour {
 	public void HandleSpendCurrencyResponse (string currencyName, int balance) 
 	{      
 		Debug.Log("C#: HandleSpendCurrencyResponse: currencyName: " + currencyName + ", balance: " + balance);
-		Exchange = true;
+		Exchange = false;
 	}
 				
 	// Used when the spend currency server request fails

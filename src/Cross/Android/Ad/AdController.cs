@@ -4,11 +4,17 @@ using UnityEngine;
 namespace Cross.Android.Ad
 {
 	/// <summary>
-	/// One ad of the scene for the slot adSetting, through AdManager.
+	/// One ad of the scene for the slot adSetting, through AdManager. It loads its ad when it
+	/// starts and the next one once an ad has been shown, so an ad is ready when the scene asks.
 	/// </summary>
 	public class AdController : MonoBehaviour
 	{
 		public AdSetting adSetting;
+
+		void Start()
+		{
+			Load();
+		}
 
 		public void Load()
 		{
@@ -19,6 +25,10 @@ namespace Cross.Android.Ad
 		public void Show(Action<bool> result)
 		{
 			bool shown = AdManager.Show(adSetting);
+			if (shown)
+			{
+				Load();
+			}
 			if (result != null)
 			{
 				result(shown);
