@@ -19,6 +19,18 @@ public static class Commands
                 break;
             case "send":
                 GameObject target = FindPath(parts[1]);
+                // A name may hold spaces (the game names list rows "GuildInfo 0"): then the path
+                // is the longest run of words that names an object, and the method follows it.
+                if (target == null && parts.Length > 2)
+                {
+                    string rest = line.Trim().Substring(parts[0].Length).Trim();
+                    for (int end = rest.LastIndexOf(' '); target == null && end > 0; end = rest.LastIndexOf(' ', end - 1))
+                    {
+                        if ((target = FindPath(rest.Substring(0, end))) == null) continue;
+                        string[] call = rest.Substring(end).Trim().Split(new[] { ' ' }, 2);
+                        parts = call.Length > 1 ? new[] { "send", rest.Substring(0, end), call[0], call[1] } : new[] { "send", rest.Substring(0, end), call[0] };
+                    }
+                }
                 if (target == null) { output.WriteLine("no object at " + parts[1]); break; }
                 if (parts.Length > 3) target.SendMessage(parts[2], parts[3], SendMessageOptions.DontRequireReceiver);
                 else target.SendMessage(parts[2], SendMessageOptions.DontRequireReceiver);
@@ -30,7 +42,7 @@ public static class Commands
             case "tree":
                 if (parts.Length > 1)
                 {
-                    GameObject root = FindPath(parts[1]);
+                    GameObject root = FindPath(parts[1]) ?? FindPath(line.Trim().Substring(parts[0].Length));
                     if (root == null) output.WriteLine("no object at " + parts[1]);
                     else output.Write(Tree(root.transform, 0));
                 }
