@@ -177,7 +177,7 @@ public class FriendJobTests
         {
             Player(game, 700);
             string output = Play(game, "send FriendManager OpenFriendWindow", "frames 20", "send FriendManager OpenRecommend", "frames 20",
-                "send FriendManager/recommendWindow/window/recommendItemBase(Clone) Visit", "frames 60", "scene", "tree VisitHeader/visitUserNameLabel",
+                "send FriendManager/recommendWindow/window/recommendItemBase(Clone) Visit", "frames 60", "send NativeAdsWindow Close", "frames 5", "scene", "tree VisitHeader/visitUserNameLabel",
                 "touch 0 0 Began", "send CageManager/Cat2 TouchEventDown", "touch 100 0", "send CageManager/Cat2 TouchEventMove", "frames 5",
                 "touch 0 0 Began", "send CageManager/Cat4 TouchEventDown", "touch 100 0", "send CageManager/Cat4 TouchEventMove", "frames 5",
                 "send VisitHeader ChangeVoteMode", "frames 10", "send VisitHeader SelectVoteFloor 1", "frames 10", "send VisitHeader VoteFloor", "frames 20",
@@ -203,7 +203,7 @@ public class FriendJobTests
         {
             Player(game, 700);
             List<string> commands = new List<string> { "send VisitManager OpenVisitWindow", "frames 20", "tree VisitManager/visitWindow/window",
-                "send VisitManager/visitWindow/window/VisitUserButton 0 OnClick", "frames 60", "send VisitManager/visitDesWindow Close", "frames 5",
+                "send VisitManager/visitWindow/window/VisitUserButton 0 OnClick", "frames 60", "send NativeAdsWindow Close", "send VisitManager/visitDesWindow Close", "frames 5",
                 "touch 0 0 Began", "send CageManager/Cat2 TouchEventDown" };
             // Ten strokes fill the meter; the two after it add nothing.
             for (int i = 1; i <= 12; i++) commands.AddRange(new[] { "touch " + i * 100 + " 0", "send CageManager/Cat2 TouchEventMove" });
