@@ -33,6 +33,12 @@ namespace UnityEngine
         public static event Action FrameEnded;
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
+        /// <summary>Called while a scene is built: the scene holds no component of these game classes, so
+        /// links to them stay empty instead of getting a placeholder (until the next scene is built).</summary>
+        public static void LeaveEmpty(params Type[] types) { Placeholders.absent.UnionWith(types); }
+        /// <summary>A prefab that Resources gives from under this path carries these components, as the
+        /// game's own asset there does (a blank one carries none).</summary>
+        public static void ResourcePrefab(string pathPrefix, params Type[] components) { Resources.PrefabParts(pathPrefix, components); }
         public static bool HasScene(string name) { return scenes.ContainsKey(name); }
         public static IEnumerable<string> SceneNames() { return scenes.Keys; }
 
@@ -136,6 +142,7 @@ namespace UnityEngine
             sceneName = name;
             levelLoadTime = Time.time;
             building = true;
+            Placeholders.absent.Clear();
             try { build(); }
             finally { building = false; }
             List<GameObject> created = roots.FindAll(g => g.sceneHandle == sceneHandle);

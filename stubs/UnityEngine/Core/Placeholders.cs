@@ -11,6 +11,8 @@ namespace UnityEngine
         const int MaxDepth = 12;
         const int MaxCopies = 3;
         static List<Object> inScene;
+        /// <summary>Game classes the scene being built holds none of: links to them stay empty, as in that scene.</summary>
+        internal static readonly HashSet<Type> absent = new HashSet<Type>();
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static void Fill(List<GameObject> roots)
@@ -66,7 +68,7 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+                if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters || absent.Contains(type)) return null;
                 // One object of a game class stands for every link to it, as a scene holds one
                 // window or manager that many refer to; a template the owner copies is never one
                 // that holds the owner itself, or each copy would copy itself again.

@@ -17,6 +17,10 @@ namespace UnityEngine.Networking
 
         public GameObject playerPrefab;
         public bool autoCreatePlayer = true;
+        /// <summary>As UNet's manager: kept across scenes unless the scene unticks it.</summary>
+        public bool dontDestroyOnLoad = true;
+
+        void Awake() { if (dontDestroyOnLoad) DontDestroyOnLoad(gameObject); }
 
         public void StartMatchMaker() { matchMaker = gameObject.AddComponent<NetworkMatch>(); }
 

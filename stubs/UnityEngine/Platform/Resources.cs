@@ -12,6 +12,20 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+        static readonly List<(string prefix, Type[] components)> prefabParts = new List<(string, Type[])>();
+
+        // A prefab of the game's own assets under this path carries these components (EngineHost.ResourcePrefab).
+        internal static void PrefabParts(string prefix, Type[] components)
+        {
+            if (!prefabParts.Exists(p => p.prefix == prefix)) prefabParts.Add((prefix, components));
+            foreach (var entry in loaded)
+                if (entry.Key.Item1.StartsWith(prefix) && entry.Value is GameObject prefab) AddParts(prefab, components);
+        }
+
+        static void AddParts(GameObject prefab, Type[] components)
+        {
+            foreach (Type t in components) if (prefab.GetComponent(t) == null) prefab.AddComponentQuiet(t);
+        }
 
         // Set by the game when a scene change begins; loading goes on as before.
         public static bool LoadStop;
@@ -67,6 +81,7 @@ namespace UnityEngine
                 if (type.IsAbstract) return null;
                 GameObject prefab = new GameObject(name);
                 EngineHost.RemoveRoot(prefab);
+                foreach (var part in prefabParts) if (path.StartsWith(part.prefix)) AddParts(prefab, part.components);
                 asset = type == typeof(GameObject) ? prefab : prefab.AddComponentQuiet(type);
             }
             else
