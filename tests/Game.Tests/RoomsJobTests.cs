@@ -32,9 +32,7 @@ public class RoomsJobTests
     static string[] Run(GameProcess game, params string[] commands)
     {
         game.Run(ToRoom.Concat(commands).ToArray());
-        // The room's login bonus lays out its rows from LoginBonus.bonusTotalY, scene data of the
-        // room's rewards part that this branch does not hold; every other exception counts.
-        Assert.DoesNotContain("Exception", Regex.Replace(game.Log, @"Exception: System\.DivideByZeroException[^\n]*\n\s*at LoginBonus\.InitLoginBonus", ""));
+        Assert.DoesNotContain("Exception", game.Log);
         return game.Output.Replace("\r", "").Split('\n');
     }
 
