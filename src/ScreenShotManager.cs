@@ -134,7 +134,6 @@ public class ScreenShotManager : MonoBehaviour
     protected void CreateFolder()
     {
         // 保存先パスへのフォルダを作成する
-#if !(UNITY_EDITOR || !UNITY_ANDROID)
 		try
         {
 			if (!Directory.Exists(AbsoluteFolderPath))
@@ -143,7 +142,6 @@ public class ScreenShotManager : MonoBehaviour
 			}
 		}
 		catch { }
-#endif
     }
 
     protected string AbsoluteFolderPath { get { return Cross.Android.UserData.ExternalStorageDirectory + folderPath; } }
