@@ -33,7 +33,8 @@ INSERT INTO mst_cat (id, name, image_id, need_star, like_recipe_id, eating_exp, 
     (1, 'cat1', 1, 0, 1, 10, 0, 0, 'Cat 1', 1, 10, 10, 1, 3, 1, 0, 0, 0, 0, 0, 0, 0, 'catdesc1'),
     (2, 'cat2', 2, 3, 2, 12, 0, 0, 'Cat 2', 2, 15, 15, 2, 3, 2, 3, 1, 3, 0, 0, 0, 0, 'catdesc2'),
     (3, 'cat3', 3, 6, 3, 15, 1, 0, 'Cat 3', 3, 20, 20, 1, 3, 2, -2, 0, 0, 0, 0, 0, 0, 'catdesc3'),
-    (4, 'cat4', 4, 10, 1, 20, 0, 0, 'Cat 4', 4, 30, 30, 2, 3, 3, -3, 0, 0, 0, 0, 0, 0, 'catdesc4');
+    (4, 'cat4', 4, 10, 1, 20, 0, 0, 'Cat 4', 4, 30, 30, 2, 3, 3, -3, 0, 0, 0, 0, 0, 0, 'catdesc4'),
+    (53, 'cat53', 53, 0, 1, 20, 0, 0, 'Cat 53', 1, 30, 30, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 'catdesc53');
 
 -- Star levels: star = stars needed; item_type is ORMAccessMst.ItemType (1 Diamond, 2 Coin).
 CREATE TABLE mst_level (

@@ -58,5 +58,27 @@ public static partial class SceneTable
             GameObject prefab = Resources.Load<GameObject>("Animation/Building_" + building.id);
             if (prefab != null && prefab.GetComponent<FurnitureAnimation>() == null) prefab.AddComponent<FurnitureAnimation>();
         }
+
+        // The event's windows: the count and the rank shown on the top, the rule's pages, the
+        // reward's two tabs (points, ranking), the two materials of the event's recipe in the
+        // draw's result and in the shortage notice, and the gotten-reward icon with its labels.
+        EventManager events = Find<EventManager>();
+        Set(events, "topCurrentLabels", Parts<UILabel>(events.gameObject, "topCurrentLabel", 1).ToArray());
+        Set(events, "topRankingTexts", Parts<UILabel>(events.gameObject, "topRankingText", 1).ToArray());
+        Set(events, "topRankPointTexts", Parts<UILabel>(events.gameObject, "topRankPointText", 1).ToArray());
+        GameObject rule = Child(events.gameObject, "rulePages");
+        Set(events, "rulePageObjects", new[] { Child(rule, "rulePage0"), Child(rule, "rulePage1"), Child(rule, "rulePage2") });
+        GameObject reward = Child(events.gameObject, "rewardTabs");
+        Set(events, "rewardScrollObjects", new[] { Child(reward, "pointScroll"), Child(reward, "rankingScroll") });
+        Set(events, "rewardTabFilters", new[] { Child(reward, "pointFilter"), Child(reward, "rankingFilter") });
+        Set(events, "recipeMaterialSprite", Parts<UISprite>(events.gameObject, "recipeMaterialSprite", 2));
+        Set(events, "recipeVolumeLabel", Parts<UILabel>(events.gameObject, "recipeVolumeLabel", 2));
+        Set(events, "notEnoughSprite", Parts<UISprite>(events.gameObject, "notEnoughSprite", 2));
+        Set(events, "notEnoughLabel", Parts<UILabel>(events.gameObject, "notEnoughLabel", 2));
+        UISprite getSprite = Child(Child(events.gameObject, "getIcons"), "getSpriteBase").AddComponent<UISprite>();
+        Child(getSprite.gameObject, "VolumeLabel").AddComponent<UILabel>();
+        Child(getSprite.gameObject, "NameLabel").AddComponent<UILabel>();
+        getSprite.gameObject.SetActive(false);
+        Set(events, "getSpriteBase", getSprite);
     }
 }

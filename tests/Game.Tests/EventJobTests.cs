@@ -13,9 +13,17 @@ public class EventJobTests
     // PlayerPrefs ints are what their earlier days left.
     static void Player(GameProcess game, params (string key, int value)[] prefs)
     {
+        Player(game, false, prefs);
+    }
+
+    // ... and, when eventTutorial is set, has done the tutorial of the running event (id 1).
+    static void Player(GameProcess game, bool eventTutorial, params (string key, int value)[] prefs)
+    {
         game.Run("send TitleManager TouchToStart", "frames 60");
         string save = File.ReadAllText(game.DataFile("SaveData.xml"));
-        File.WriteAllText(game.DataFile("SaveData.xml"), Regex.Replace(save, "<tutorial>\\d+<", "<tutorial>30<"));
+        string edited = Regex.Replace(save, "<tutorial>\\d+<", "<tutorial>30<");
+        if (eventTutorial) edited = Regex.Replace(Regex.Replace(edited, "<eventTutorialId>\\d+<", "<eventTutorialId>1<"), "<eventTutorialPhase>\\d+<", "<eventTutorialPhase>1<");
+        File.WriteAllText(game.DataFile("SaveData.xml"), edited);
         string json = File.ReadAllText(game.DataFile("playerprefs.json"));
         foreach ((string key, int value) in prefs)
             json = json.Replace("\"ints\": {", "\"ints\": {\n    \"" + key + "\": " + value + ",");
@@ -87,6 +95,34 @@ public class EventJobTests
             Assert.DoesNotContain("(Clone)", trees[3]);
             Assert.Contains("+ pageLabel \"0/0\"", trees[3]);
             Assert.Empty(Photos(game));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
+    public void TheEventTopGivesTheStartRewardAndItsRuleRewardsAndDrawWork()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Player(game, true);
+            string output = Play(game, "frames 10", "send EventManager OpenEventTop", "frames 20", "tree EventManager/topCurrentLabel0",
+                "tree EventManager/eventPeriodLabel", "tree EventManager/getIcons", "send EventManager OpenRule", "send EventManager ClickNext",
+                "send EventManager ClickNext", "send EventManager ClickNext", "tree EventManager/rulePageLabel", "send EventManager ClickPrev",
+                "tree EventManager/rulePageLabel", "send EventManager OpenReward", "send EventManager ClickRewardTab 2", "tree EventManager/rewardTabs",
+                "send EventManager StartGachaAnimation", "frames 150", "tree EventManager/presentTitleLabel", "tree EventManager/recipeTitleLabel",
+                "send EventManager OpenRanking", "frames 20", "send EventManager CloseTelop", "frames 2");
+            Assert.Contains("+ topCurrentLabel0 \"0\"", output);
+            Assert.Contains("+ eventPeriodLabel \"Rewards until", output);
+            // The reward for 0 points is given on the first open: the recipe of tomato stew.
+            Assert.Matches("getSpriteBase\\(Clone\\) \\[item_23\\]\\s+\\+ VolumeLabel \"x1\"\\s+\\+ NameLabel \"Tomato stew\"", output);
+            // The rule stops at its last page and goes back one.
+            Assert.Contains("+ rulePageLabel \"3/3\"", output);
+            Assert.Contains("+ rulePageLabel \"2/3\"", output);
+            Assert.Matches("- pointScroll\\s+\\+ rankingScroll\\s+\\+ pointFilter\\s+- rankingFilter", output);
+            // A draw gives either a material or a dish to cook.
+            Assert.Matches("(presentTitleLabel \"You got|recipeTitleLabel \"[^\"])", output);
+            Assert.Equal(2, Sent(game, "/Event/GetRank").Length);
+            Assert.NotEmpty(Sent(game, "/Event/GetEvent"));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
