@@ -61,7 +61,7 @@ public class EventJobTests
         {
             Player(game, ("AlbumManager.IsReward", 1));
             string output = Play(game, Capture.Concat(new[] { "tree AlbumManager/shareWindowLabel", "tree CityHeader/diamondNum",
-                "send AlbumManager FinishShare", "frames 10", "send AlbumManager FinishShare", "frames 10", "tree CityHeader/diamondNum" }).ToArray());
+                "send AlbumManager/screenShotShareButton OnClick", "frames 10", "send AlbumManager FinishShare", "frames 10", "tree CityHeader/diamondNum" }).ToArray());
             Assert.Single(Photos(game));
             Assert.Contains("+ shareWindowLabel \"Look at my cat room!", output);
             // The reward is one gem, once; the floor goes to the shareroom once.
@@ -70,6 +70,7 @@ public class EventJobTests
             ReceivedRequest share = Sent(game, "/Shareroom/CreateShareroom").Single();
             Assert.Equal("1", share.Field("floorId"));
             Assert.Contains("1_", share.Field("building"));
+            Assert.Equal("105", Sent(game, "/history/insertUserAction").Single().Field("action_category"));
             Assert.Equal(new[] { "1", "2", "2" }, Sent(game, "/history/insertUserAction_2").Select(r => r.Field("action_category")));
             Assert.DoesNotContain("Exception", game.Log);
         }
