@@ -109,6 +109,7 @@ public static partial class SceneTable
 
     static void BuildEventTutorial()
     {
+        EngineHost.LeaveEmpty(RoomOnly);
         Roots(typeof(EventTutorialFurniture));
     }
 }
