@@ -2100,12 +2100,16 @@ public class SaveData : MonoBehaviour
 		Save();
 	}
 
-	// One entry per collection in the master.
+	// One entry per collection in the master; a new save's snapshot starts as the same list.
 	private void SaveCollectionNumListPadding()
 	{
 		while (saveFile.collectionNumList.Count < _mst_collectionList.Count)
 		{
 			saveFile.collectionNumList.Add(0);
+		}
+		if (saveFile.data != null && string.IsNullOrEmpty(saveFile.data.collectionNum) && saveFile.collectionNumList.Count > 0)
+		{
+			saveFile.data.collectionNum = string.Join("_", saveFile.collectionNumList);
 		}
 	}
 
