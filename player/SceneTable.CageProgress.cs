@@ -1,17 +1,10 @@
-// The scene table: a visiting cat's order, the city missions, the collection book and the level-up
-// window with the review prompt, beyond the managers' blank placeholders.
+// The scene table: a visiting cat's order, the city missions, the collection book, the hamsters'
+// collection and the level-up window with the review prompt, beyond the managers' blank placeholders.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class SceneTable
 {
-    static GameObject[] Stars(GameObject parent, string name)
-    {
-        GameObject[] stars = new GameObject[CollectionListWindow.MaxRank];
-        for (int i = 0; i < stars.Length; i++) stars[i] = Child(parent, name + i);
-        return stars;
-    }
-
     static partial void CageProgress()
     {
         // Each window is its own in the scene (a placeholder would link them all to one).
@@ -27,6 +20,12 @@ public static partial class SceneTable
             List<T> list = Parts<T>(parent, field, count);
             Set(owner, field, list);
             return list;
+        }
+        GameObject[] Stars(GameObject parent, string name)
+        {
+            GameObject[] stars = new GameObject[CollectionListWindow.MaxRank];
+            for (int i = 0; i < stars.Length; i++) stars[i] = Child(parent, name + i);
+            return stars;
         }
 
         // The order window shows two foods (sprite, count asked, count held) and the coins it pays.

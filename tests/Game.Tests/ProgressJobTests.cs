@@ -2,31 +2,32 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using LocalServer;
 using SQLite;
 using Xunit;
 
 // The jobs of progress: a visiting cat's order, the city missions, the collection book and its
-// rank rewards, the hamsters' collection.
+// rank rewards, the hamsters' collection, levelling up and the review prompt.
 public class ProgressJobTests
 {
     // A player past the tutorial at this city exp who has had today's login bonus; each edit
-    // "field=value" goes to SaveData.xml, each "Id:Data" string to Tbl_Data_Str, each SQL to user.bytes.
+    // "field=value" goes to SaveData.xml, each "Id:Data" to Tbl_Data_Str, each SQL statement to user.bytes.
     static void Player(GameProcess game, int exp, params string[] edits)
     {
         game.Run("send TitleManager TouchToStart", "frames 60");
         string save = File.ReadAllText(game.DataFile("SaveData.xml"));
-        foreach (string edit in edits.Where(e => e.Contains('=') && !e.StartsWith("INSERT")).Concat(new[] { "tutorial=30", "trainingExp=" + exp }))
+        foreach (string edit in edits.Where(e => e.Contains('=') && !e.Contains(' ')).Concat(new[] { "tutorial=30", "trainingExp=" + exp }))
         {
             string[] kv = edit.Split('=', 2);
             save = Regex.Replace(save, "<" + kv[0] + ">[^<]*</" + kv[0] + ">|<" + kv[0] + " />", "<" + kv[0] + ">" + kv[1] + "</" + kv[0] + ">");
         }
         File.WriteAllText(game.DataFile("SaveData.xml"), save);
         using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
-            foreach (string edit in edits.Where(e => !e.Contains('=') || e.StartsWith("INSERT")))
+            foreach (string edit in edits.Where(e => !e.Contains('=') || e.Contains(' ')))
             {
-                if (edit.StartsWith("INSERT")) { db.Execute(edit); continue; }
+                if (edit.Contains(' ')) { db.Execute(edit); continue; }
                 string[] row = edit.Split(':');
                 db.Execute("INSERT OR REPLACE INTO Tbl_Data_Str (Id, Data) VALUES (?, ?)", int.Parse(row[0]), row[1]);
             }
@@ -170,6 +171,35 @@ public class ProgressJobTests
             using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
                 Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM Tbl_User_Item WHERE category_id = 1 AND item_id = 25"));
             Assert.StartsWith("1_1_1_1_1_0", Saved(game, "collectionNum"));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
+    public void AFeatherToyOnACrossCatLevelsUpAndTheReviewPromptAsksAtThatLevel()
+    {
+        // The server asks for a review at level 2, then every third level.
+        using (GameProcess game = new GameProcess(seed => seed["productInfo"]["othersList"].AsArray().Add(new JsonObject
+        {
+            ["id"] = 153, ["volume"] = 2, ["priceJp"] = 3, ["spriteName"] = "1", ["productId"] = "https://example.com/review",
+            ["description"] = "Enjoying the cats?", ["descriptionJp"] = "Enjoying the cats?",
+        })))
+        {
+            // One exp short of level 2, a cat in the room in a bad mood, and two feather toys.
+            Player(game, 99, "chancePoint=2", "16:2", "UPDATE Tbl_User_Item SET use_flag = 0, state08 = 1 WHERE category_id = 1");
+            string output = Play(game, "send CityLevelUpManager CheckReview", "frames 3", "tree CageWindowManager/reviewWindow/messageWindow/window",
+                "send CageManager/touchMove/targetStationaryMove/boxItem(Clone)[0] OnClick", "frames 3",
+                "send FeatherToyManager/featherToyItem OnPress True", "send CageManager/Cat1 TouchEventDown", "frames 5",
+                "tree CityLevelUpManager/messageWindow/window", "tree CityLevelUpManager/text", "tree CityHeader/diamondNum",
+                "send CityLevelUpManager CheckReview", "frames 3", "tree CageWindowManager/reviewWindow/message",
+                "send CageWindowManager/reviewWindow Later", "frames 30", "tree CageWindowManager/reviewWindow/messageWindow/window",
+                "send CityLevelUpManager CheckReview", "frames 3", "send CageWindowManager/reviewWindow OpenURL", "frames 30",
+                "tree CageWindowManager/reviewWindow/messageWindow/window");
+            Assert.StartsWith("- window\n+ window\n+ text \"Lv.1 → Lv.2\"\n+ diamondNum \"25\"\n+ message \"Enjoying the cats?\"\n- window\n", output);
+            Assert.EndsWith("OpenURL https://example.com/review\n- window\n", output);
+            Assert.Equal(new[] { "100", "26", "5" }, new[] { Saved(game, "trainingExp"), Saved(game, "diamondPoint"), Saved(game, "chancePoint") });
+            Assert.Equal("1", Items(game, 16));
+            Assert.Contains("\"ReviewLevelNoKey\": 1", File.ReadAllText(game.DataFile("playerprefs.json")));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
