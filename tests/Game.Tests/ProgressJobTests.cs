@@ -124,12 +124,13 @@ public class ProgressJobTests
     }
 
     [Fact]
-    public void TheCollectionBookPaysARankOnceAndListsTheFurnitureColours()
+    public void TheCollectionBookPaysEachRankOnceForFlowersAndFurnitureColours()
     {
         using (GameProcess game = new GameProcess())
         {
-            // 20 of flower 1 reach its first rank (15); 3 of flower 3 reach none of its own (1 is its first).
-            Player(game, 250, "14:20_0_0");
+            // 20 of flower 1 reach its first rank (15); with three more the player has five buildings
+            // of colour 1, its first rank.
+            Player(game, 250, "14:20_0_0", "INSERT INTO Tbl_User_Item (category_id, item_id, use_flag, state03) VALUES (2, 2, 1, 1), (2, 4, 1, 1), (2, 5, 1, 1)");
             const string rows = "CollectionListWindow/listWindow/window/scrollGrid/collectionListItemBase(Clone)";
             string output = Play(game, "send CollectionListWindow Open", "frames 5", "tree CollectionListWindow/categoryWindow/window",
                 "send CollectionListWindow OpenList 0", "frames 5", "tree " + rows + "[0]/flagObject", "tree CollectionListWindow/itemLabel",
@@ -137,14 +138,15 @@ public class ProgressJobTests
                 "tree CityHeader/diamondNum", "send " + rows + "[0] Click", "frames 5", "tree CityHeader/diamondNum",
                 "send CollectionListWindow OpenFurnitureList", "frames 5", "tree CollectionListWindow/funitureItemLabel",
                 "send CollectionListWindow/funitureListWindow/window/funitureScrollGrid/funitureCollectionListItemBase(Clone)[0] ClickFurniture", "frames 5",
+                "tree CollectionListWindow/rewardWindow/window/rewardGrid/rewardLabel0",
                 "tree CollectionListWindow/funitureDetailWindow/window/furnitureRankStar0", "tree CollectionListWindow/furnitureNextLabel");
             Assert.Contains("+ flagObject\n+ itemLabel \"1/", output);
             Assert.Contains("+ rewardSprite0 [diamond]\n  - rewardSprite1 []", output);
             Assert.Contains("+ rewardLabel0 \"x1\"", output);
             Assert.Contains("+ currentLabel \"20\"\n+ diamondNum \"21\"\n+ diamondNum \"21\"\n", output);
             Assert.Contains("+ funitureItemLabel \"1/16\"", output);
-            Assert.Contains("- furnitureRankStar0\n+ furnitureNextLabel \"12\"", output);
-            Assert.Equal("1", Items(game, 15));
+            Assert.EndsWith("+ rewardLabel0 \"x78\"\n+ furnitureRankStar0\n+ furnitureNextLabel \"9\"\n", output);
+            Assert.Equal("1" + string.Concat(Enumerable.Repeat("_0", 39)) + "_1", Items(game, 15));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
