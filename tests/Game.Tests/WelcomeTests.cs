@@ -7,6 +7,8 @@ using Xunit;
 public class WelcomeTests
 {
     const string Start = "send TitleManager TouchToStart";
+    // A new player's first step in the room: a name, typed and confirmed.
+    const string Name = "send NameInputWindow/inputName Insert Tama", Named = "send NameInputWindow SaveUserName";
 
     // A player past the tutorial and the first week's gifts, as their save file holds it.
     static void Returning(GameProcess game, int totalLoginDay)
@@ -67,7 +69,7 @@ public class WelcomeTests
     {
         using (GameProcess game = new GameProcess())
         {
-            string output = game.Run(Start, "frames 60", "tree CityTutorial/messageLabel", "send CityTutorial NextData", "tree CityTutorial/messageLabel",
+            string output = game.Run(Start, "frames 60", Name, Named, "frames 30", "tree CityTutorial/messageLabel", "send CityTutorial NextData", "tree CityTutorial/messageLabel",
                 "send CityTutorial NextData", "tree CityTutorial/paperTutorial", "send CityTutorial EndPaper", "tree CityTutorial/messageLabel", "send CityTutorial OpenSkipConfirmation", "frames 10", "tree CityTutorial/skipConfirmationWindow/window",
                 "send CityTutorial SkipTutorial", "frames 120", "scene", "tree CityTutorial/window", "tree LoginBonus/beginnerDay0",
                 "tree LoginBonus/beginnerItemSprite", "send LoginBonus FinishBeginnerClose", "frames 10", "tree LoginBonus/beginnerImageWindow/window");
@@ -185,7 +187,7 @@ public class WelcomeTests
             Assert.DoesNotContain("Exception", game.Log);
 
             // The room now speaks Japanese, and the settings read back what was chosen.
-            output = game.Run(Start, "frames 60", "tree CityTutorial/messageLabel", "send SettingWindow Open", "frames 10", "tree SettingWindow/bgmMuteCheck",
+            output = game.Run(Start, "frames 60", Name, Named, "frames 30", "tree CityTutorial/messageLabel", "send SettingWindow Open", "frames 10", "tree SettingWindow/bgmMuteCheck",
                 "tree SettingWindow/seMuteCheck", "tree SettingWindow/languageLabel");
             Assert.Equal("+ messageLabel \"ねこ部屋へようこそ！\"\n+ bgmMuteCheck\n+ seMuteCheck\n+ languageLabel \"Japanese\"\n", output.Replace("\r", ""));
             Assert.DoesNotContain("Exception", game.Log);
