@@ -51,6 +51,13 @@ public static partial class SceneTable
         GameObject iconBase = Hidden(skill.gameObject, "catIconBase");
         skill.catIconBase = iconBase.AddComponent<CatIcon>();
         skill.catIconBase.catManager = Child(iconBase, "catManager").AddComponent<CatManager>();
+        // The stage has no room: the room these cats link to stays asleep (shown, it would build the
+        // room's cats and never end looking for a place inside a floor the stage hasn't), and they
+        // have no room's stamina meter or mood window (the code looks for those when it needs them).
+        Hidden(skill.gameObject, "room").AddComponent<CageManager>();
+        foreach (CatManager cat in new[] { skill.catSkillButton, skill.catIconBase.catManager })
+            foreach (string field in new[] { "trainingLevelManager", "feelingCheckWindow" })
+                EngineHost.LeaveEmpty(cat, field);
     }
 
     static MessageWindow Window(Component owner, string field)

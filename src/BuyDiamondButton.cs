@@ -30,7 +30,8 @@ public class BuyDiamondButton : MonoBehaviour
 		TrainingStamina		= 18,	// なでなでスタミナ回復
 		CollectionGacha		= 19,
 		DressUpGacha		= 20,
-		Max					= 21,
+		DressCapacity		= 21,	// 着せ替えの上限 +1 (the price is DiamondShop.DressCapacityPrice)
+		Max					= 22,
 	}
 
 	/// <summary>
@@ -98,6 +99,7 @@ public class BuyDiamondButton : MonoBehaviour
 		list[(int)ItemType.TrainingStamina]		= new BuyItem(BuyDiamondWindow.Category.None, 5, CurrencyType.Diamond, 1, "shop_icon_stamina_1");
 		list[(int)ItemType.CollectionGacha]		= new BuyItem(BuyDiamondWindow.Category.None, 300, CurrencyType.Diamond, 1, "shop_icon_gacha_1");
 		list[(int)ItemType.DressUpGacha]		= new BuyItem(BuyDiamondWindow.Category.None, 300, CurrencyType.Diamond, 1, "shop_icon_gacha_2");
+		list[(int)ItemType.DressCapacity]		= new BuyItem(BuyDiamondWindow.Category.None, DiamondShop.DressCapacityPriceDefault, CurrencyType.Diamond, 1, "shop_icon_dress_capacity_1");
 		return list;
 	}
 

@@ -302,6 +302,10 @@ public class CatSelectWindow : MonoBehaviour
 			return;
 		}
 
+		if (!free)
+		{
+			SaveData.instance.data.diamondPoint -= CouplingPrice;
+		}
 		SaveData.instance.data.couplingFree = 1;
 		int identityNo = GetNextIdentityNo(born.id);
 		SaveData.instance.oRMAccess.InsertDataItem(ORMAccess.CategoryType.Cat, born.id, 0, 0, identityNo, 0, 0, 0, 0, 0, 0, 0, ORMAccess.UseFlagType.Get);

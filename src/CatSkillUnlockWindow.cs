@@ -64,6 +64,7 @@ public class CatSkillUnlockWindow : MonoBehaviour
 		{
 			return;
 		}
+		SaveData.instance.data.diamondPoint -= UnlockPrice;
 		Tbl_User_Item item = targetIcon.item;
 		SaveData.instance.oRMAccess.UnlockSkill(ORMAccess.CategoryType.Cat, item.item_id, item.state03);
 		item.state07 = 1;

@@ -31,6 +31,8 @@ public class DressUpWindow : MonoBehaviour
 
     public void Open()
     {
+        // The server's product info sets what one more worn item costs.
+        BuyDiamondButton.UpdatePrice(BuyDiamondButton.ItemType.DressCapacity, DiamondShop.DressCapacityPrice, DiamondShop.DressCapacityPriceTypeDiamond);
         CreateShopitemList();
         UpdateStatus();
         messageWindow.openFlag = true;
@@ -112,6 +114,16 @@ public class DressUpWindow : MonoBehaviour
                 tabSpriteList[i].color = i == (int)baseCategory ? Color.white : Color.gray;
             }
         }
+    }
+
+    /// <summary>
+    /// Bought room for one more worn item (dressCapacityPlusButton's success).
+    /// </summary>
+    private void AddCapacity()
+    {
+        SaveData.instance.data.dressCapacity++;
+        SaveData.instance.Save();
+        UpdateStatus();
     }
 
     /// <summary>
