@@ -65,7 +65,7 @@ INSERT INTO Tbl_User_Item (category_id, item_id, use_flag, name, state01, state0
     (2, 3, 0, '', 6, 2, 1, 0, 1, 0, 0, 0, 0, 0),
     (3, 95, 0, '', -2, 4, 1, 0, 1, 0, 0, 0, 0, 0),
     (5, 211, 0, '', 0, 0, 1, 0, 0, 0, 0, 0, 0, 0),
-    (5, 212, 0, '', 0, 0, 1, 0, 0, 0, 0, 0, 0, 0);
+    (5, 212, 0, '', 1, 0, 1, 0, 0, 0, 0, 0, 0, 0);
 
 -- MainManager.CheckCrash only updates the crash-log login time (its insert branch never runs, since
 -- GetDataStr(int) never returns null), so the row is there from the start. Id 1 is

@@ -42,6 +42,8 @@ namespace UnityEngine
                         if (f.GetValue(c) == null) f.SetValue(c, Blank(f.FieldType));
                         continue;
                     }
+                    // A field hidden from the Inspector can't be wired in a scene: it stays empty.
+                    if (f.IsDefined(typeof(HideInInspector))) continue;
                     Object current = f.GetValue(c) as Object;
                     if (current != null) continue;
                     Object made = Make(c, f.Name, f.FieldType, depth);

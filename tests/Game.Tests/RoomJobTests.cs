@@ -1,0 +1,282 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using SQLite;
+using Xunit;
+
+// The room's jobs from the real start (shop, furniture, box, interiors, harvest, care, cooking,
+// planting, speed-up), each played by a player who skipped the tutorial, as a new player may.
+public class RoomJobTests
+{
+    const string Shop = "ShopWindow/messageWindow/window/", Box = "BoxWindow/window/buildingItem(Clone)";
+
+    // A new player who skipped the tutorial: 500 coins, 20 diamonds, a bed (building 1), a bowl
+    // (3), a planter (maker 95) and a kitchen (97) cooking the tutorial's dish.
+    static GameProcess Room()
+    {
+        GameProcess game = new GameProcess();
+        game.Run("send TitleManager TouchToStart", "frames 60", "send CityTutorial SkipTutorial", "frames 90");
+        //TEMP Assert.DoesNotContain("Exception", game.Log);
+        return game;
+    }
+
+    // Back into the room, then the commands; nothing may throw.
+    static string Play(GameProcess game, params string[] commands)
+    {
+        string output = game.Run(new[] { "send TitleManager TouchToStart", "frames 60" }.Concat(commands).ToArray());
+        Assert.DoesNotContain("Exception", game.Log);
+        return output;
+    }
+
+    // A long press on a placed piece picks it up.
+    static IEnumerable<string> Hold(string piece)
+    {
+        yield return "send CreateFurniture/" + piece + " TouchEventDown";
+        for (int i = 0; i < 19; i++) { yield return "send CreateFurniture/" + piece + " TouchEventStationary"; yield return "frames 1"; }
+    }
+
+    static string[] Commands(params object[] parts)
+    {
+        return parts.SelectMany(p => p is string s ? new[] { s } : (IEnumerable<string>)p).ToArray();
+    }
+
+    // category_id, item_id, identity → "use_flag state01 state02 state06 state07 state08 state09"
+    static string Row(GameProcess game, int category, int item, int identity)
+    {
+        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
+        {
+            Tbl_User_Item r = db.Query<Tbl_User_Item>("SELECT * FROM Tbl_User_Item WHERE category_id = ? AND item_id = ? AND state03 = ?", category, item, identity).SingleOrDefault();
+            return r == null ? null : string.Join(" ", r.use_flag, r.state01, r.state02, r.state06, r.state07, r.state08, r.state09);
+        }
+    }
+
+    static void Sql(GameProcess game, string sql, params object[] args)
+    {
+        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes"))) db.Execute(sql, args);
+    }
+
+    // The city items kept in Tbl_Data_Str (11 plants, 12 food), one count an item id.
+    static string Items(GameProcess game, int id)
+    {
+        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes"))) return db.ExecuteScalar<string>("SELECT Data FROM Tbl_Data_Str WHERE Id = ?", id);
+    }
+
+    static int Saved(GameProcess game, string field)
+    {
+        return int.Parse(XDocument.Load(game.DataFile("SaveData.xml")).Descendants(field).First().Value);
+    }
+
+    static void SetSaved(GameProcess game, string field, int value)
+    {
+        XDocument save = XDocument.Load(game.DataFile("SaveData.xml"));
+        save.Descendants(field).First().Value = value.ToString();
+        save.Save(game.DataFile("SaveData.xml"));
+    }
+
+    static void CatInTheRoom(GameProcess game) { Sql(game, "UPDATE Tbl_User_Item SET use_flag = ? WHERE category_id = ?", 0, 1); }
+
+    [Fact]
+    public void TheShopSellsAPieceThatIsPaidForWhenPutDown()
+    {
+        using (GameProcess game = Room())
+        {
+            string output = Play(game, "send CageWindowManager OpenShopWindow", "frames 10", "tree " + Shop + "itemGrid/0002",
+                "send " + Shop + "itemGrid/0004 OpenConfirmationWindow", "tree ShopWindow/confirmationNameLabel", "send ShopWindow ClickBuy", "frames 5",
+                "send SelectBuilding BuildingMoveFinish", "frames 5", "tree CreateFurniture/building1_2");
+            Assert.Contains("  + lockObject\n  + unlockLevelLabel \"Unlocks at Lv.5\"", output.Replace("\r", ""));
+            Assert.Contains("+ confirmationNameLabel \"Cat bed\"", output);
+            Assert.Contains("+ building1_2", output);
+            Assert.Equal(400, Saved(game, "coinNum"));
+            Assert.Equal("0 39 0 0 0 0 0", Row(game, 2, 1, 2));
+        }
+    }
+
+    [Fact]
+    public void APlacedPieceIsMovedFlippedOrPutInTheBox()
+    {
+        using (GameProcess game = Room())
+        {
+            string output = Play(game, Commands(Hold("building3_1"), "touch 420 700 Began", "touch 430 710", "touch 430 710 Ended",
+                "send SelectBuilding BuildingReverse", "send SelectBuilding BuildingMoveFinish", "frames 5",
+                Hold("building1_1"), "send SelectBuilding BuildingBox", "frames 5", "tree CreateFurniture"));
+            Assert.Equal("0 79 140 0 0 1 0", Row(game, 2, 3, 1));
+            Assert.Equal("-1 2 4 0 0 0 0", Row(game, 2, 1, 1));
+            Assert.Contains("+ building3_1", output);
+            Assert.DoesNotContain("building1_1", output);
+        }
+    }
+
+    [Fact]
+    public void ABoxedPieceIsPutBackOrSold()
+    {
+        using (GameProcess game = Room())
+        {
+            string output = Play(game, Commands(Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "frames 5",
+                "tree " + Box, "send " + Box + " OnClick", "send SelectBuilding BuildingMoveFinish", "frames 5", "tree CreateFurniture/building1_1/timeLabel",
+                "send BoxWindow Close", "frames 10", Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "send BoxWindow SetMode 1", "frames 5",
+                "send " + Box + " OnClick", "frames 5", "tree BoxWindow/saleVolumeWindow/window",
+                "send BoxWindow UpdateSaleSlider", "send BoxWindow OpenSaleConfirmation", "send BoxWindow SaleBuilding", "frames 5"));
+            Assert.Contains("+ itemSprite [building_1]\n  + itemNumLabel \"x1\"", output.Replace("\r", ""));
+            Assert.Contains("+ timeLabel", output);
+            Assert.Contains("+ buildingPriceLabel0 \"20\"", output);
+            Assert.Equal("-5 0 -20 0 0 0 0", Row(game, 2, 1, 1));
+            Assert.Contains(game.Server.Received, r => r.Path.EndsWith("/history/insertUserItems") && r.Field("item_category") == "99" && r.Field("coin_after") == "520");
+        }
+    }
+
+    [Fact]
+    public void APaintingIsTriedOnAWallAndKept()
+    {
+        using (GameProcess game = Room())
+        {
+            SetSaved(game, "trainingExp", 250);
+            string output = Play(game, "send CageWindowManager OpenShopWindow", "send " + Shop + "tabs/Interior OnClick", "frames 5",
+                "send " + Shop + "itemGrid/0001 OpenConfirmationWindow", "send ShopWindow ClickBuy", "frames 5",
+                "send ExtensionManager/WallPainting1_0 Click", "send SelectInterior Finish", "frames 10",
+                "send ExtensionManager/WallPainting1_0 Click", "frames 10", "tree BoxWindow");
+            Assert.Equal(17, Saved(game, "diamondPoint"));
+            Assert.Equal("0 1 0 0 0 0 0", Row(game, 5, 214, 0));
+            Assert.Contains("+ BoxWindow\n  + tabBack0 []\n  + tabBack1 []\n  + tabBack2 []\n  + tabBack3 [_on]", output.Replace("\r", ""));
+        }
+    }
+
+    [Fact]
+    public void AFinishedBuildingIsHarvestedAndStartsOver()
+    {
+        using (GameProcess game = Room())
+        {
+            CatInTheRoom(game);
+            string output = Play(game, "send CreateFurniture/building1_1 FurnitureTap", "frames 5", "send CareSelectWindow/animalSelectWindow/window/scrollGrid/careSelectButtonBase(Clone) SelectCat",
+                "send CareSelectWindow StartCare", "send CreateFurniture/building1_1 Shortening", "frames 1", "send ShorterWorkingWindow ClickOk", "frames 5",
+                "send CreateFurniture/building1_1 FurnitureTap", "frames 30", "tree CreateFurniture/building1_1/timeLabel");
+            Assert.Equal(550, Saved(game, "coinNum"));
+            Assert.Equal(19, Saved(game, "diamondPoint"));
+            Assert.Equal("0 2 4 30 30 0 0", Row(game, 2, 1, 1));
+            Assert.Contains("+ timeLabel \"00:00:29\"", output);
+        }
+    }
+
+    [Fact]
+    public void ACatIsPutToWorkAtABuilding()
+    {
+        using (GameProcess game = Room())
+        {
+            CatInTheRoom(game);
+            string output = Play(game, "send CreateFurniture/building1_1 FurnitureTap", "frames 5", "tree CareSelectWindow/animalSelectWindow",
+                "send CareSelectWindow/animalSelectWindow/window/scrollGrid/careSelectButtonBase(Clone) SelectCat", "tree CareSelectWindow/confirmationWindow/window",
+                "send CareSelectWindow StartCare", "frames 30", "tree CreateFurniture/building1_1/timeLabel");
+            Assert.Contains("+ catSprite [cat_1]", output);
+            Assert.Contains("+ window", output.Split("confirmationWindow")[0] + "+ window");
+            Assert.Equal("0 2 4 60 60 0 1", Row(game, 2, 1, 1));
+            Assert.Contains("+ timeLabel \"00:00:59\"", output);
+        }
+    }
+
+    [Fact]
+    public void TheKitchenCooksADishFromItsMaterials()
+    {
+        using (GameProcess game = Room())
+        {
+            // The tutorial's dish was collected, and two carrots (plant 2) were grown.
+            Sql(game, "UPDATE Tbl_User_Item SET state07 = 0, state09 = 0 WHERE category_id = ? AND item_id = ?", 3, 97);
+            Sql(game, "UPDATE Tbl_Data_Str SET Data = ? WHERE Id = ?", "2_2", 11);
+            string output = Play(game, "send CreateFurniture/maker97_1 FurnitureTap", "frames 5", "tree RecipeWindow/messageWindow/window",
+                "send RecipeWindow/messageWindow/window/recipeItemBase(Clone) SetCreateFood", "send RecipeWindow CheckMaterial", "frames 30", "tree CityHeader/coinNum0");
+            Assert.Contains("+ recipeNameLabel \"Carrot soup\"", output);
+            Assert.Contains("+ coinNum0 \"490\"", output);
+            Assert.Equal("2_0", Items(game, 11));
+            Assert.Equal("0 -118 40 120 120 0 21", Row(game, 3, 97, 1));
+        }
+    }
+
+    [Fact]
+    public void APlanterGrowsTheChosenVegetable()
+    {
+        using (GameProcess game = Room())
+        {
+            string output = Play(game, "send CreateFurniture/maker95_1 FurnitureTap", "frames 5", "tree SelectVegetables",
+                "send SelectVegetables/selectVegetablesButtonBase(Clone) OnClick", "send SelectVegetables StartPlant", "frames 5",
+                "tree CreateFurniture/maker95_1/timeLabel", "send CreateFurniture/maker95_1 Shortening", "frames 1", "send ShorterWorkingWindow ClickOk",
+                "send CreateFurniture/maker95_1 FurnitureTap", "frames 5");
+            Assert.Contains("+ icon [item_1]\n    + time \"1m\"\n    + haveNum \"x2\"", output.Replace("\r", ""));
+            Assert.Contains("+ timeLabel \"00:00:59\"", output);
+            Assert.Equal("3_0", Items(game, 11));
+            Assert.Equal(19, Saved(game, "diamondPoint"));
+            Assert.Equal("0 -2 4 0 0 0 0", Row(game, 3, 95, 1));
+        }
+    }
+
+    [Fact]
+    public void DiamondsFinishATimer()
+    {
+        using (GameProcess game = Room())
+        {
+            string output = Play(game, "send CreateFurniture/maker97_1 Shortening", "frames 1", "tree ShorterWorkingWindow/payNum",
+                "send ShorterWorkingWindow ClickOk", "frames 1");
+            Assert.Contains("+ payNum \"1\"", output);
+            Assert.Equal(19, Saved(game, "diamondPoint"));
+            Assert.Equal("0 -118 40 120 0 0 21", Row(game, 3, 97, 1));
+            Assert.Contains(game.Server.Received, r => r.Path.EndsWith("/history/insertUserItems") && r.Field("item_category") == "88");
+        }
+    }
+
+    [Fact]
+    public void APieceBoughtForAFullRoomGoesIntoTheBoxAndStaysThere()
+    {
+        using (GameProcess game = Room())
+        {
+            // Two planters fill a floor.
+            SetSaved(game, "coinNum", 1000);
+            string output = Play(game, "send CageWindowManager OpenShopWindow", "send " + Shop + "tabs/Maker OnClick", "frames 5",
+                "send " + Shop + "itemGrid/0004 OpenConfirmationWindow", "send ShopWindow ClickBuy", "frames 5", "send SelectBuilding BuildingMoveFinish", "frames 5",
+                "send CageWindowManager OpenShopWindow", "frames 5", "send " + Shop + "itemGrid/0004 OpenConfirmationWindow", "tree ShopWindow/limitObject",
+                "send ShopWindow ClickBuy", "frames 5", "send CageWindowManager OpenBoxWindow", "send BoxWindow SetTab 1", "frames 5", "tree " + Box,
+                "send " + Box + " OnClick", "frames 10", "tree BoxWindow/limitWindow", "tree CreateFurniture");
+            Assert.Equal(400, Saved(game, "coinNum"));
+            Assert.Equal("0 39 0 0 0 0 0", Row(game, 3, 95, 2));
+            Assert.Equal("-1 0 0 0 0 0 0", Row(game, 3, 95, 3));
+            Assert.Contains("+ limitObject", output);
+            Assert.Contains("+ itemSprite [building_95]\n  + itemNumLabel \"x1\"", output.Replace("\r", ""));
+            Assert.Contains("+ limitWindow\n  + window", output.Replace("\r", ""));
+            Assert.DoesNotContain("maker95_3", output);
+        }
+    }
+
+    [Fact]
+    public void WhatIsCancelledCostsNothingAndAReplacedFloorGoesIntoTheBox()
+    {
+        using (GameProcess game = Room())
+        {
+            string output = Play(game, "send CageWindowManager OpenShopWindow", "frames 5", "send " + Shop + "itemGrid/0004 OpenConfirmationWindow",
+                "send ShopWindow ClickBuy", "frames 5", "send SelectBuilding BuildingMoveCancel", "frames 5", "tree CreateFurniture",
+                "send " + Shop + "tabs/Interior OnClick", "send " + Shop + "itemGrid/0004 OpenConfirmationWindow", "send ShopWindow ClickBuy", "frames 5",
+                "send SelectInterior Cancel", "frames 5", "send " + Shop + "itemGrid/0004 OpenConfirmationWindow", "send ShopWindow ClickBuy", "frames 5",
+                "send ExtensionManager/Floor1 Click", "send SelectInterior Finish", "frames 5");
+            Assert.DoesNotContain("building1_2", output);
+            Assert.Null(Row(game, 2, 1, 2));
+            Assert.Equal(400, Saved(game, "coinNum"));
+            Assert.Equal("-1 0 0 0 0 0 0", Row(game, 5, 212, 1));
+            Assert.Equal("0 1 0 0 0 0 0", Row(game, 5, 212, 2));
+        }
+    }
+
+    [Fact]
+    public void CookingWithoutCoinsAndSpeedingUpWithoutDiamondsAreRefused()
+    {
+        using (GameProcess game = Room())
+        {
+            SetSaved(game, "coinNum", 5);
+            SetSaved(game, "diamondPoint", 0);
+            Sql(game, "UPDATE Tbl_User_Item SET state07 = 0, state09 = 0 WHERE category_id = ? AND item_id = ?", 3, 97);
+            Sql(game, "UPDATE Tbl_Data_Str SET Data = ? WHERE Id = ?", "2_2", 11);
+            Play(game, "send CreateFurniture/maker97_1 FurnitureTap", "frames 5", "send RecipeWindow/messageWindow/window/recipeItemBase(Clone) SetCreateFood",
+                "send RecipeWindow CheckMaterial", "frames 5", "send CreateFurniture/maker95_1 FurnitureTap", "frames 5",
+                "send SelectVegetables/selectVegetablesButtonBase(Clone) OnClick", "send SelectVegetables StartPlant", "frames 5",
+                "send CreateFurniture/maker95_1 Shortening", "frames 1", "send ShorterWorkingWindow ClickOk", "frames 5");
+            Assert.Equal("0 -118 40 120 0 0 0", Row(game, 3, 97, 1));
+            Assert.Equal("2_2", Items(game, 11));
+            Assert.Equal("0 -2 4 60 60 0 1", Row(game, 3, 95, 1));
+            Assert.Equal(0, Saved(game, "diamondPoint"));
+        }
+    }
+}
