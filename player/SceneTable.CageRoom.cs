@@ -9,6 +9,10 @@ public static partial class SceneTable
     {
         // The bar shown while a piece is held: put it down, cancel, box it or flip it.
         Root("SelectBuilding", typeof(SelectBuilding));
+        // A player past the tutorial is greeted by the login bonus, whose table has one row (the
+        // welcome part of the table may have set it already).
+        LoginBonus bonus = Find<LoginBonus>();
+        if (bonus.bonusTotalY == 0) bonus.bonusTotalY = 1;
         // What a harvest, a dish or a boxed piece shows flying to its counter.
         if (Find<HarvestEffect>() == null) Root("HarvestEffect", typeof(HarvestEffect));
         // The header's coin counter, which a harvest, a purchase or a sale moves.
@@ -158,9 +162,6 @@ public static partial class SceneTable
         move.camera = field;
         move.editPolygonColliderCity = Child(go, "editPolygonColliderCity").AddComponent<EditPolygonColliderCity>();
         piece.furnitureAnimation = Child(go, "furnitureAnimation").AddComponent<FurnitureAnimation>();
-        if (piece.foodSpriteRenderer == null) piece.foodSpriteRenderer = Child(go, "foodSpriteRenderer").AddComponent<SpriteRenderer>();
-        // The dish shown over a maker starts from a sprite of its own.
-        if (piece.foodSpriteRenderer.sprite == null) piece.foodSpriteRenderer.sprite = new Sprite { name = "food_0" };
     }
 
     static T RoomField<T>(object target, string field) where T : class

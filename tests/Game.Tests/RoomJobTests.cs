@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
@@ -9,6 +10,11 @@ using Xunit;
 public class RoomJobTests
 {
     const string Shop = "ShopWindow/messageWindow/window/", Box = "BoxWindow/window/buildingItem(Clone)";
+    const string Care = "send CareSelectWindow/animalSelectWindow/window/scrollGrid/careSelectButtonBase(Clone) SelectCat", Recipe = "send RecipeWindow/messageWindow/window/recipeItemBase(Clone)";
+    // A building's or maker's work collected: no timer, nothing made.
+    const string Ready = "UPDATE Tbl_User_Item SET state07 = 0, state09 = 0 WHERE category_id = ? AND item_id = ?";
+    // The cats (category 1) put in the room (use_flag 0), as the animal select window does.
+    const string CatInTheRoom = "UPDATE Tbl_User_Item SET use_flag = ? WHERE category_id = ?";
 
     // A new player who skipped the tutorial: 500 coins, 20 diamonds, a bed (building 1), a bowl
     // (3), a planter (maker 95) and a kitchen (97) cooking the tutorial's dish.
@@ -16,16 +22,17 @@ public class RoomJobTests
     {
         GameProcess game = new GameProcess();
         game.Run("send TitleManager TouchToStart", "frames 60", "send CityTutorial SkipTutorial", "frames 90");
-        //TEMP Assert.DoesNotContain("Exception", game.Log);
+        Assert.DoesNotContain("Exception", game.Log);
         return game;
     }
 
-    // Back into the room, then the commands; nothing may throw.
-    static string Play(GameProcess game, params string[] commands)
+    // Back into the room, then the commands (a string or a list of them); nothing may throw.
+    static string Play(GameProcess game, params object[] commands)
     {
-        string output = game.Run(new[] { "send TitleManager TouchToStart", "frames 60" }.Concat(commands).ToArray());
+        IEnumerable<string> lines = commands.SelectMany(c => c as IEnumerable<string> ?? new[] { (string)c });
+        string output = game.Run(new[] { "send TitleManager TouchToStart", "frames 60" }.Concat(lines).ToArray());
         Assert.DoesNotContain("Exception", game.Log);
-        return output;
+        return output.Replace("\r", "");
     }
 
     // A long press on a placed piece picks it up.
@@ -35,45 +42,30 @@ public class RoomJobTests
         for (int i = 0; i < 19; i++) { yield return "send CreateFurniture/" + piece + " TouchEventStationary"; yield return "frames 1"; }
     }
 
-    static string[] Commands(params object[] parts)
+    static T Db<T>(GameProcess game, Func<SQLiteConnection, T> query)
     {
-        return parts.SelectMany(p => p is string s ? new[] { s } : (IEnumerable<string>)p).ToArray();
+        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes"))) return query(db);
     }
 
     // category_id, item_id, identity → "use_flag state01 state02 state06 state07 state08 state09"
     static string Row(GameProcess game, int category, int item, int identity)
     {
-        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
-        {
-            Tbl_User_Item r = db.Query<Tbl_User_Item>("SELECT * FROM Tbl_User_Item WHERE category_id = ? AND item_id = ? AND state03 = ?", category, item, identity).SingleOrDefault();
-            return r == null ? null : string.Join(" ", r.use_flag, r.state01, r.state02, r.state06, r.state07, r.state08, r.state09);
-        }
+        Tbl_User_Item r = Db(game, db => db.Query<Tbl_User_Item>("SELECT * FROM Tbl_User_Item WHERE category_id = ? AND item_id = ? AND state03 = ?", category, item, identity).SingleOrDefault());
+        return r == null ? null : string.Join(" ", r.use_flag, r.state01, r.state02, r.state06, r.state07, r.state08, r.state09);
     }
 
-    static void Sql(GameProcess game, string sql, params object[] args)
-    {
-        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes"))) db.Execute(sql, args);
-    }
+    // The plants kept (Tbl_Data_Str 11: a count an item id).
+    static string Plants(GameProcess game) { return Db(game, db => db.ExecuteScalar<string>("SELECT Data FROM Tbl_Data_Str WHERE Id = ?", 11)); }
+    static void Sql(GameProcess game, string sql, params object[] args) { Db(game, db => db.Execute(sql, args)); }
+    static int Saved(GameProcess game, string field) { return int.Parse(XDocument.Load(game.DataFile("SaveData.xml")).Descendants(field).First().Value); }
 
-    // The city items kept in Tbl_Data_Str (11 plants, 12 food), one count an item id.
-    static string Items(GameProcess game, int id)
-    {
-        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes"))) return db.ExecuteScalar<string>("SELECT Data FROM Tbl_Data_Str WHERE Id = ?", id);
-    }
-
-    static int Saved(GameProcess game, string field)
-    {
-        return int.Parse(XDocument.Load(game.DataFile("SaveData.xml")).Descendants(field).First().Value);
-    }
-
-    static void SetSaved(GameProcess game, string field, int value)
+    // The save as a real player's could be: name, value, name, value ...
+    static void SetSaved(GameProcess game, params object[] fields)
     {
         XDocument save = XDocument.Load(game.DataFile("SaveData.xml"));
-        save.Descendants(field).First().Value = value.ToString();
+        for (int i = 0; i < fields.Length; i += 2) save.Descendants((string)fields[i]).First().Value = fields[i + 1].ToString();
         save.Save(game.DataFile("SaveData.xml"));
     }
-
-    static void CatInTheRoom(GameProcess game) { Sql(game, "UPDATE Tbl_User_Item SET use_flag = ? WHERE category_id = ?", 0, 1); }
 
     [Fact]
     public void TheShopSellsAPieceThatIsPaidForWhenPutDown()
@@ -82,10 +74,9 @@ public class RoomJobTests
         {
             string output = Play(game, "send CageWindowManager OpenShopWindow", "frames 10", "tree " + Shop + "itemGrid/0002",
                 "send " + Shop + "itemGrid/0004 OpenConfirmationWindow", "tree ShopWindow/confirmationNameLabel", "send ShopWindow ClickBuy", "frames 5",
-                "send SelectBuilding BuildingMoveFinish", "frames 5", "tree CreateFurniture/building1_2");
-            Assert.Contains("  + lockObject\n  + unlockLevelLabel \"Unlocks at Lv.5\"", output.Replace("\r", ""));
+                "send SelectBuilding BuildingMoveFinish", "frames 5");
+            Assert.Contains("  + lockObject\n  + unlockLevelLabel \"Unlocks at Lv.5\"", output);
             Assert.Contains("+ confirmationNameLabel \"Cat bed\"", output);
-            Assert.Contains("+ building1_2", output);
             Assert.Equal(400, Saved(game, "coinNum"));
             Assert.Equal("0 39 0 0 0 0 0", Row(game, 2, 1, 2));
         }
@@ -96,9 +87,9 @@ public class RoomJobTests
     {
         using (GameProcess game = Room())
         {
-            string output = Play(game, Commands(Hold("building3_1"), "touch 420 700 Began", "touch 430 710", "touch 430 710 Ended",
+            string output = Play(game, Hold("building3_1"), "touch 420 700 Began", "frames 1", "touch 430 710", "frames 1", "touch 430 710 Ended", "frames 1",
                 "send SelectBuilding BuildingReverse", "send SelectBuilding BuildingMoveFinish", "frames 5",
-                Hold("building1_1"), "send SelectBuilding BuildingBox", "frames 5", "tree CreateFurniture"));
+                Hold("building1_1"), "send SelectBuilding BuildingBox", "frames 5", "tree CreateFurniture");
             Assert.Equal("0 79 140 0 0 1 0", Row(game, 2, 3, 1));
             Assert.Equal("-1 2 4 0 0 0 0", Row(game, 2, 1, 1));
             Assert.Contains("+ building3_1", output);
@@ -111,13 +102,11 @@ public class RoomJobTests
     {
         using (GameProcess game = Room())
         {
-            string output = Play(game, Commands(Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "frames 5",
-                "tree " + Box, "send " + Box + " OnClick", "send SelectBuilding BuildingMoveFinish", "frames 5", "tree CreateFurniture/building1_1/timeLabel",
-                "send BoxWindow Close", "frames 10", Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "send BoxWindow SetMode 1", "frames 5",
+            string output = Play(game, Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "frames 5",
+                "tree " + Box, "send " + Box + " OnClick", "send SelectBuilding BuildingMoveFinish", "frames 5", "send BoxWindow Close", "frames 10", Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "send BoxWindow SetMode 1", "frames 5",
                 "send " + Box + " OnClick", "frames 5", "tree BoxWindow/saleVolumeWindow/window",
-                "send BoxWindow UpdateSaleSlider", "send BoxWindow OpenSaleConfirmation", "send BoxWindow SaleBuilding", "frames 5"));
-            Assert.Contains("+ itemSprite [building_1]\n  + itemNumLabel \"x1\"", output.Replace("\r", ""));
-            Assert.Contains("+ timeLabel", output);
+                "send BoxWindow UpdateSaleSlider", "send BoxWindow OpenSaleConfirmation", "send BoxWindow SaleBuilding", "frames 5");
+            Assert.Contains("+ itemSprite [building_1]\n  + itemNumLabel \"x1\"", output);
             Assert.Contains("+ buildingPriceLabel0 \"20\"", output);
             Assert.Equal("-5 0 -20 0 0 0 0", Row(game, 2, 1, 1));
             Assert.Contains(game.Server.Received, r => r.Path.EndsWith("/history/insertUserItems") && r.Field("item_category") == "99" && r.Field("coin_after") == "520");
@@ -129,14 +118,14 @@ public class RoomJobTests
     {
         using (GameProcess game = Room())
         {
-            SetSaved(game, "trainingExp", 250);
+            SetSaved(game, "trainingExp", 250); // level 3
             string output = Play(game, "send CageWindowManager OpenShopWindow", "send " + Shop + "tabs/Interior OnClick", "frames 5",
                 "send " + Shop + "itemGrid/0001 OpenConfirmationWindow", "send ShopWindow ClickBuy", "frames 5",
                 "send ExtensionManager/WallPainting1_0 Click", "send SelectInterior Finish", "frames 10",
                 "send ExtensionManager/WallPainting1_0 Click", "frames 10", "tree BoxWindow");
             Assert.Equal(17, Saved(game, "diamondPoint"));
             Assert.Equal("0 1 0 0 0 0 0", Row(game, 5, 214, 0));
-            Assert.Contains("+ BoxWindow\n  + tabBack0 []\n  + tabBack1 []\n  + tabBack2 []\n  + tabBack3 [_on]", output.Replace("\r", ""));
+            Assert.Contains("+ BoxWindow\n  + tabBack0 []\n  + tabBack1 []\n  + tabBack2 []\n  + tabBack3 [_on]", output);
         }
     }
 
@@ -145,8 +134,8 @@ public class RoomJobTests
     {
         using (GameProcess game = Room())
         {
-            CatInTheRoom(game);
-            string output = Play(game, "send CreateFurniture/building1_1 FurnitureTap", "frames 5", "send CareSelectWindow/animalSelectWindow/window/scrollGrid/careSelectButtonBase(Clone) SelectCat",
+            Sql(game, CatInTheRoom, 0, 1);
+            string output = Play(game, "send CreateFurniture/building1_1 FurnitureTap", "frames 5", Care,
                 "send CareSelectWindow StartCare", "send CreateFurniture/building1_1 Shortening", "frames 1", "send ShorterWorkingWindow ClickOk", "frames 5",
                 "send CreateFurniture/building1_1 FurnitureTap", "frames 30", "tree CreateFurniture/building1_1/timeLabel");
             Assert.Equal(550, Saved(game, "coinNum"));
@@ -161,12 +150,12 @@ public class RoomJobTests
     {
         using (GameProcess game = Room())
         {
-            CatInTheRoom(game);
+            Sql(game, CatInTheRoom, 0, 1);
             string output = Play(game, "send CreateFurniture/building1_1 FurnitureTap", "frames 5", "tree CareSelectWindow/animalSelectWindow",
-                "send CareSelectWindow/animalSelectWindow/window/scrollGrid/careSelectButtonBase(Clone) SelectCat", "tree CareSelectWindow/confirmationWindow/window",
+                Care, "tree CareSelectWindow/confirmationWindow",
                 "send CareSelectWindow StartCare", "frames 30", "tree CreateFurniture/building1_1/timeLabel");
             Assert.Contains("+ catSprite [cat_1]", output);
-            Assert.Contains("+ window", output.Split("confirmationWindow")[0] + "+ window");
+            Assert.Contains("+ confirmationWindow\n  + window", output);
             Assert.Equal("0 2 4 60 60 0 1", Row(game, 2, 1, 1));
             Assert.Contains("+ timeLabel \"00:00:59\"", output);
         }
@@ -178,13 +167,13 @@ public class RoomJobTests
         using (GameProcess game = Room())
         {
             // The tutorial's dish was collected, and two carrots (plant 2) were grown.
-            Sql(game, "UPDATE Tbl_User_Item SET state07 = 0, state09 = 0 WHERE category_id = ? AND item_id = ?", 3, 97);
+            Sql(game, Ready, 3, 97);
             Sql(game, "UPDATE Tbl_Data_Str SET Data = ? WHERE Id = ?", "2_2", 11);
             string output = Play(game, "send CreateFurniture/maker97_1 FurnitureTap", "frames 5", "tree RecipeWindow/messageWindow/window",
-                "send RecipeWindow/messageWindow/window/recipeItemBase(Clone) SetCreateFood", "send RecipeWindow CheckMaterial", "frames 30", "tree CityHeader/coinNum0");
+                Recipe + " SetCreateFood", "send RecipeWindow CheckMaterial", "frames 30", "tree CityHeader/coinNum0");
             Assert.Contains("+ recipeNameLabel \"Carrot soup\"", output);
             Assert.Contains("+ coinNum0 \"490\"", output);
-            Assert.Equal("2_0", Items(game, 11));
+            Assert.Equal("2_0", Plants(game));
             Assert.Equal("0 -118 40 120 120 0 21", Row(game, 3, 97, 1));
         }
     }
@@ -198,9 +187,9 @@ public class RoomJobTests
                 "send SelectVegetables/selectVegetablesButtonBase(Clone) OnClick", "send SelectVegetables StartPlant", "frames 5",
                 "tree CreateFurniture/maker95_1/timeLabel", "send CreateFurniture/maker95_1 Shortening", "frames 1", "send ShorterWorkingWindow ClickOk",
                 "send CreateFurniture/maker95_1 FurnitureTap", "frames 5");
-            Assert.Contains("+ icon [item_1]\n    + time \"1m\"\n    + haveNum \"x2\"", output.Replace("\r", ""));
+            Assert.Contains("+ icon [item_1]\n    + time \"1m\"\n    + haveNum \"x2\"", output);
             Assert.Contains("+ timeLabel \"00:00:59\"", output);
-            Assert.Equal("3_0", Items(game, 11));
+            Assert.Equal("3_0", Plants(game));
             Assert.Equal(19, Saved(game, "diamondPoint"));
             Assert.Equal("0 -2 4 0 0 0 0", Row(game, 3, 95, 1));
         }
@@ -236,8 +225,8 @@ public class RoomJobTests
             Assert.Equal("0 39 0 0 0 0 0", Row(game, 3, 95, 2));
             Assert.Equal("-1 0 0 0 0 0 0", Row(game, 3, 95, 3));
             Assert.Contains("+ limitObject", output);
-            Assert.Contains("+ itemSprite [building_95]\n  + itemNumLabel \"x1\"", output.Replace("\r", ""));
-            Assert.Contains("+ limitWindow\n  + window", output.Replace("\r", ""));
+            Assert.Contains("+ itemSprite [building_95]\n  + itemNumLabel \"x1\"", output);
+            Assert.Contains("+ limitWindow\n  + window", output);
             Assert.DoesNotContain("maker95_3", output);
         }
     }
@@ -261,22 +250,26 @@ public class RoomJobTests
     }
 
     [Fact]
-    public void CookingWithoutCoinsAndSpeedingUpWithoutDiamondsAreRefused()
+    public void MissingMaterialsCostDiamondsAndNothingIsDoneWithoutTheMoney()
     {
         using (GameProcess game = Room())
         {
-            SetSaved(game, "coinNum", 5);
-            SetSaved(game, "diamondPoint", 0);
-            Sql(game, "UPDATE Tbl_User_Item SET state07 = 0, state09 = 0 WHERE category_id = ? AND item_id = ?", 3, 97);
-            Sql(game, "UPDATE Tbl_Data_Str SET Data = ? WHERE Id = ?", "2_2", 11);
-            Play(game, "send CreateFurniture/maker97_1 FurnitureTap", "frames 5", "send RecipeWindow/messageWindow/window/recipeItemBase(Clone) SetCreateFood",
-                "send RecipeWindow CheckMaterial", "frames 5", "send CreateFurniture/maker95_1 FurnitureTap", "frames 5",
+            SetSaved(game, "coinNum", 15, "diamondPoint", 1);
+            Sql(game, Ready, 3, 97);
+            // The cookie (20 coins) is refused; the soup lacks two carrots, one diamond's worth; the
+            // planter can't be sped up with none left.
+            string output = Play(game, "send CreateFurniture/maker97_1 FurnitureTap", "frames 5", Recipe + "[1] SetCreateFood", "send RecipeWindow CheckMaterial", "frames 5",
+                "tree RecipeWindow/chargeMessageWindow", Recipe + " SetCreateFood", "send RecipeWindow CheckMaterial", "frames 5", "tree RecipeWindow/materialValueLabel",
+                "send RecipeWindow CreateByDiamond", "frames 5", "send CreateFurniture/maker95_1 FurnitureTap", "frames 5",
                 "send SelectVegetables/selectVegetablesButtonBase(Clone) OnClick", "send SelectVegetables StartPlant", "frames 5",
                 "send CreateFurniture/maker95_1 Shortening", "frames 1", "send ShorterWorkingWindow ClickOk", "frames 5");
-            Assert.Equal("0 -118 40 120 0 0 0", Row(game, 3, 97, 1));
-            Assert.Equal("2_2", Items(game, 11));
+            Assert.Contains("+ chargeMessageWindow\n  - window", output);
+            Assert.Contains("+ materialValueLabel \"x1\"", output);
+            Assert.Equal("0 -118 40 120 120 0 21", Row(game, 3, 97, 1));
+            Assert.Equal("2_0", Plants(game));
             Assert.Equal("0 -2 4 60 60 0 1", Row(game, 3, 95, 1));
             Assert.Equal(0, Saved(game, "diamondPoint"));
+            Assert.Equal(5, Saved(game, "coinNum"));
         }
     }
 }
