@@ -26,11 +26,12 @@ public class RoomJobTests
         return game;
     }
 
-    // Back into the room, then the commands (a string or a list of them); nothing may throw.
+    // Back into the room, the news that greets the player closed, then the commands (a string or a
+    // list of them); nothing may throw.
     static string Play(GameProcess game, params object[] commands)
     {
         IEnumerable<string> lines = commands.SelectMany(c => c as IEnumerable<string> ?? new[] { (string)c });
-        string output = game.Run(new[] { "send TitleManager TouchToStart", "frames 60" }.Concat(lines).ToArray());
+        string output = game.Run(new[] { "send TitleManager TouchToStart", "frames 60", "send NewsManager/_listWindow Close", "frames 10" }.Concat(lines).ToArray());
         Assert.DoesNotContain("Exception", game.Log);
         return output.Replace("\r", "");
     }
