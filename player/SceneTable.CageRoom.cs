@@ -1,6 +1,7 @@
 // The scene table: the room's own jobs — the furniture shop, placing, moving and boxing furniture,
 // the box, interiors, harvest, care, cooking, planting and speed-up — beyond the managers' blank
-// placeholders.
+// placeholders. What is made here is the own part of the link it is set to (Own), as each window,
+// list template and piece is in the scene.
 using UnityEngine;
 
 public static partial class SceneTable
@@ -9,10 +10,6 @@ public static partial class SceneTable
     {
         // The bar shown while a piece is held: put it down, cancel, box it or flip it.
         Root("SelectBuilding", typeof(SelectBuilding));
-        // A player past the tutorial is greeted by the login bonus, whose table has one row (the
-        // welcome part of the table may have set it already).
-        LoginBonus bonus = Find<LoginBonus>();
-        if (bonus.bonusTotalY == 0) bonus.bonusTotalY = 1;
         // What a harvest, a dish or a boxed piece shows flying to its counter.
         if (Find<HarvestEffect>() == null) Root("HarvestEffect", typeof(HarvestEffect));
         // The header's coin counter, which a harvest, a purchase or a sale moves.
@@ -35,30 +32,30 @@ public static partial class SceneTable
             Set(create, name, piece);
         }
 
-        // The shop: its list, confirmation and new-item windows are three windows, and its list
-        // and tab templates are its own.
+        // The shop: its list, confirmation and new-item windows are three windows, its list, page
+        // title and type tab templates are its own, and a tab for each category switches the list.
         ShopWindow shop = Find<ShopWindow>();
         shop.messageWindow = RoomWindow(shop.gameObject, "messageWindow");
         shop.confirmationWindow = RoomWindow(shop.gameObject, "confirmationWindow");
         shop.newItemWindow = RoomWindow(shop.gameObject, "newItemWindow");
         GameObject grid = Child(shop.messageWindow.window, "itemGrid");
         Set(shop, "itemGrid", grid.AddComponent<UIGrid>());
-        ShopItem item = Child(grid, "shopItemBase").AddComponent<ShopItem>();
-        item.buyDiamondButton = Child(item.gameObject, "buyDiamondButton").AddComponent<BuyDiamondButton>();
+        ShopItem item = Own(Child(grid, "shopItemBase").AddComponent<ShopItem>());
+        item.buyDiamondButton = Own(Child(item.gameObject, "buyDiamondButton").AddComponent<BuyDiamondButton>());
+        EngineHost.LeaveEmpty(item.buyDiamondButton, "successTarget");
         Set(shop, "shopItemBase", item);
-        Set(shop, "shopTitleItemBase", Child(grid, "shopTitleItemBase").AddComponent<ShopTitleItem>());
+        Set(shop, "shopTitleItemBase", Own(Child(grid, "shopTitleItemBase").AddComponent<ShopTitleItem>()));
         GameObject tabs = Child(shop.messageWindow.window, "typeTabGrid");
         Set(shop, "typeTabGrid", tabs.AddComponent<UIGrid>());
-        TypeTabItem tab = Child(tabs, "typeTabItemBase").AddComponent<TypeTabItem>();
+        TypeTabItem tab = Own(Child(tabs, "typeTabItemBase").AddComponent<TypeTabItem>());
         Set(tab, "shopWindow", shop);
+        EngineHost.LeaveEmpty(tab, "boxWindow");
         Set(shop, "typeTabItemBase", tab);
-
-        // The shop's category tabs.
         GameObject categories = Child(shop.messageWindow.window, "tabs");
         foreach (BuyDiamondWindow.Category category in new[] { BuyDiamondWindow.Category.Building, BuyDiamondWindow.Category.Maker,
             BuyDiamondWindow.Category.Decoration, BuyDiamondWindow.Category.Interior, BuyDiamondWindow.Category.Goods })
         {
-            TabItem tabItem = Child(categories, category.ToString()).AddComponent<TabItem>();
+            TabItem tabItem = Own(Child(categories, category.ToString()).AddComponent<TabItem>());
             tabItem.shopWindow = shop;
             tabItem.category = category;
             tabItem.buildingFlag = true;
@@ -69,73 +66,26 @@ public static partial class SceneTable
         RoomWork();
     }
 
-    // The windows a building's work is chosen in — a cat to care, a dish to cook, a vegetable to
-    // plant, diamonds to finish a timer: each window is its own, each list copies its own
-    // template, and a recipe shows its four materials (and the ones missing) in fixed slots.
-    static void RoomWork()
-    {
-        CareSelectWindow care = Find<CareSelectWindow>();
-        MessageWindow animals = RoomWindow(care.gameObject, "animalSelectWindow");
-        Set(care, "animalSelectWindow", animals);
-        Set(care, "confirmationWindow", RoomWindow(care.gameObject, "confirmationWindow"));
-        GameObject catGrid = Child(animals.window, "scrollGrid");
-        Set(care, "scrollGrid", catGrid.AddComponent<UIGrid>());
-        Set(care, "careSelectButtonBase", Child(catGrid, "careSelectButtonBase").AddComponent<CareSelectButton>());
-
-        RecipeWindow recipe = Find<RecipeWindow>();
-        MessageWindow recipes = RoomWindow(recipe.gameObject, "messageWindow");
-        Set(recipe, "messageWindow", recipes);
-        recipe.confirmationMessageWindow = RoomWindow(recipe.gameObject, "confirmationMessageWindow");
-        MessageWindow charge = RoomWindow(recipe.gameObject, "chargeMessageWindow");
-        Set(recipe, "chargeMessageWindow", charge);
-        Set(recipe, "notEnoughMaterialSpriteList", Parts<UISprite>(charge.window, "notEnoughMaterialSprite", 4));
-        Set(recipe, "notEnoughMaterialNumList", Parts<UILabel>(charge.window, "notEnoughMaterialNum", 4));
-        RecipeItem recipeItem = Child(recipes.window, "recipeItemBase").AddComponent<RecipeItem>();
-        recipeItem.recipeMaterialSpriteList = Parts<UISprite>(recipeItem.gameObject, "recipeMaterialSprite", 4);
-        recipeItem.recipeMaterialNumList = Parts<UILabel>(recipeItem.gameObject, "recipeMaterialNum", 4);
-        Set(recipe, "recipeItemBase", recipeItem);
-
-        SelectVegetables vegetables = Find<SelectVegetables>();
-        Set(vegetables, "confirmWindow", RoomWindow(vegetables.gameObject, "confirmWindow"));
-        Set(vegetables, "selectVegetablesButtonBase", Child(vegetables.gameObject, "selectVegetablesButtonBase").AddComponent<SelectVegetablesButton>());
-
-        ShorterWorkingWindow shorter = Find<ShorterWorkingWindow>();
-        Set(shorter, "messageWindow", RoomWindow(shorter.gameObject, "messageWindow"));
-        Set(shorter, "confirmsionWindow", RoomWindow(shorter.gameObject, "confirmsionWindow"));
-    }
-
-    // Interiors: the bar shown while one is tried on, the wall the wallpaper is drawn on, and the
-    // first floor's painting slot.
-    static void RoomInterior()
-    {
-        Root("SelectInterior", typeof(SelectInterior));
-        ExtensionManager extension = Find<ExtensionManager>();
-        Set(extension, "wallSpriteRenderers", new[] { Child(extension.gameObject, "wall").AddComponent<SpriteRenderer>() });
-        WallPaintingManager painting = Child(extension.gameObject, "WallPainting1_0").AddComponent<WallPaintingManager>();
-        painting.floorId = 1;
-        painting.floorIndex = 0;
-        Set(extension, "wallPaintingManagers", new[] { painting });
-    }
-
     // The box: a window that wakes when it is first opened (its Start builds the list and opens
-    // it), with its own templates for a piece and an item, its room-full, sale quantity and sale
-    // confirmation windows, and the labels the sale and the room's counts are shown in.
+    // it), with its own templates for a piece, an item and a type tab, its room-full, sale quantity
+    // and sale confirmation windows, and the labels the sale and the room's counts are shown in.
     static void RoomBox()
     {
         BoxWindow box = Find<BoxWindow>();
         GameObject go = box.gameObject;
         go.SetActive(false);
-        MessageWindow window = go.AddComponent<MessageWindow>();
+        MessageWindow window = Own(go.AddComponent<MessageWindow>());
         window.window = Child(go, "window");
         Set(box, "messageWindow", window);
         foreach (string field in new[] { "buildingItem", "materialItem" })
         {
             GameObject item = Child(window.window, field);
             item.SetActive(false);
-            Set(box, field, item.AddComponent<BoxItem>());
+            Set(box, field, Own(item.AddComponent<BoxItem>()));
         }
-        TypeTabItem tab = Child(window.window, "typeTabItemBase").AddComponent<TypeTabItem>();
+        TypeTabItem tab = Own(Child(window.window, "typeTabItemBase").AddComponent<TypeTabItem>());
         Set(tab, "boxWindow", box);
+        EngineHost.LeaveEmpty(tab, "shopWindow");
         Set(box, "typeTabItemBase", tab);
         Set(box, "buildingLimitLabels", Parts<UILabel>(window.window, "limitLabel", (int)ORMAccessMst.BuildingCategory.max).ToArray());
         box.limitWindow = RoomWindow(go, "limitWindow");
@@ -150,20 +100,70 @@ public static partial class SceneTable
         Set(box, "saleConfirmationWindow", RoomWindow(go, "saleConfirmationWindow"));
     }
 
-    // A piece of furniture: the manager and its mover on one object, and the parts that are its
-    // own (a placeholder would share one among all copies).
+    // Interiors: the bar shown while one is tried on, the wall the wallpaper is drawn on, and the
+    // first floor's painting slot.
+    static void RoomInterior()
+    {
+        Root("SelectInterior", typeof(SelectInterior));
+        ExtensionManager extension = Find<ExtensionManager>();
+        Set(extension, "wallSpriteRenderers", new[] { Child(extension.gameObject, "wall").AddComponent<SpriteRenderer>() });
+        WallPaintingManager painting = Own(Child(extension.gameObject, "WallPainting1_0").AddComponent<WallPaintingManager>());
+        painting.floorId = 1;
+        painting.floorIndex = 0;
+        Set(extension, "wallPaintingManagers", new[] { painting });
+    }
+
+    // The windows a building's work is chosen in — a cat to care, a dish to cook, a vegetable to
+    // plant, diamonds to finish a timer: each list copies its own template, and a recipe shows its
+    // four materials (and the ones missing) in fixed slots.
+    static void RoomWork()
+    {
+        CareSelectWindow care = Find<CareSelectWindow>();
+        MessageWindow animals = RoomWindow(care.gameObject, "animalSelectWindow");
+        Set(care, "animalSelectWindow", animals);
+        Set(care, "confirmationWindow", RoomWindow(care.gameObject, "confirmationWindow"));
+        GameObject catGrid = Child(animals.window, "scrollGrid");
+        Set(care, "scrollGrid", catGrid.AddComponent<UIGrid>());
+        Set(care, "careSelectButtonBase", Own(Child(catGrid, "careSelectButtonBase").AddComponent<CareSelectButton>()));
+
+        RecipeWindow recipe = Find<RecipeWindow>();
+        MessageWindow recipes = RoomWindow(recipe.gameObject, "messageWindow");
+        Set(recipe, "messageWindow", recipes);
+        recipe.confirmationMessageWindow = RoomWindow(recipe.gameObject, "confirmationMessageWindow");
+        MessageWindow charge = RoomWindow(recipe.gameObject, "chargeMessageWindow");
+        Set(recipe, "chargeMessageWindow", charge);
+        Set(recipe, "notEnoughMaterialSpriteList", Parts<UISprite>(charge.window, "notEnoughMaterialSprite", 4));
+        Set(recipe, "notEnoughMaterialNumList", Parts<UILabel>(charge.window, "notEnoughMaterialNum", 4));
+        RecipeItem recipeItem = Own(Child(recipes.window, "recipeItemBase").AddComponent<RecipeItem>());
+        recipeItem.recipeMaterialSpriteList = Parts<UISprite>(recipeItem.gameObject, "recipeMaterialSprite", 4);
+        recipeItem.recipeMaterialNumList = Parts<UILabel>(recipeItem.gameObject, "recipeMaterialNum", 4);
+        Set(recipe, "recipeItemBase", recipeItem);
+
+        SelectVegetables vegetables = Find<SelectVegetables>();
+        Set(vegetables, "confirmWindow", RoomWindow(vegetables.gameObject, "confirmWindow"));
+        Set(vegetables, "selectVegetablesButtonBase", Own(Child(vegetables.gameObject, "selectVegetablesButtonBase").AddComponent<SelectVegetablesButton>()));
+
+        ShorterWorkingWindow shorter = Find<ShorterWorkingWindow>();
+        Set(shorter, "messageWindow", RoomWindow(shorter.gameObject, "messageWindow"));
+        Set(shorter, "confirmsionWindow", RoomWindow(shorter.gameObject, "confirmsionWindow"));
+    }
+
+    // A piece of furniture: the manager and its mover on one object, seen through the field camera,
+    // with the parts that are its own (a placeholder would share one among all copies).
     static void RoomPiece(FurnitureManager piece, Camera field)
     {
         GameObject go = piece.gameObject;
         go.SetActive(false);
-        StationaryMove move = go.GetComponent<StationaryMove>() ?? go.AddComponent<StationaryMove>();
+        Own(piece);
+        StationaryMove move = Own(go.GetComponent<StationaryMove>() ?? go.AddComponent<StationaryMove>());
         piece.stationaryMove = move;
         move.furnitureManager = piece;
         move.camera = field;
-        move.editPolygonColliderCity = Child(go, "editPolygonColliderCity").AddComponent<EditPolygonColliderCity>();
-        piece.furnitureAnimation = Child(go, "furnitureAnimation").AddComponent<FurnitureAnimation>();
+        move.editPolygonColliderCity = Own(Child(go, "editPolygonColliderCity").AddComponent<EditPolygonColliderCity>());
+        piece.furnitureAnimation = Own(Child(go, "furnitureAnimation").AddComponent<FurnitureAnimation>());
     }
 
+    // A field's value; null when a Unity object is missing.
     static T RoomField<T>(object target, string field) where T : class
     {
         System.Reflection.FieldInfo f = target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
@@ -173,7 +173,7 @@ public static partial class SceneTable
 
     static MessageWindow RoomWindow(GameObject owner, string name)
     {
-        MessageWindow window = Child(owner, name).AddComponent<MessageWindow>();
+        MessageWindow window = Own(Child(owner, name).AddComponent<MessageWindow>());
         window.window = Child(window.gameObject, "window");
         window.fillter = Child(window.gameObject, "fillter");
         return window;
