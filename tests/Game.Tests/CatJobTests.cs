@@ -131,7 +131,7 @@ public class CatJobTests
     {
         using (GameProcess game = new GameProcess(Present(13, 1, 2)))
         {
-            string[] box = { "send CageWindowManager OpenBoxWindow", "frames 5", "tree BoxWindow/buildingItem(Clone)/itemNumLabel", "send BoxWindow/buildingItem(Clone) OnClick", "frames 5" };
+            string[] box = { "send CageWindowManager OpenBoxWindow", "frames 5", "tree BoxWindow/window/buildingItem(Clone)/itemNumLabel", "send BoxWindow/window/buildingItem(Clone) OnClick", "frames 5" };
             string output = Play(game, Name, Adopt, Gift, box, new[] { "tree FeatherToyManager/featherToyObject", "tree FeatherToyManager/featherToySprite",
                 "send FeatherToyManager Cancel", "tree FeatherToyManager/featherToyObject" },
                 box, new[] { "send FeatherToyManager/featherToyItem OnPress true", "send CageManager/Cat0 TouchEventDown", "frames 5", "tree FeatherToyManager/featherToyObject" }, box);

@@ -190,7 +190,7 @@ public class ProgressJobTests
             // One exp short of level 2, a cat in the room in a bad mood, and two feather toys.
             Player(game, 99, "chancePoint=2", "16:2", "UPDATE Tbl_User_Item SET use_flag = 0, state08 = 1 WHERE category_id = 1");
             string output = Play(game, "send CityLevelUpManager CheckReview", "frames 3", "tree CageWindowManager/reviewWindow/messageWindow/window",
-                "send BoxWindow/buildingItem(Clone)[0] OnClick", "frames 3",
+                "send CageWindowManager OpenBoxWindow", "send BoxWindow/window/buildingItem(Clone)[0] OnClick", "frames 3",
                 "send FeatherToyManager/featherToyItem OnPress True", "send CageManager/Cat1 TouchEventDown", "frames 5",
                 "tree CityLevelUpManager/messageWindow/window", "tree CityLevelUpManager/text", "tree CityHeader/diamondNum",
                 "send CityLevelUpManager CheckReview", "frames 3", "tree CageWindowManager/reviewWindow/message",

@@ -26,12 +26,13 @@ public class RoomJobTests
         return game;
     }
 
-    // Back into the room, the news that greets the player closed, then the commands (a string or a
-    // list of them); nothing may throw.
+    // Back into the room, the news and the ad that greet the player closed, then the commands (a
+    // string or a list of them); nothing may throw.
     static string Play(GameProcess game, params object[] commands)
     {
         IEnumerable<string> lines = commands.SelectMany(c => c as IEnumerable<string> ?? new[] { (string)c });
-        string output = game.Run(new[] { "send TitleManager TouchToStart", "frames 60", "send NewsManager/_listWindow Close", "frames 10" }.Concat(lines).ToArray());
+        string[] enter = { "send TitleManager TouchToStart", "frames 60", "send NewsManager/_listWindow Close", "send NativeAdsWindow Close", "frames 10" };
+        string output = game.Run(enter.Concat(lines).ToArray());
         Assert.DoesNotContain("Exception", game.Log);
         return output.Replace("\r", "");
     }
