@@ -79,9 +79,10 @@ public static partial class SceneTable
         Set(box, "messageWindow", window);
         foreach (string field in new[] { "buildingItem", "materialItem" })
         {
-            GameObject item = Child(window.window, field);
-            item.SetActive(false);
-            Set(box, field, Own(item.AddComponent<BoxItem>()));
+            BoxItem item = RoomField<BoxItem>(box, field) ?? Child(window.window, field).AddComponent<BoxItem>();
+            item.transform.SetParent(window.window.transform, false);
+            item.gameObject.SetActive(false);
+            Set(box, field, Own(item));
         }
         TypeTabItem tab = Own(Child(window.window, "typeTabItemBase").AddComponent<TypeTabItem>());
         Set(tab, "boxWindow", box);
