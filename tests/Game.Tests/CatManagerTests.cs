@@ -4,35 +4,8 @@ using UnityEngine;
 using Xunit;
 
 // A cat's strokes and meals go to its Tbl_User_Item row (state01 / state02) and are read back.
-// Pending until CatManager, SaveData and CageManager are in the build.
 public class CatManagerTests
 {
-    static T Db<T>(string file) where T : Component
-    {
-        GameObject go = new GameObject(file);
-        go.SetActive(false);
-        go.AddComponent<SimpleSQLManager>().databaseName = file;
-        return go.AddComponent<T>();
-    }
-
-    static SaveData MakeSaveData()
-    {
-        GameObject go = new GameObject("SaveData");
-        go.SetActive(false);
-        SaveData save = go.AddComponent<SaveData>();
-        save.oRMAccess = Db<ORMAccess>("user.bytes");
-        save.oRMAccess.dbManager = save.oRMAccess.GetComponent<SimpleSQLManager>();
-        save.oRMAccessMst = Db<ORMAccessMst>("mst.bytes");
-        save.oRMAccessMst.dbManager = save.oRMAccessMst.GetComponent<SimpleSQLManager>();
-        save.oRMAccessSrv = Db<ORMAccessSrv>("srv.bytes");
-        save.oRMAccessSrv.dbManager = save.oRMAccessSrv.GetComponent<SimpleSQLManager>();
-        save.oRMAccessDeviceId = Db<ORMAccessDeviceId>("deviceid.bytes");
-        save.oRMAccessDeviceId.dbManager = save.oRMAccessDeviceId.GetComponent<SimpleSQLManager>();
-        go.SetActive(true);
-        EngineHost.RunFrames(1);
-        return save;
-    }
-
     // The starting cat of data/user.sql: cat 1, identity 1. Its room stays inactive (only its
     // checks are used).
     static CatManager MakeCat()
@@ -64,7 +37,7 @@ public class CatManagerTests
     {
         using (new GameData())
         {
-            SaveData save = MakeSaveData();
+            SaveData save = GameData.MakeSaveData();
             CatManager cat = MakeCat();
 
             // Down, then three moves of 100 pixels (a stroke is 80), then up.
@@ -89,7 +62,7 @@ public class CatManagerTests
     {
         using (new GameData())
         {
-            SaveData save = MakeSaveData();
+            SaveData save = GameData.MakeSaveData();
             CatManager cat = MakeCat();
             FurnitureManager food = new GameObject("Food").AddComponent<FurnitureManager>();
             cat.AddCityFoodList(food);

@@ -16,24 +16,16 @@ public class SaveDataTests
 
     // The accessors stay inactive: their Awake (keep-alive and the one-instance rule) is not what
     // is tested, only their queries.
-    static T Db<T>(string file) where T : Component
-    {
-        GameObject go = new GameObject(file);
-        go.SetActive(false);
-        go.AddComponent<SimpleSQLManager>().databaseName = file;
-        return go.AddComponent<T>();
-    }
-
     static Databases MakeDatabases()
     {
         Databases d = new Databases();
-        d.access = Db<ORMAccess>("user.bytes");
+        d.access = GameData.Db<ORMAccess>("user.bytes");
         d.access.dbManager = d.access.GetComponent<SimpleSQLManager>();
-        d.mst = Db<ORMAccessMst>("mst.bytes");
+        d.mst = GameData.Db<ORMAccessMst>("mst.bytes");
         d.mst.dbManager = d.mst.GetComponent<SimpleSQLManager>();
-        d.srv = Db<ORMAccessSrv>("srv.bytes");
+        d.srv = GameData.Db<ORMAccessSrv>("srv.bytes");
         d.srv.dbManager = d.srv.GetComponent<SimpleSQLManager>();
-        d.device = Db<ORMAccessDeviceId>("deviceid.bytes");
+        d.device = GameData.Db<ORMAccessDeviceId>("deviceid.bytes");
         d.device.dbManager = d.device.GetComponent<SimpleSQLManager>();
         return d;
     }

@@ -8,32 +8,6 @@ using Xunit;
 // stores (BuyDiamondWindow.GetItem) and a cat's order counting up (OrderManager).
 public class ShopTests
 {
-    static T Db<T>(string file) where T : Component
-    {
-        GameObject go = new GameObject(file);
-        go.SetActive(false);
-        go.AddComponent<SimpleSQLManager>().databaseName = file;
-        return go.AddComponent<T>();
-    }
-
-    static SaveData MakeSaveData()
-    {
-        GameObject go = new GameObject("SaveData");
-        go.SetActive(false);
-        SaveData save = go.AddComponent<SaveData>();
-        save.oRMAccess = Db<ORMAccess>("user.bytes");
-        save.oRMAccess.dbManager = save.oRMAccess.GetComponent<SimpleSQLManager>();
-        save.oRMAccessMst = Db<ORMAccessMst>("mst.bytes");
-        save.oRMAccessMst.dbManager = save.oRMAccessMst.GetComponent<SimpleSQLManager>();
-        save.oRMAccessSrv = Db<ORMAccessSrv>("srv.bytes");
-        save.oRMAccessSrv.dbManager = save.oRMAccessSrv.GetComponent<SimpleSQLManager>();
-        save.oRMAccessDeviceId = Db<ORMAccessDeviceId>("deviceid.bytes");
-        save.oRMAccessDeviceId.dbManager = save.oRMAccessDeviceId.GetComponent<SimpleSQLManager>();
-        go.SetActive(true);
-        EngineHost.RunFrames(1);
-        return save;
-    }
-
     static MessageWindow Window(string name)
     {
         GameObject go = new GameObject(name);
@@ -61,7 +35,7 @@ public class ShopTests
     {
         using (new GameData())
         {
-            SaveData save = MakeSaveData();
+            SaveData save = GameData.MakeSaveData();
             save.data.coinNum = 100;
             save.data.diamondPoint = 3;
             MessageWindow coinShop = Window("CoinShopWindow");
@@ -86,7 +60,7 @@ public class ShopTests
     {
         using (new GameData())
         {
-            SaveData save = MakeSaveData();
+            SaveData save = GameData.MakeSaveData();
             BuyDiamondButton.UpdatePrice(BuyDiamondButton.ItemType.LifeUp, 5, true);
             BuyDiamondWindow buyWindow = BuyWindow(Window("CoinShopWindow"));
             BuyDiamondButton button = new GameObject("LifeButton").AddComponent<BuyDiamondButton>();
@@ -115,7 +89,7 @@ public class ShopTests
     {
         using (new GameData())
         {
-            SaveData save = MakeSaveData();
+            SaveData save = GameData.MakeSaveData();
             save.data.coinNum = 0;
             save.data.diamondPoint = 15;
             CoinShop shop = new GameObject("CoinShop").AddComponent<CoinShop>();
@@ -138,7 +112,7 @@ public class ShopTests
     {
         using (new GameData())
         {
-            SaveData save = MakeSaveData();
+            SaveData save = GameData.MakeSaveData();
             int coins = save.data.coinNum;
             int diamonds = save.data.diamondPoint;
             int hearts = save.data.chancePoint;
@@ -182,7 +156,7 @@ public class ShopTests
     {
         using (new GameData())
         {
-            SaveData save = MakeSaveData();
+            SaveData save = GameData.MakeSaveData();
             // The first order: cat 1 looked after at a furniture of type 1.
             int orderIndex = 0;
             OrderManager.CreateNewOrder(ref orderIndex);
@@ -226,7 +200,7 @@ public class ShopTests
     {
         using (new GameData())
         {
-            MakeSaveData();
+            GameData.MakeSaveData();
             new GameObject("CreateFurniture").AddComponent<CreateFurniture>().Init();
             int placed = 0;
             while (!CreateFurniture.CheckLimit(ORMAccessMst.BuildingCategory.goods, 1) && placed < 100)
