@@ -259,7 +259,15 @@ INSERT INTO mst_building (id, category, type, color, name, item_id, money, creat
     (214, 3, 4, 1, 'building214', 214, 3, 0, 0, 0, 0, 0, 0, 0, 1, 2, 2, 3, 0, 2, 0, 0, ''),
     (221, 4, 1, 1, 'building221', 221, 60, 0, 0, 0, 0, 1, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
     (222, 4, 2, 1, 'building222', 222, 120, 0, 0, 0, 0, 1, 0, 1, 0, 1, 2, 2, 0, 1, 0, 0, ''),
-    (223, 4, 3, 1, 'building223', 223, 80, 0, 0, 60, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, '');
+    (223, 4, 3, 1, 'building223', 223, 80, 0, 0, 60, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
+    -- The first week's login gifts (LoginBonus.BeginnerLoginList).
+    (240, 3, 1, 1, 'building240', 240, 150, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
+    (281, 4, 1, 1, 'building281', 281, 120, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
+    (289, 4, 2, 1, 'building289', 289, 150, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
+    (300, 4, 1, 1, 'building300', 300, 60, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
+    (391, 4, 2, 1, 'building391', 391, 300, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
+    (405, 4, 1, 1, 'building405', 405, 80, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, ''),
+    (633, 3, 2, 1, 'building633', 633, 150, 0, 0, 0, 0, 0, 0, 1, 0, 1, 1, 1, 0, 1, 0, 0, '');
 
 -- User (room) levels: exp = total exp needed to reach the level; coin = reward; extended_lv rises
 -- when the room can be extended. cate_2 / cate_3 / num are text columns nothing in src reads.

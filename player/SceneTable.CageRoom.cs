@@ -94,7 +94,10 @@ public static partial class SceneTable
         box.limitValueWindow = RoomWindow(go, "limitValueWindow");
         MessageWindow volume = RoomWindow(go, "saleVolumeWindow");
         Set(box, "saleVolumeWindow", volume);
-        Set(box, "saleSlider", Child(volume.window, "saleSlider").AddComponent<UISlider>());
+        // The quantity slider: a drag sets its value, which the window reads back.
+        UISlider slider = Child(volume.window, "saleSlider").AddComponent<UISlider>();
+        slider.onChange.Add(new EventDelegate(box, "UpdateSaleSlider"));
+        Set(box, "saleSlider", slider);
         Set(box, "buildingSprites", Parts<UISprite>(volume.window, "buildingSprite", 1).ToArray());
         Set(box, "buildingPriceLabels", Parts<UILabel>(volume.window, "buildingPriceLabel", 1).ToArray());
         Set(box, "saleNumLabels", Parts<UILabel>(volume.window, "saleNumLabel", 1).ToArray());

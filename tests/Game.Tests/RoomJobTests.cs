@@ -106,12 +106,18 @@ public class RoomJobTests
         {
             string output = Play(game, Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "frames 5",
                 "tree " + Box, "send " + Box + " OnClick", "send SelectBuilding BuildingMoveFinish", "frames 5", "send BoxWindow Close", "frames 10", Hold("building1_1"), "send SelectBuilding BuildingBox", "send CageWindowManager OpenBoxWindow", "send BoxWindow SetMode 1", "frames 5",
-                "send " + Box + " OnClick", "frames 5", "tree BoxWindow/saleVolumeWindow/window",
-                "send BoxWindow UpdateSaleSlider", "send BoxWindow OpenSaleConfirmation", "send BoxWindow SaleBuilding", "frames 5");
+                "send " + Box + " OnClick", "frames 5", "tree BoxWindow/saleVolumeWindow/window");
+            // A second bed bought earlier waits in the box: the slider, dragged to its end, sells both.
+            Sql(game, "INSERT INTO Tbl_User_Item (category_id, item_id, use_flag, state03) VALUES (?, ?, ?, ?)", 2, 1, -1, 2);
+            output += Play(game, "send CageWindowManager OpenBoxWindow", "frames 5", "send BoxWindow SetMode 1", "frames 5", "send " + Box + " OnClick", "frames 5",
+                "send BoxWindow/saleVolumeWindow/window/saleSlider set_value 1", "tree BoxWindow/saleVolumeWindow/window/saleNumLabel0",
+                "send BoxWindow OpenSaleConfirmation", "send BoxWindow SaleBuilding", "frames 5");
             Assert.Contains("+ itemSprite [building_1]\n  + itemNumLabel \"x1\"", output);
             Assert.Contains("+ buildingPriceLabel0 \"20\"", output);
+            Assert.Contains("+ saleNumLabel0 \"x2\"", output);
             Assert.Equal("-5 0 -20 0 0 0 0", Row(game, 2, 1, 1));
-            Assert.Contains(game.Server.Received, r => r.Path.EndsWith("/history/insertUserItems") && r.Field("item_category") == "99" && r.Field("coin_after") == "520");
+            Assert.Equal(-5, Db(game, db => db.ExecuteScalar<int>("SELECT use_flag FROM Tbl_User_Item WHERE category_id = 2 AND item_id = 1 AND state03 = 2")));
+            Assert.Contains(game.Server.Received, r => r.Path.EndsWith("/history/insertUserItems") && r.Field("item_category") == "99" && r.Field("item_volume") == "2" && r.Field("coin_after") == "540");
         }
     }
 

@@ -72,7 +72,7 @@ public class WelcomeTests
             string output = game.Run(Start, "frames 60", Name, Named, "frames 30", "tree CityTutorial/messageLabel", "send CityTutorial NextData", "tree CityTutorial/messageLabel",
                 "send CityTutorial NextData", "tree CityTutorial/paperTutorial", "send CityTutorial EndPaper", "tree CityTutorial/messageLabel", "send CityTutorial OpenSkipConfirmation", "frames 10", "tree CityTutorial/skipConfirmationWindow/window",
                 "send CityTutorial SkipTutorial", "frames 120", "scene", "tree CityTutorial/window", "tree LoginBonus/beginnerDay0",
-                "tree LoginBonus/beginnerItemSprite", "send LoginBonus FinishBeginnerClose", "frames 10", "tree LoginBonus/beginnerImageWindow/window");
+                "tree LoginBonus/beginnerItemSprite", "tree LoginBonus/beginnerItemLabel", "send LoginBonus FinishBeginnerClose", "frames 10", "tree LoginBonus/beginnerImageWindow/window");
             // The steps move on by a tap and by closing a step's paper; the skip asks first.
             Assert.Contains("+ messageLabel \"Welcome to your cat room!\"\n+ messageLabel \"A cat has an order for you. Tap here.\"\n+ paperTutorial\n"
                 + "+ messageLabel \"Let's fulfil this order.\"\n+ window", output.Replace("\r", ""));
@@ -85,6 +85,7 @@ public class WelcomeTests
             // With the tutorial done the login bonus runs: the first week's first gift goes to the box.
             Assert.Contains("+ beginnerDay0\n  + icon [building_289]\n  + frame []\n  + check", output.Replace("\r", ""));
             Assert.Contains("+ beginnerItemSprite [building_289]", output);
+            Assert.Contains("+ beginnerItemLabel \"You got Scratching post x1!\"", output);
             Assert.Equal(1, Rows(game, "select count(*) from Tbl_User_Item where category_id = ? and item_id = ?", 6, 289));
             Assert.EndsWith("+ window\n", output.Replace("\r", ""));
             Assert.DoesNotContain("Exception", game.Log);
