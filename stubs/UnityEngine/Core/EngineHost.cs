@@ -55,7 +55,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in roots.ToArray()) DestroyNow(go);
-            roots.Clear(); pendingDestroy.Clear(); pendingLoads.Clear(); Errors.Clear();
+            roots.Clear(); pendingDestroy.Clear(); pendingLoads.Clear(); Errors.Clear(); Triggers2D.Clear();
             Time.time = 0f; Time.unscaledTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
             sceneName = ""; levelLoadTime = 0f;
         }
@@ -90,6 +90,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in live)
                 if (!mb.started && Runs(mb)) { mb.started = true; Messages.Call(mb, "Start"); }
             foreach (MonoBehaviour mb in live) if (mb.started && Runs(mb)) Messages.Call(mb, "FixedUpdate");
+            Triggers2D.Step(AllTransforms(false));
             foreach (MonoBehaviour mb in live) if (mb.started && Runs(mb)) Messages.Call(mb, "Update");
             foreach (MonoBehaviour mb in AllBehaviours())
             {

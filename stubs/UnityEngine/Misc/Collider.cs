@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine: UnityEngine.Collider, BoxCollider, SphereCollider (the shapes that
-// Physics.Raycast tests), and the 2D parts: Collider2D, Rigidbody2D, RigidbodyConstraints2D, Collision2D.
-// There is no physics simulation: 2D bodies keep their settings and no contacts are reported.
+// Physics.Raycast tests), and the 2D parts: Collider2D, BoxCollider2D, Rigidbody2D, RigidbodyConstraints2D,
+// Collision2D. There is no physics simulation: 2D bodies keep their settings and only trigger contacts
+// are reported (Triggers2D: box overlaps once a frame).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -68,7 +70,67 @@ namespace UnityEngine
         }
     }
 
-    public class Collider2D : Behaviour { }
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+
+        // The shape's world rectangle (rotation ignored), or false for a shape without one.
+        internal virtual bool Bounds(out Vector2 min, out Vector2 max) { min = max = Vector2.zero; return false; }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = new Vector2(1f, 1f);
+        public Vector2 offset { get; set; }
+
+        internal override bool Bounds(out Vector2 min, out Vector2 max)
+        {
+            Vector2 centre = transform.TransformPoint(offset);
+            Vector3 s = transform.lossyScale;
+            Vector2 half = new Vector2(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y)) * 0.5f;
+            min = centre - half;
+            max = centre + half;
+            return true;
+        }
+    }
+
+    // Stand-in for the 2D physics step's trigger contacts (OnTriggerEnter2D/OnTriggerExit2D), by box overlap.
+    internal static class Triggers2D
+    {
+        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+        // Once a frame: each pair of active 2D colliders, one a trigger, whose boxes overlap; both objects'
+        // scripts hear when an overlap starts or ends.
+        internal static void Step(IEnumerable<Transform> live)
+        {
+            List<Collider2D> colliders = new List<Collider2D>();
+            foreach (Transform t in live)
+                foreach (Component c in t.gameObject.components)
+                    if (c is Collider2D col && col.enabled && !col.destroyed) colliders.Add(col);
+            HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    if (a.gameObject == b.gameObject || !(a.isTrigger || b.isTrigger)) continue;
+                    if (!a.Bounds(out Vector2 amin, out Vector2 amax) || !b.Bounds(out Vector2 bmin, out Vector2 bmax)) continue;
+                    if (amin.x > bmax.x || bmin.x > amax.x || amin.y > bmax.y || bmin.y > amax.y) continue;
+                    now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+                }
+            foreach (var (a, b) in now) if (!touching.Contains((a, b))) { Send(a, "OnTriggerEnter2D", b); Send(b, "OnTriggerEnter2D", a); }
+            foreach (var (a, b) in touching) if (!now.Contains((a, b))) { Send(a, "OnTriggerExit2D", b); Send(b, "OnTriggerExit2D", a); }
+            touching = now;
+        }
+
+        internal static void Clear() { touching.Clear(); }
+
+        static void Send(Collider2D to, string message, Collider2D other)
+        {
+            if (to.destroyed || to.gameObject == null) return;
+            foreach (Component c in to.gameObject.components.ToArray())
+                if (c is MonoBehaviour mb && !mb.destroyed && Messages.Has(mb, message)) Messages.Send(mb, message, other);
+        }
+    }
 
     [Flags]
     public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
