@@ -12,7 +12,7 @@ public static partial class SceneTable
         CageWindowManager windows = Find<CageWindowManager>();
 
         // The room's free video for hearts, with its own windows; the button plays AdColony's too.
-        UnityAdsButton video = Find<UnityAdsButton>();
+        UnityAdsButton video = GameObject.Find("UnityAdsButton").GetComponent<UnityAdsButton>();
         video.gameObject.AddComponent<AdColonyButton>();
         Set(video, "heartType", DiamondShop.HeartType.Life);
         foreach (string field in new[] { "loadWindow", "getItemWindow", "infoWindow" }) Set(video, field, Window(video.gameObject, field));

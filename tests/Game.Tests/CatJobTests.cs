@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
-// The jobs with the room's cats (JOBS.md C4-C6, C20-C25), run from the title as a new player does.
+// The jobs with the room's cats (JOBS.md C4-C6, C20-C25; the guild's name of C21), run from the title as a new player does.
 public class CatJobTests
 {
     // Into the room, past the native ad it shows, and (the first time) the name: a random one.
@@ -33,6 +33,13 @@ public class CatJobTests
             else e.Value = value.ToString();
         }
         xml.Save(game.DataFile("SaveData.xml"));
+    }
+
+    // The player's database: read, or written before a start with the rows a player further on has.
+    static System.Collections.Generic.List<int> Sql(GameProcess game, string sql)
+    {
+        using (SQLite.SQLiteConnection db = new SQLite.SQLiteConnection(game.DataFile("user.bytes")))
+            return sql.StartsWith("SELECT") ? db.QueryScalars<int>(sql) : new System.Collections.Generic.List<int> { db.Execute(sql) };
     }
 
     static string Saved(GameProcess game, string field) { return XDocument.Load(game.DataFile("SaveData.xml")).Descendants(field).First().Value; }
@@ -73,8 +80,7 @@ public class CatJobTests
         {
             Play(game, Name);
             // Cat 1 in the room with full love (ten strokes, ten meals).
-            using (SQLite.SQLiteConnection db = new SQLite.SQLiteConnection(game.DataFile("user.bytes")))
-                db.Execute("UPDATE Tbl_User_Item SET use_flag = 0, state01 = 10, state02 = 10 WHERE category_id = ?", 1);
+            Sql(game, "UPDATE Tbl_User_Item SET use_flag = 0, state01 = 10, state02 = 10 WHERE category_id = 1");
             string icon = "CatSkillSelectWindow/CatIcon1_1";
             string output = Play(game, Room, new[] { "send CityFooter StageStart", "frames 90", "send CatSkillSelectWindow Open", "frames 5",
                 "tree CatSkillSelectWindow/catSkillButton", "send " + icon + " SelectCatSkill", "frames 5", "tree " + icon + "/catSkillUnlockWindow/priceLabel",
@@ -85,8 +91,7 @@ public class CatJobTests
             Assert.Contains("+ priceLabel \"3\"\n- skillLockSprite []\n+ catSkillButton\n", output);
             Assert.Equal("17", Saved(game, "diamondPoint"));
             Assert.Contains("\"SaveSkillCatNoKey\": 1", System.IO.File.ReadAllText(game.DataFile("playerprefs.json")));
-            using (SQLite.SQLiteConnection db = new SQLite.SQLiteConnection(game.DataFile("user.bytes")))
-                Assert.Equal(1, db.ExecuteScalar<int>("SELECT state07 FROM Tbl_User_Item WHERE category_id = 1"));
+            Assert.Equal(new[] { 1 }, Sql(game, "SELECT state07 FROM Tbl_User_Item WHERE category_id = 1"));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
@@ -104,14 +109,31 @@ public class CatJobTests
         }
     }
 
+    [Fact]
+    public void C4_ACatEatsTheFoodTrayItTouchesButNotOneAcrossTheRoom()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Play(game, Name);
+            // Two food trays placed in the room: one where the cat will stand, one far from it.
+            Sql(game, "INSERT INTO Tbl_User_Item (category_id, item_id, use_flag, state01, state02, state03, state05) VALUES (6, 223, 0, 0, 0, 1, 1), (6, 223, 0, -400, 0, 2, 1)");
+            string output = Play(game, Room, Adopt, new[] { "frames 300", "tree CreateFurniture/goods223_1", "tree CreateFurniture/goods223_2" });
+            Assert.Contains("no object at CreateFurniture/goods223_1\n+ goods223_2", output);
+            Assert.StartsWith("1/1:0::0,1", Cats(game));
+            Assert.Equal(new[] { -5, 0 }, Sql(game, "SELECT use_flag FROM Tbl_User_Item WHERE category_id = 6 ORDER BY state03"));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
     // Two strokes on the cat: a finger down on it, two moves of 100 pixels (a stroke is 80), up.
     static readonly string[] Strokes = { "touch 100 100 Began", "send CageManager/Cat0 TouchEventDown", "touch 200 100", "send CageManager/Cat0 TouchEventMove",
         "touch 300 100", "send CageManager/Cat0 TouchEventMove", "touch 300 100 Ended", "send CageManager/Cat0 TouchEventUp", "frames 5", "tree TrainingLevelManager/coinNumLabel" };
 
     [Fact]
-    public void C5_StrokesPayCoinsOnlyOnceStaminaIsBoughtBack()
+    public void C5_StrokesPayCoinsOnlyOnceStaminaIsBoughtOrWatchedBack()
     {
-        using (GameProcess game = new GameProcess())
+        // The server offers the stamina video (product info 147).
+        using (GameProcess game = new GameProcess(seed => seed["productInfo"]["othersList"].AsArray().First(o => (int)o["id"] == 147)["volume"] = 1))
         {
             string output = Play(game, Name, Adopt, new[] { "send CageManager/emptyCollision TouchEventDown", "send CageManager/emptyCollision TouchEventDown" },
                 Strokes, new[] { "tree TrainingLevelManager/staminaNumLabel", "send TrainingLevelManager OpenRecoveryWindow", "frames 5", "tree CageWindowManager/buyDiamondWindow/priceLabel",
@@ -121,6 +143,13 @@ public class CatJobTests
             // two strokes then pay a coin each and use two.
             Assert.Contains("coinNumLabel \"\"\n+ staminaNumLabel \"0\"\n+ priceLabel \"5\"\n+ staminaNumLabel \"6\"\n+ coinNumLabel \"1002\"\n+ staminaNumLabel \"4\"", output);
             Assert.StartsWith("1/1:0::4,0", Cats(game));
+            Assert.Equal("15", Saved(game, "diamondPoint"));
+            Assert.DoesNotContain("Exception", game.Log);
+            // Out of stamina again, the player watches the video instead: the stamina comes back.
+            Save(game, ("trainingStaminaTimer", 0));
+            output = Play(game, Room, new[] { "tree TrainingLevelManager/staminaNumLabel", "tree TrainingLevelManager/videoButton/buttonObject",
+                "send TrainingLevelManager/videoButton OnClick", "frames 60", "tree TrainingLevelManager/staminaNumLabel", "tree TrainingLevelManager/videoButton/buttonObject" });
+            Assert.Equal("+ staminaNumLabel \"0\"\n+ buttonObject\n+ staminaNumLabel \"6\"\n- buttonObject\n", output);
             Assert.Equal("15", Saved(game, "diamondPoint"));
             Assert.DoesNotContain("Exception", game.Log);
         }
@@ -137,8 +166,7 @@ public class CatJobTests
                 box, new[] { "send FeatherToyManager/featherToyItem OnPress true", "send CageManager/Cat0 TouchEventDown", "frames 5", "tree FeatherToyManager/featherToyObject" }, box);
             // Put away, the toy is kept; held on the cat, it is used up (5 love) and put away.
             Assert.Contains("itemNumLabel \"x2\"\n+ featherToyObject\n+ featherToySprite [feather_toy_1]\n- featherToyObject\n+ itemNumLabel \"x2\"\n- featherToyObject\n+ itemNumLabel \"x1\"", output);
-            using (SQLite.SQLiteConnection db = new SQLite.SQLiteConnection(game.DataFile("user.bytes")))
-                Assert.Equal(5, db.ExecuteScalar<int>("SELECT state06 FROM Tbl_User_Item WHERE category_id = 1 AND item_id = 1"));
+            Assert.Equal(new[] { 5 }, Sql(game, "SELECT state06 FROM Tbl_User_Item WHERE category_id = 1 AND item_id = 1"));
             Assert.Contains(game.Server.Received, r => r.Path == "/history/insertUserItems" && r.Field("item_category") == "55");
             Assert.DoesNotContain("Exception", game.Log);
         }
@@ -159,6 +187,29 @@ public class CatJobTests
     }
 
     [Fact]
+    public void C20_AnIconOpensItsCatsCardAndOnlyABabySaysGoodbyeForADiamond()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Play(game, Name);
+            // A small cat raised in the nursery (state05 2), in the box.
+            Sql(game, "INSERT INTO Tbl_User_Item (category_id, item_id, use_flag, state03, state05) VALUES (1, 2, -1, 1, 2)");
+            string icons = "send CageManager/catSelectWindow/CatIcon";
+            string output = Play(game, Room, new[] { "send CageManager OpenCatSelectWindow", "frames 5", icons + "1_1/statusButton OnClick", "frames 5",
+                "tree CatStatusWindow/breedLabel", "tree CatStatusWindow/sellButton", "send CatStatusWindow/catStatusWindow Close", "frames 10",
+                icons + "2_1/statusButton OnClick", "frames 5", "tree CatStatusWindow/breedLabel", "tree CatStatusWindow/sellButton",
+                "send CatStatusWindow OpenCheckWindow", "send CatStatusWindow OepnGoodByeWindow", "send CatStatusWindow StartGoodByeAnimation", "frames 200",
+                "tree CatStatusWindow/goodByeWindow/window/heartObject", "frames 30", "tree CityHeader/diamondNum" });
+            // The adult's card has no goodbye; the baby's does, and after the walk to its new home it is gone.
+            Assert.Contains("breedLabel \"Cat 1\"\n- sellButton\n+ breedLabel \"Cat 2\"\n+ sellButton\n+ heartObject\n+ diamondNum \"21\"", output);
+            Assert.Equal("1/1:-1::0,0 2/1:-5::0,0", Cats(game));
+            Assert.Equal("21", Saved(game, "diamondPoint"));
+            Assert.Contains(game.Server.Received, r => r.Path == "/history/insertUserAction" && r.Field("action_state01") == "-5" && r.Field("action_state02") == "2");
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
     public void C21_ThePlayersNameMustHaveText()
     {
         using (GameProcess game = new GameProcess())
@@ -170,6 +221,12 @@ public class CatJobTests
             Assert.Contains("+ window\n- window", output);
             Assert.Equal("Mimi", Saved(game, "userName"));
             Assert.Contains(game.Server.Received, r => r.Path == "/user/updateUserStatus" && r.Field("user_name") == "Mimi");
+            Assert.DoesNotContain("Exception", game.Log);
+            // The guild's name window names a new guild, not the player.
+            string guild = "GuildManager/guildNameInputWindow";
+            Play(game, Room, new[] { "send " + guild + " OpenGuildName", "send " + guild + "/inputName Insert Cat Nap Club", "send " + guild + " SaveUserName", "frames 30" });
+            Assert.Single(game.Server.Received, r => r.Path == "/guild_2/gen" && r.Field("name") == "Cat Nap Club");
+            Assert.Equal("Mimi", Saved(game, "userName"));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
@@ -231,8 +288,7 @@ public class CatJobTests
             Assert.Contains("possessionLabel \"1/1\"", output);
             Assert.Single(game.Server.Received, r => r.Path == "/Friend/BuyCatEffect");
             Assert.Contains(game.Server.Received, r => r.Path == "/User/SetUserIcon");
-            using (SQLite.SQLiteConnection db = new SQLite.SQLiteConnection(game.DataFile("user.bytes")))
-                Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM Tbl_User_Item WHERE category_id = 20 AND item_id = 1 AND state01 = 1 AND state02 = 1"));
+            Assert.Equal(new[] { 1 }, Sql(game, "SELECT COUNT(*) FROM Tbl_User_Item WHERE category_id = 20 AND item_id = 1 AND state01 = 1 AND state02 = 1"));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
