@@ -9,7 +9,16 @@ namespace UnityEngine
     {
         public static void CaptureScreenshot(string filename)
         {
-            string path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
+            string path = filename;
+            if (!Path.IsPathRooted(filename))
+            {
+                // On a phone the app's folder is Android/data/<package>/files under the storage root,
+                // so a name climbs four folders to reach it; here both are persistentDataPath (as
+                // the game's UserData.ExternalStorageDirectory), so such a climb stays in it.
+                string name = filename.Replace('\\', '/');
+                for (int i = 0; i < 4 && name.StartsWith("../"); i++) name = name.Substring(3);
+                path = Path.Combine(Application.persistentDataPath, name);
+            }
             Action write = null;
             write = () =>
             {
