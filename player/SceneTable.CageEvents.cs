@@ -59,10 +59,21 @@ public static partial class SceneTable
             if (prefab != null && prefab.GetComponent<FurnitureAnimation>() == null) prefab.AddComponent<FurnitureAnimation>();
         }
 
-        // The event's windows: the count and the rank shown on the top, the rule's pages, the
-        // reward's two tabs (points, ranking), the two materials of the event's recipe in the
-        // draw's result and in the shortage notice, and the gotten-reward icon with its labels.
+        // The room's camera button: its shot is shown in a window of its own, with a share button
+        // of its own that no album follows.
+        ScreenShotButton camera = Child(album.gameObject, "screenShotButton").AddComponent<ScreenShotButton>();
+        OwnWindows(camera, "screenShotWindow");
+        ScreenShotShareButton share = Child(camera.gameObject, "screenShotShareButton").AddComponent<ScreenShotShareButton>();
+        EngineHost.LinkedOnly(share);
+        EngineHost.LeaveEmpty(share, "albumManager");
+        Set(camera, "screenShotShareButton", share);
+
+        // The event's windows, each its own; the count and the rank shown on the top, the rule's
+        // pages, the reward's two tabs (points, ranking), the two materials of the event's recipe
+        // in the draw's result and in the shortage notice, and the gotten-reward icon with its labels.
         EventManager events = Find<EventManager>();
+        OwnWindows(events, "topWindow", "ruleWindow", "rewardWindow", "getWindow", "startGachaWindow", "resultPresentWindow",
+            "resultRecipeWindow", "notEnoughWindow", "failureWindow", "successWindow", "telopWindow", "rankingWindow");
         Set(events, "topCurrentLabels", Parts<UILabel>(events.gameObject, "topCurrentLabel", 1).ToArray());
         Set(events, "topRankingTexts", Parts<UILabel>(events.gameObject, "topRankingText", 1).ToArray());
         Set(events, "topRankPointTexts", Parts<UILabel>(events.gameObject, "topRankPointText", 1).ToArray());
@@ -80,5 +91,16 @@ public static partial class SceneTable
         Child(getSprite.gameObject, "NameLabel").AddComponent<UILabel>();
         getSprite.gameObject.SetActive(false);
         Set(events, "getSpriteBase", getSprite);
+    }
+
+    // A window of the owner's own for each named field, which no other link reaches.
+    static void OwnWindows(Component owner, params string[] fields)
+    {
+        foreach (string field in fields)
+        {
+            MessageWindow window = Child(owner.gameObject, field).AddComponent<MessageWindow>();
+            EngineHost.LinkedOnly(window);
+            Set(owner, field, window);
+        }
     }
 }
