@@ -107,9 +107,27 @@ public static partial class SceneTable
         return building;
     }
 
+    // The event's tutorial: its manager, a kitchen of the event dish's colour (mst_building 98) and a planter (95),
+    // and the windows their work is chosen in, each window its own, a recipe's four materials in fixed slots.
     static void BuildEventTutorial()
     {
         EngineHost.LeaveEmpty(RoomOnly);
-        Roots(typeof(EventTutorialFurniture));
+        Roots(typeof(EventTutorialManager), typeof(RecipeWindow), typeof(SelectVegetables), typeof(ShorterWorkingWindow), typeof(HarvestEffect));
+        Set(Root("Kitchen", typeof(EventTutorialFurniture)).GetComponent<EventTutorialFurniture>(), "id", 98);
+        Set(Root("Planter", typeof(EventTutorialFurniture)).GetComponent<EventTutorialFurniture>(), "id", 95);
+        RecipeWindow recipe = Find<RecipeWindow>();
+        OwnWindows(recipe, "messageWindow", "confirmationMessageWindow", "chargeMessageWindow");
+        Set(recipe, "notEnoughMaterialSpriteList", Parts<UISprite>(recipe.gameObject, "notEnoughMaterialSprite", 4));
+        Set(recipe, "notEnoughMaterialNumList", Parts<UILabel>(recipe.gameObject, "notEnoughMaterialNum", 4));
+        RecipeItem item = Child(recipe.gameObject, "recipeItemBase").AddComponent<RecipeItem>();
+        item.recipeMaterialSpriteList = Parts<UISprite>(item.gameObject, "recipeMaterialSprite", 4);
+        item.recipeMaterialNumList = Parts<UILabel>(item.gameObject, "recipeMaterialNum", 4);
+        Set(recipe, "recipeItemBase", item);
+        OwnWindows(Find<SelectVegetables>(), "messageWindow", "confirmWindow");
+        OwnWindows(Find<ShorterWorkingWindow>(), "messageWindow", "confirmsionWindow");
+        EventTutorialManager manager = Find<EventTutorialManager>();
+        GetWindow reward = Child(manager.gameObject, "getWindow").AddComponent<GetWindow>();
+        OwnWindows(reward, "window");
+        Set(manager, "getWindow", reward);
     }
 }
