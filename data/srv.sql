@@ -25,7 +25,9 @@ INSERT INTO mst_localize (id, data, version, need_ver) VALUES
     (4, 'recipe4[spl]いちごジャム[spl]Strawberry jam[spl]Strawberry jam[spl]Strawberry jam', 1, 1),
     (5, 'cat5[spl]ねこ5[spl]Cat 5[spl]Cat 5[spl]Cat 5', 1, 1),
     (6, 'bns3[spl]新着[spl]New arrivals[spl]New arrivals[spl]New arrivals', 1, 1),
-    (7, 'building204[spl]ランプ2[spl]Lamp 2[spl]Lamp 2[spl]Lamp 2', 1, 1);
+    (7, 'building204[spl]ランプ2[spl]Lamp 2[spl]Lamp 2[spl]Lamp 2', 1, 1),
+    (8, 'item43[spl]夏のサラダ[spl]Summer salad[spl]Summer salad[spl]Summer salad', 1, 1),
+    (9, 'recipe5[spl]夏のサラダ[spl]Summer salad[spl]Summer salad[spl]Summer salad', 1, 1);
 
 -- Buildings (Mst_Building(Mst_Srv)): category[spl]type[spl]color[spl]name[spl]item_id[spl]money[spl]
 -- create_item_id[spl]create_num[spl]create_time[spl]cool_time[spl]entry[spl]bottom[spl]reverce[spl]
@@ -38,17 +40,21 @@ INSERT INTO mst_building (id, data, version, need_ver) VALUES
 
 -- Items (Mst_Item(Mst_Srv)): category[spl]type[spl]name[spl]item_id[spl]time[spl]sum_time[spl]atlas.
 -- 4 grows in the colour-2 planter (mst_building 96), 24 is cooked in the colour-2 kitchen (98).
+-- 43 is the limited-time event's dish (EventManager.UseItemId), also cooked in the colour-2 kitchen.
 CREATE TABLE mst_item (id INTEGER PRIMARY KEY, data TEXT, version INTEGER, need_ver INTEGER);
 INSERT INTO mst_item (id, data, version, need_ver) VALUES
     (4, '1[spl]2[spl]item4[spl]4[spl]150[spl]150[spl]0', 1, 1),
-    (24, '2[spl]2[spl]item24[spl]24[spl]240[spl]240[spl]0', 1, 1);
+    (24, '2[spl]2[spl]item24[spl]24[spl]240[spl]240[spl]0', 1, 1),
+    (43, '2[spl]2[spl]item43[spl]43[spl]300[spl]300[spl]0', 1, 1);
 
 -- Recipes (Mst_Recipe(Mst_Srv)): name[spl]item_id[spl]money[spl]time[spl]need_item_id_1[spl]need_item_num_1[spl]
 -- need_item_id_2[spl]need_item_num_2[spl]need_item_id_3[spl]need_item_num_3[spl]need_item_id_4[spl]
--- need_item_num_4[spl]condition_id[spl]condition_num. Id 4 follows the bundled recipes 1-3.
+-- need_item_num_4[spl]condition_id[spl]condition_num. Id 4 follows the bundled recipes 1-3; 5 is the
+-- event dish's, from the two materials its draw gives (plants 3 and 4).
 CREATE TABLE mst_recipe (id INTEGER PRIMARY KEY, data TEXT, version INTEGER, need_ver INTEGER);
 INSERT INTO mst_recipe (id, data, version, need_ver) VALUES
-    (4, 'recipe4[spl]24[spl]40[spl]240[spl]4[spl]2[spl]3[spl]1[spl]0[spl]0[spl]0[spl]0[spl]2[spl]0', 1, 1);
+    (4, 'recipe4[spl]24[spl]40[spl]240[spl]4[spl]2[spl]3[spl]1[spl]0[spl]0[spl]0[spl]0[spl]2[spl]0', 1, 1),
+    (5, 'recipe5[spl]43[spl]30[spl]300[spl]3[spl]1[spl]4[spl]1[spl]0[spl]0[spl]0[spl]0[spl]-1[spl]0', 1, 1);
 
 -- Cats (Mst_Cat(Mst_Srv)): name[spl]image_id[spl]need_star[spl]like_recipe_id[spl]eating_exp[spl]purchase[spl]atlas.
 CREATE TABLE mst_cat (id INTEGER PRIMARY KEY, data TEXT, version INTEGER, need_ver INTEGER);
