@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using LocalServer;
+using SQLite;
 using Xunit;
 
 // The photo album (capture, stamps, sharing to the shareroom) and the limited-time event.
@@ -32,6 +33,29 @@ public class EventJobTests
             http.PostAsync(game.Server.BaseUrl + "/user/checkUtil", new FormUrlEncodedContent(new Dictionary<string, string>
                 { ["device_id"] = Regex.Match(save, "<deviceId>(\\w+)<").Groups[1].Value })).Wait();
     }
+
+    // ... who skipped the room's tutorial, and whose kitchen (made a maker of this id) has this
+    // many of a dish ready; then the saved fields given, as their earlier days left them.
+    static void Cook(GameProcess game, int kitchen, int dish, int count, params (string field, int value)[] saved)
+    {
+        game.Run("send TitleManager TouchToStart", "frames 60", "send CityTutorial SkipTutorial", "frames 90");
+        Player(game, true);
+        Sql<int>(game, "UPDATE Tbl_User_Item SET item_id = ?, state04 = ?, state06 = 300, state07 = 0, state09 = ? WHERE category_id = 3 AND item_id = 97", kitchen, count, dish);
+        string save = File.ReadAllText(game.DataFile("SaveData.xml"));
+        foreach ((string field, int value) in saved) save = Regex.Replace(save, "<" + field + ">[^<]*<", "<" + field + ">" + value + "<");
+        File.WriteAllText(game.DataFile("SaveData.xml"), save);
+    }
+
+    static T Sql<T>(GameProcess game, string sql, params object[] args)
+    {
+        using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes"))) return db.ExecuteScalar<T>(sql, args);
+    }
+
+    // The event's progress row: its count (empty while none) and the rewards taken.
+    static string Progress(GameProcess game) { return Sql<string>(game, "SELECT Name || ' ' || CountryCode FROM Tbl_Score WHERE Score = 1"); }
+
+    // The kitchen's dish count, time and dish.
+    static string Kitchen(GameProcess game, int id) { return Sql<string>(game, "SELECT state04 || ' ' || state06 || ' ' || state09 FROM Tbl_User_Item WHERE item_id = ?", id); }
 
     static string Play(GameProcess game, params string[] commands)
     {
@@ -124,6 +148,107 @@ public class EventJobTests
             Assert.Matches("(presentTitleLabel \"You got|recipeTitleLabel \"[^\"])", output);
             Assert.Equal(2, Sent(game, "/Event/GetRank").Length);
             Assert.NotEmpty(Sent(game, "/Event/GetEvent"));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
+    public void TheRoomsCameraSavesTheScreenAndOffersItToShareWithoutTheAlbumsReward()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Player(game, ("AlbumManager.IsReward", 1));
+            string output = Play(game, "send AlbumManager/screenShotButton OnClick", "frames 10", "tree AlbumManager/screenShotButton",
+                "send AlbumManager/screenShotButton/screenShotShareButton OnClick", "frames 10", "tree CityHeader/diamondNum");
+            Assert.Single(Photos(game));
+            Assert.Matches("screenShotWindow\\s+\\+ window", output);
+            Assert.Contains("+ textMesh \"Look at my cat room!", output);
+            Assert.Contains("+ screenShotShareButtonLabel \"Share\"", output);
+            Assert.Contains("http://share.example/UK/S/android", game.Log);
+            Assert.Equal("105", Sent(game, "/history/insertUserAction").Single().Field("action_category"));
+            Assert.Contains("+ diamondNum \"20\"", output);
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
+    public void TheEventDishCountsBringsAVisitorToServeAndADrawnOrderIsCookedForDiamonds()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Cook(game, 98, 43, 3, ("eventVisitorOccurrenceNum", 2), ("eventVisitorCollectCount", 1));
+            string output = Play(game, "send CreateFurniture/maker98_1 FurnitureTap", "frames 30", "tree EventManager/telopLabel",
+                "send EventManager StartGachaAnimation", "frames 150", "tree EventManager/recipeTitleLabel", "send EventManager CheckCreate", "frames 5",
+                "tree EventManager/needDiamondLabel", "send EventManager CreateByDiamond", "frames 5", "tree CreateFurniture/maker98_1/timeLabel",
+                "send EventManager OpenEventTop", "frames 20", "tree EventManager/visitorNeedLabel", "send EventManager ClickRespond", "frames 20",
+                "tree EventManager/getPointLabel", "tree EventManager/visitorPossesionLabel", "send EventManager ClickJump", "frames 5", "tree EventManager/topWindow");
+            // Three dishes of the event count three (the top then gives the rewards up to three), and
+            // the second collection since the last visitor, with three dishes in hand, calls one.
+            ReceivedRequest create = Sent(game, "/Event/CreateEventVisitor").Single();
+            Assert.Equal(("3", "2"), (create.Field("possesion"), create.Field("collectCount")));
+            Assert.Contains("+ telopLabel \"A visitor has come!\"", output);
+            Assert.Equal("3 1_1,2_1,3_1", Progress(game));
+            // Four drawn dishes lack four of each material: two diamonds, and the kitchen cooks them.
+            Assert.Contains("+ recipeTitleLabel \"Recipe No.4 unlocked!\"", output);
+            Assert.Contains("+ needDiamondLabel \"x2\"", output);
+            Assert.Equal("18", Saved(game, "diamondPoint"));
+            Assert.Contains("+ timeLabel \"00:19:59\"", output);
+            Assert.Equal("4 1200 43", Kitchen(game, 98));
+            ReceivedRequest log = Sent(game, "/history/insertUserItems").Single();
+            Assert.Equal("103 43 4 2 18", string.Join(" ", new[] { "item_category", "app_type", "item_id", "coin_before", "coin_after" }.Select(log.Field)));
+            // The visitor wants three and takes them for ten points; the jump closes the top.
+            Assert.Contains("+ visitorNeedLabel \"Needs 3 more\"", output);
+            Assert.Equal(Regex.Match(create.Response, "\"valueList\":\\[1,(\\d+)").Groups[1].Value, Sent(game, "/Event/FinishEventVisitor").Single().Field("id"));
+            Assert.Contains("+ getPointLabel \"10pt\"", output);
+            Assert.Contains("+ visitorPossesionLabel \"0\"", output);
+            Assert.Matches("\\+ topWindow\\s+- window", output);
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
+    public void OtherDishesCountNothingAndNeitherShortDiamondsNorShortDishesAreAccepted()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            // A visitor wanting three is here; three carrot soups, which count nothing, are made; no diamonds.
+            Cook(game, 97, 21, 3, ("diamondPoint", 0), ("eventVisitorTblId", 7), ("eventVisitorNeedNum", 3));
+            string output = Play(game, "send CreateFurniture/maker97_1 FurnitureTap", "frames 30", "send EventManager StartGachaAnimation", "frames 150",
+                "send EventManager CheckCreate", "frames 5", "tree DiamondShop/messageWindow", "send EventManager CreateByDiamond", "frames 5",
+                "tree DiamondShop/messageWindow", "send EventManager ClickRespond", "frames 20", "tree EventManager/failureWindow");
+            Assert.Equal(" ", Progress(game));
+            // The order is not cooked: the diamond shop opens instead.
+            Assert.Equal(new[] { "-", "+" }, Regex.Matches(output, "messageWindow\\s+([+-]) window").Select(m => m.Groups[1].Value));
+            Assert.Equal("0", Saved(game, "diamondPoint"));
+            Assert.Equal("0 300 0", Kitchen(game, 97));
+            Assert.Empty(Sent(game, "/history/insertUserItems"));
+            // The visitor is told there are too few, and the server is not asked.
+            Assert.Matches("failureWindow\\s+\\+ window", output);
+            Assert.Empty(Sent(game, "/Event/FinishEventVisitor"));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
+    public void TheEventTutorialCooksAndPlantsThenCountsAsDoneBackInTheRoom()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Player(game);
+            string output = Play(game, "frames 10", "send EventManager OpenEventTop", "frames 60", "scene", "tree EventTutorialManager/messageLabel",
+                "send Kitchen FurnitureTap", "frames 5", "tree EventTutorialManager/messageLabel", "send RecipeWindow/recipeItemBase(Clone)[0] SetCreateFood",
+                "send RecipeWindow CheckMaterial", "send RecipeWindow CreateByDiamond", "frames 5", "send Kitchen Shortening", "send ShorterWorkingWindow ClickOk",
+                "frames 5", "send Kitchen FurnitureTap", "frames 5", "tree EventTutorialManager/messageLabel", "send Planter FurnitureTap",
+                "send SelectVegetables/selectVegetablesButtonBase(Clone) OnClick", "send SelectVegetables StartPlant", "frames 5", "send Planter Shortening",
+                "send ShorterWorkingWindow ClickOk", "frames 5", "send Planter FurnitureTap", "frames 5", "tree EventTutorialManager/getWindow/itemBase(Clone)",
+                "send EventTutorialManager/getWindow Close", "frames 90", "scene", "send EventManager OpenEventTop", "frames 20", "scene", "tree EventManager/topCurrentLabel0");
+            Assert.Equal(new[] { "EventTutorial", "Cage", "Cage" }, output.Split('\n').Where(l => l == "EventTutorial" || l == "Cage"));
+            Assert.Equal(new[] { "Let's cook something.", "Choose a dish to cook.", "Tap the planter." },
+                Regex.Matches(output, "messageLabel \"([^\"]*)\"").Select(m => m.Groups[1].Value));
+            Assert.Matches("itemSprite \\[diamond\\]\\s+\\+ nameLabel \"diamonds\"\\s+\\+ volumeLabel \"x1\"", output);
+            Assert.Equal(("1", "1"), (Saved(game, "eventTutorialId"), Saved(game, "eventTutorialPhase")));
+            // The tutorial's dish was the event's: the top, now open, counts it.
+            Assert.Contains("+ topCurrentLabel0 \"1\"", output);
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
