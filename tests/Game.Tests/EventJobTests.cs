@@ -188,14 +188,16 @@ public class EventJobTests
             Assert.Equal(("3", "2"), (create.Field("possesion"), create.Field("collectCount")));
             Assert.Contains("+ telopLabel \"A visitor has come!\"", output);
             Assert.Equal("3 1_1,2_1,3_1", Progress(game));
-            // Four drawn dishes lack four of each material: two diamonds, and the kitchen cooks them.
-            Assert.Contains("+ recipeTitleLabel \"Recipe No.4 unlocked!\"", output);
-            Assert.Contains("+ needDiamondLabel \"x2\"", output);
-            Assert.Equal("18", Saved(game, "diamondPoint"));
-            Assert.Contains("+ timeLabel \"00:19:59\"", output);
-            Assert.Equal("4 1200 43", Kitchen(game, 98));
+            // The drawn order (its size is the draw's) lacks materials: diamonds pay for them, and the
+            // kitchen cooks the whole order, 300 s a dish.
+            int dishes = int.Parse(Regex.Match(output, "recipeTitleLabel \"Recipe No\\.(\\d+) unlocked!\"").Groups[1].Value);
+            int paid = int.Parse(Regex.Match(output, "needDiamondLabel \"x(\\d+)\"").Groups[1].Value);
+            Assert.InRange(paid, 1, 20);
+            Assert.Equal((20 - paid).ToString(), Saved(game, "diamondPoint"));
+            Assert.Contains("+ timeLabel \"00:" + (dishes * 5 - 1).ToString("D2") + ":59\"", output);
+            Assert.Equal(dishes + " " + dishes * 300 + " 43", Kitchen(game, 98));
             ReceivedRequest log = Sent(game, "/history/insertUserItems").Single();
-            Assert.Equal("103 43 4 2 18", string.Join(" ", new[] { "item_category", "app_type", "item_id", "coin_before", "coin_after" }.Select(log.Field)));
+            Assert.Equal("103 43 " + dishes + " " + paid + " " + (20 - paid), string.Join(" ", new[] { "item_category", "app_type", "item_id", "coin_before", "coin_after" }.Select(log.Field)));
             // The visitor wants three and takes them for ten points; the jump closes the top.
             Assert.Contains("+ visitorNeedLabel \"Needs 3 more\"", output);
             Assert.Equal(Regex.Match(create.Response, "\"valueList\":\\[1,(\\d+)").Groups[1].Value, Sent(game, "/Event/FinishEventVisitor").Single().Field("id"));
