@@ -21,7 +21,7 @@ public static partial class SceneTable
         Child(selectIcon.gameObject, "statusButton").AddComponent<CatStatusButton>().icon = selectIcon;
         // A cat eats a food piece (the goods: a food tray) that it touches: a trigger box on the cat
         // template and on the goods template, each linked to its own manager only.
-        FoodCollision(cage.catBase, "catManager", "furnitureManager");
+        FoodCollision(cage.catBase, "catManager", "furnitureManager", new Vector2(80f, 60f));
         // The bowl the cats eat from is the room's own BowlManager, not the template the furniture
         // is copied from (a placeholder would link every FurnitureManager field to it).
         CreateFurniture furniture = Find<CreateFurniture>();
@@ -29,7 +29,7 @@ public static partial class SceneTable
         {
             FurnitureManager template = Own(Child(furniture.gameObject, field).AddComponent<FurnitureManager>());
             Set(furniture, field, template);
-            if (field == "goodsBase") FoodCollision(template, "furnitureManager", "catManager");
+            if (field == "goodsBase") FoodCollision(template, "furnitureManager", "catManager", new Vector2(79f, 40f));
         }
         // The box's slots (a feather toy is taken out of one) are copies of the box's own templates.
         BoxWindow box = Find<BoxWindow>();
@@ -85,7 +85,7 @@ public static partial class SceneTable
             Find<CatEffectWindow>(), windows.animalSelectWindow, dress);
     }
 
-    static void FoodCollision(Component owner, string link, string other)
+    static void FoodCollision(Component owner, string link, string other, Vector2 size)
     {
         GameObject go = Child(owner.gameObject, "foodCollision");
         CollisionCheck2DFood check = go.AddComponent<CollisionCheck2DFood>();
@@ -93,7 +93,7 @@ public static partial class SceneTable
         EngineHost.LeaveEmpty(check, other);
         BoxCollider2D box = go.AddComponent<BoxCollider2D>();
         box.isTrigger = true;
-        box.size = link == "catManager" ? new Vector2(80f, 60f) : new Vector2(79f, 40f);
+        box.size = size;
     }
 
     /// <summary>Gives each empty MessageWindow field of these components a window of its own.</summary>

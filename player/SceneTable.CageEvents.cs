@@ -92,15 +92,4 @@ public static partial class SceneTable
         getSprite.gameObject.SetActive(false);
         Set(events, "getSpriteBase", getSprite);
     }
-
-    // A window of the owner's own for each named field, which no other link reaches.
-    static void OwnWindows(Component owner, params string[] fields)
-    {
-        foreach (string field in fields)
-        {
-            MessageWindow window = Child(owner.gameObject, field).AddComponent<MessageWindow>();
-            EngineHost.LinkedOnly(window);
-            Set(owner, field, window);
-        }
-    }
 }

@@ -93,9 +93,12 @@ public static partial class SceneTable
         return component;
     }
 
-    static MessageWindow Window(GameObject parent, string name)
+    static MessageWindow Window(GameObject parent, string name) { return Own(PlainWindow(parent, name)); }
+
+    // A window with its frame, which the placeholders of other links may take too.
+    static MessageWindow PlainWindow(GameObject parent, string name)
     {
-        MessageWindow window = Own(Child(parent, name).AddComponent<MessageWindow>());
+        MessageWindow window = Child(parent, name).AddComponent<MessageWindow>();
         window.window = Child(window.gameObject, "window");
         return window;
     }

@@ -177,8 +177,7 @@ public static partial class SceneTable
 
     static MessageWindow RoomWindow(GameObject owner, string name)
     {
-        MessageWindow window = Own(Child(owner, name).AddComponent<MessageWindow>());
-        window.window = Child(window.gameObject, "window");
+        MessageWindow window = Window(owner, name);
         window.fillter = Child(window.gameObject, "fillter");
         return window;
     }

@@ -10,35 +10,35 @@ public static partial class SceneTable
         // Each window below is its own in the scene (a placeholder would link them all to one), and
         // each list clones its own row into its own window (a placeholder row would be shared).
         SendStampManager send = Find<SendStampManager>();
-        MessageWindow sendWindow = SocialWindow(send.gameObject, "sendStampWindow");
+        MessageWindow sendWindow = PlainWindow(send.gameObject, "sendStampWindow");
         Set(send, "sendStampWindow", sendWindow);
-        Set(send, "stampRewardWindow", SocialWindow(send.gameObject, "stampRewardWindow"));
+        Set(send, "stampRewardWindow", PlainWindow(send.gameObject, "stampRewardWindow"));
         Set(send, "stampItemBase", SocialRow<StampItem>(sendWindow, "stampItemBase"));
 
         StampShopWindow shop = Find<StampShopWindow>();
-        MessageWindow shopWindow = SocialWindow(shop.gameObject, "listWindow");
+        MessageWindow shopWindow = PlainWindow(shop.gameObject, "listWindow");
         Set(shop, "listWindow", shopWindow);
-        Set(shop, "confirmWindow", SocialWindow(shop.gameObject, "confirmWindow"));
-        Set(shop, "buyFailureWindow", SocialWindow(shop.gameObject, "buyFailureWindow"));
+        Set(shop, "confirmWindow", PlainWindow(shop.gameObject, "confirmWindow"));
+        Set(shop, "buyFailureWindow", PlainWindow(shop.gameObject, "buyFailureWindow"));
         Set(shop, "stampItemBase", SocialRow<StampItem>(shopWindow, "stampItemBase"));
 
         FriendManager friends = Find<FriendManager>();
-        MessageWindow stampWindow = SocialWindow(friends.gameObject, "stampWindow");
+        MessageWindow stampWindow = PlainWindow(friends.gameObject, "stampWindow");
         Set(friends, "stampWindow", stampWindow);
         Set(friends, "stampListItemBase", SocialRow<StampListItem>(stampWindow, "stampListItemBase"));
-        Set(friends, "stampRewardWindow", SocialWindow(friends.gameObject, "stampRewardWindow"));
-        Set(friends, "overFriendWindow", SocialWindow(friends.gameObject, "overFriendWindow"));
+        Set(friends, "stampRewardWindow", PlainWindow(friends.gameObject, "stampRewardWindow"));
+        Set(friends, "overFriendWindow", PlainWindow(friends.gameObject, "overFriendWindow"));
         // The letters and the visitors each list their rows in their own window; the rows are
         // copies of the friends' row, made once the placeholders are in (a row made here would
         // stand for the friends' own lists too).
-        MessageWindow letterWindow = SocialWindow(friends.gameObject, "letterWindow");
+        MessageWindow letterWindow = PlainWindow(friends.gameObject, "letterWindow");
         Set(friends, "letterWindow", letterWindow);
-        MessageWindow historyWindow = SocialWindow(friends.gameObject, "historyWindow");
+        MessageWindow historyWindow = PlainWindow(friends.gameObject, "historyWindow");
         Set(friends, "historyWindow", historyWindow);
         // The popularity window shows a flag for each floor of the room.
-        MessageWindow popularityWindow = SocialWindow(friends.gameObject, "popularityWindow");
+        MessageWindow popularityWindow = PlainWindow(friends.gameObject, "popularityWindow");
         Set(friends, "popularityWindow", popularityWindow);
-        Set(friends, "clearPopularityWindow", SocialWindow(friends.gameObject, "clearPopularityWindow"));
+        Set(friends, "clearPopularityWindow", PlainWindow(friends.gameObject, "clearPopularityWindow"));
         PopularityFloorItem[] floors = new PopularityFloorItem[4];
         for (int i = 0; i < floors.Length; i++)
         {
@@ -49,24 +49,24 @@ public static partial class SceneTable
 
         // The invite reward rows are laid out under the reward window's panel.
         InviteManager invite = Find<InviteManager>();
-        invite.messageWindow = SocialWindow(invite.gameObject, "messageWindow");
-        MessageWindow rewardWindow = SocialWindow(invite.gameObject, "inviteRewardWindow");
+        invite.messageWindow = PlainWindow(invite.gameObject, "messageWindow");
+        MessageWindow rewardWindow = PlainWindow(invite.gameObject, "inviteRewardWindow");
         Set(invite, "inviteRewardWindow", rewardWindow);
         GameObject panel = Child(rewardWindow.window, "draggablePanel");
         Set(invite, "draggablePanel", panel);
         Set(invite, "rewardIndexBase", Child(panel, "rewardIndexBase").AddComponent<InviteRewardIndex>());
 
         DeviceChangeCode change = Find<DeviceChangeCode>();
-        change.changeWindow = SocialWindow(change.gameObject, "changeWindow");
-        change.codeWindow = SocialWindow(change.gameObject, "codeWindow");
-        change.errorWindow = SocialWindow(change.gameObject, "errorWindow");
+        change.changeWindow = PlainWindow(change.gameObject, "changeWindow");
+        change.codeWindow = PlainWindow(change.gameObject, "codeWindow");
+        change.errorWindow = PlainWindow(change.gameObject, "errorWindow");
 
         // Account linking: its windows sit in the object it shows when opened.
         AccountCooperationWindow account = Root("AccountCooperationWindow", typeof(AccountCooperationWindow)).GetComponent<AccountCooperationWindow>();
         GameObject accountWindows = Child(account.gameObject, "activeFalseObject");
         Set(account, "activeFalseObject", accountWindows);
         foreach (string window in new[] { "descriptionWindow", "selectMethodWindow", "confirmationWindow", "accountWindow", "informationWindow", "nameWindow", "passwordWindow" })
-            Set(account, window, SocialWindow(accountWindows, window));
+            Set(account, window, PlainWindow(accountWindows, window));
 
         // The share buttons (set in the room here; no scene of the code names their place): their
         // text, and a life for the first share of a day of each kind (type 0).
@@ -81,10 +81,10 @@ public static partial class SceneTable
         // Guilds: one main window showing one of its panels, each panel listing rows cloned from
         // its own row.
         GuildManager guild = Find<GuildManager>();
-        MessageWindow mainWindow = SocialWindow(guild.gameObject, "mainWindow");
+        MessageWindow mainWindow = PlainWindow(guild.gameObject, "mainWindow");
         Set(guild, "mainWindow", mainWindow);
-        Set(guild, "messageWindow", SocialWindow(guild.gameObject, "messageWindow"));
-        Set(guild, "checkMessageWindow", SocialWindow(guild.gameObject, "checkMessageWindow"));
+        Set(guild, "messageWindow", PlainWindow(guild.gameObject, "messageWindow"));
+        Set(guild, "checkMessageWindow", PlainWindow(guild.gameObject, "checkMessageWindow"));
         Set(guild, "guildInfo", GuildPanel<GuildInfo>(guild, mainWindow, "guildList", "guildInfo"));
         Set(guild, "guildMemberInfo", GuildPanel<GuildMemberInfo>(guild, mainWindow, "guildMemberList", "guildMemberInfo"));
         Set(guild, "choiceGuildInfo", GuildPanel<GuildInfo>(guild, mainWindow, "myGuildGenerate", "choiceGuildInfo"));
@@ -119,13 +119,6 @@ public static partial class SceneTable
         System.Action once = null;
         once = () => { EngineHost.FrameEnded -= once; set(); };
         EngineHost.FrameEnded += once;
-    }
-
-    static MessageWindow SocialWindow(GameObject owner, string name)
-    {
-        MessageWindow window = Child(owner, name).AddComponent<MessageWindow>();
-        window.window = Child(window.gameObject, "window");
-        return window;
     }
 
     static T SocialRow<T>(MessageWindow window, string name) where T : Component

@@ -9,10 +9,10 @@ public static partial class SceneTable
     {
         // Each of these windows is its own in the scene; a placeholder would link them all to one.
         LoginBonus bonus = Find<LoginBonus>();
-        bonus.messageWindow = WelcomeWindow(bonus.gameObject, "messageWindow");
-        Set(bonus, "beginnerMessageWindow", WelcomeWindow(bonus.gameObject, "beginnerMessageWindow"));
-        Set(bonus, "beginnerImageWindow", WelcomeWindow(bonus.gameObject, "beginnerImageWindow"));
-        Set(bonus, "eventMessageWindow", WelcomeWindow(bonus.gameObject, "eventMessageWindow"));
+        bonus.messageWindow = PlainWindow(bonus.gameObject, "messageWindow");
+        Set(bonus, "beginnerMessageWindow", PlainWindow(bonus.gameObject, "beginnerMessageWindow"));
+        Set(bonus, "beginnerImageWindow", PlainWindow(bonus.gameObject, "beginnerImageWindow"));
+        Set(bonus, "eventMessageWindow", PlainWindow(bonus.gameObject, "eventMessageWindow"));
         // The bonus table is one row of a cell a day, copied from its own template; the first week
         // has a cell for each of its seven rewards, and the event window one title and a template.
         bonus.bonusBase = Child(bonus.gameObject, "bonusBase").AddComponent<LoginBonusBase>();
@@ -26,14 +26,14 @@ public static partial class SceneTable
         // switch the same scroll views and tab sprites.
         NewsManager news = Find<NewsManager>();
         GiftWinodw gift = Find<GiftWinodw>();
-        MessageWindow listWindow = WelcomeWindow(news.gameObject, "_listWindow");
+        MessageWindow listWindow = PlainWindow(news.gameObject, "_listWindow");
         GameObject newsScroll = Child(listWindow.window, "newsScroll");
         GameObject presentScroll = Child(listWindow.window, "presentScroll");
         UISprite giftTab = Child(listWindow.window, "giftTabSprite").AddComponent<UISprite>();
         UISprite recordTab = Child(listWindow.window, "recordTabSprite").AddComponent<UISprite>();
         UISprite newsTab = Child(listWindow.window, "newsTabSprite").AddComponent<UISprite>();
         Set(news, "_listWindow", listWindow);
-        Set(news, "_detailWindow", WelcomeWindow(news.gameObject, "_detailWindow"));
+        Set(news, "_detailWindow", PlainWindow(news.gameObject, "_detailWindow"));
         Set(news, "newsScroll", newsScroll);
         Set(news, "presentScroll", presentScroll);
         Set(news, "giftTabSprite", giftTab);
@@ -51,7 +51,7 @@ public static partial class SceneTable
         Child(gift.indexOriginal.getButton.gameObject, "label").AddComponent<UILabel>();
 
         CityTutorial tutorial = Find<CityTutorial>();
-        Set(tutorial, "skipConfirmationWindow", WelcomeWindow(tutorial.gameObject, "skipConfirmationWindow"));
+        Set(tutorial, "skipConfirmationWindow", PlainWindow(tutorial.gameObject, "skipConfirmationWindow"));
 
         // The room's manual on its own paper: its pages in two tabs, each remembering its own page.
         HelpManager help = Find<HelpManager>();
@@ -61,20 +61,13 @@ public static partial class SceneTable
 
         // The settings window, opened from the room's menu.
         GameObject settings = Root("SettingWindow", typeof(SettingWindow));
-        Set(settings.GetComponent<SettingWindow>(), "messageWindow", WelcomeWindow(settings, "messageWindow"));
+        Set(settings.GetComponent<SettingWindow>(), "messageWindow", PlainWindow(settings, "messageWindow"));
 
         // The first furniture that makes food shows its dish over the starting sprite it has.
         FurnitureManager maker = Child(Find<CreateFurniture>().gameObject, "makerBase").AddComponent<FurnitureManager>();
         maker.foodSpriteRenderer = Child(maker.gameObject, "foodSpriteRenderer").AddComponent<SpriteRenderer>();
         maker.foodSpriteRenderer.sprite = new Sprite { name = "food_0" };
         Set(Find<CreateFurniture>(), "makerBase", maker);
-    }
-
-    static MessageWindow WelcomeWindow(GameObject owner, string name)
-    {
-        MessageWindow window = Child(owner, name).AddComponent<MessageWindow>();
-        window.window = Child(window.gameObject, "window");
-        return window;
     }
 
     static HelpManager.HelpStatus WelcomeHelpTab(HelpManager help, int index, int first, int last)

@@ -29,9 +29,17 @@ public static partial class SceneTable
     }
 
     // A window of the scene's own for each named field (one placeholder would stand for them all).
-    static void Windows(Component owner, params string[] fields)
+    static MessageWindow[] Windows(Component owner, params string[] fields)
     {
-        foreach (string field in fields) Set(owner, field, Child(owner.gameObject, field).AddComponent<MessageWindow>());
+        MessageWindow[] windows = new MessageWindow[fields.Length];
+        for (int i = 0; i < fields.Length; i++) Set(owner, fields[i], windows[i] = Child(owner.gameObject, fields[i]).AddComponent<MessageWindow>());
+        return windows;
+    }
+
+    // The same, each window reached by its own field only (no other link is given it).
+    static void OwnWindows(Component owner, params string[] fields)
+    {
+        foreach (MessageWindow window in Windows(owner, fields)) EngineHost.LinkedOnly(window);
     }
 
     static GameObject[] Frames(GameObject parent, string name, int count)

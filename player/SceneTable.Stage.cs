@@ -62,8 +62,7 @@ public static partial class SceneTable
 
     static MessageWindow Window(Component owner, string field)
     {
-        MessageWindow window = Child(owner.gameObject, field).AddComponent<MessageWindow>();
-        window.window = Child(window.gameObject, "window");
+        MessageWindow window = PlainWindow(owner.gameObject, field);
         Set(owner, field, window);
         return window;
     }

@@ -90,7 +90,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in live)
                 if (!mb.started && Runs(mb)) { mb.started = true; Messages.Call(mb, "Start"); }
             foreach (MonoBehaviour mb in live) if (mb.started && Runs(mb)) Messages.Call(mb, "FixedUpdate");
-            Triggers2D.Step(AllTransforms(false));
+            Triggers2D.Step(FindAll(typeof(Collider2D), false));
             foreach (MonoBehaviour mb in live) if (mb.started && Runs(mb)) Messages.Call(mb, "Update");
             foreach (MonoBehaviour mb in AllBehaviours())
             {

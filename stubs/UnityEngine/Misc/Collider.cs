@@ -101,12 +101,10 @@ namespace UnityEngine
 
         // Once a frame: each pair of active 2D colliders, one a trigger, whose boxes overlap; both objects'
         // scripts hear when an overlap starts or ends.
-        internal static void Step(IEnumerable<Transform> live)
+        internal static void Step(IEnumerable<Object> live)
         {
             List<Collider2D> colliders = new List<Collider2D>();
-            foreach (Transform t in live)
-                foreach (Component c in t.gameObject.components)
-                    if (c is Collider2D col && col.enabled && !col.destroyed) colliders.Add(col);
+            foreach (Object c in live) colliders.Add((Collider2D)c);
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
