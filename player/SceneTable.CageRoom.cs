@@ -125,6 +125,7 @@ public static partial class SceneTable
         CareSelectWindow care = Find<CareSelectWindow>();
         MessageWindow animals = RoomWindow(care.gameObject, "animalSelectWindow");
         Set(care, "animalSelectWindow", animals);
+        animals.closeFinishMethodList.Add(new CallMethod(care.gameObject, "CloseFinish"));
         Set(care, "confirmationWindow", RoomWindow(care.gameObject, "confirmationWindow"));
         GameObject catGrid = Child(animals.window, "scrollGrid");
         Set(care, "scrollGrid", catGrid.AddComponent<UIGrid>());

@@ -395,7 +395,8 @@ public class BuyDiamondWindow : MonoBehaviour
 				{
 					list.Add(0);
 				}
-				list[itemId - 1] += num;
+				// A prize row gives a piece with a count of 0: that is one piece.
+				list[itemId - 1] += (num > 0 ? num : 1);
 				have = list[itemId - 1];
 				break;
 			}

@@ -937,6 +937,12 @@ public class GachaTest : MonoBehaviour
 				SaveData.instance.data.dressGachaTicket--;
 				SaveData.instance.Save();
 			}
+			// The free costume draw is used: the next ones cost DressRoulettePrice.
+			if (SaveData.instance.data.gachaFree == 0)
+			{
+				SaveData.instance.data.gachaFree = 1;
+				SaveData.instance.Save();
+			}
 		}
 	}
 

@@ -102,17 +102,22 @@ public class RewardJobTests
     [Fact]
     public void GachasDrawWithATicketOrTheFreeTurnAndTheCollectionRouletteTurnsAfterAVideo()
     {
-        using (GameProcess game = Player("collectionGachaTicket=1"))
+        using (GameProcess game = Player("collectionGachaTicket=1", "coinNum=20"))
         {
-            string output = Run(game, "send GachaTest OpenCollectionRouletteWindow", "frames 5", "send GachaTest/collectionRouletteButton OpenBuyWindow",
-                "tree CageWindowManager/buyDiamondWindow/priceLabel", "send CageWindowManager/buyDiamondWindow ClickBuy", "frames 40",
-                "send GachaTest/dressUpButton OpenBuyWindow", "send CageWindowManager/buyDiamondWindow ClickBuy", "frames 40", "tree GachaTest",
-                "send CollectionRoulette/rouletteButtonObject/videoButton OnClick", "frames 60", "tree CollectionRoulette");
+            string[] dress = { "send GachaTest/dressUpButton OpenBuyWindow", "send CageWindowManager/buyDiamondWindow ClickBuy", "frames 40" };
+            string output = Run(game, new[] { "send GachaTest OpenCollectionRouletteWindow", "frames 5", "send GachaTest/collectionRouletteButton OpenBuyWindow",
+                "tree CageWindowManager/buyDiamondWindow/priceLabel", "send CageWindowManager/buyDiamondWindow ClickBuy", "frames 40" }
+                .Concat(dress).Concat(new[] { "tree GachaTest" }).Concat(dress).Concat(dress).Concat(new[] {
+                "send CollectionRoulette/rouletteButtonObject/videoButton OnClick", "frames 60", "tree CollectionRoulette",
+                "send CollectionWindow OpenCollectionWindow", "frames 5", "tree CollectionWindow" }).ToArray());
             Assert.Contains("priceLabel \"0\"", output);
             Assert.Contains("ticketCollectionNumLabel \"0\"", output);
             Assert.Equal(0, Saved(game, "collectionGachaTicket"));
             Assert.Single(Logged(game, "5"));
-            Assert.Single(Logged(game, "6"));
+            // The costume draw is free once, then paid; the third is refused for want of coins.
+            Assert.Equal(new[] { "0", "15" }, Logged(game, "6").Select(r => r.Field("coin_after")));
+            Assert.Equal(5, Saved(game, "coinNum"));
+            Assert.Single(Regex.Matches(output, "numLabel \"x1\""));
             Assert.Matches("collectionItemSprite \\[\\w+\\]", output);
             Assert.Contains("+ targetBase(Clone)", output);
         }

@@ -158,13 +158,17 @@ public class RoomJobTests
     {
         using (GameProcess game = Room())
         {
+            // A second cat (2), and both go to work in one visit: the bed's window, once used, opens again for the bowl.
+            Sql(game, "INSERT INTO Tbl_User_Item VALUES (1, 2, -1, '', 0, 0, 1, 1, 0, 0, 0, 0, 0, 0)");
             Sql(game, CatInTheRoom, 0, 1);
             string output = Play(game, "send CreateFurniture/building1_1 FurnitureTap", "frames 5", "tree CareSelectWindow/animalSelectWindow",
                 Care, "tree CareSelectWindow/confirmationWindow",
-                "send CareSelectWindow StartCare", "frames 30", "tree CreateFurniture/building1_1/timeLabel");
+                "send CareSelectWindow StartCare", "frames 30", "tree CreateFurniture/building1_1/timeLabel",
+                "send CreateFurniture/building3_1 FurnitureTap", "frames 5", Care.Replace("(Clone)", "(Clone)[1]"), "send CareSelectWindow StartCare", "frames 5");
             Assert.Contains("+ catSprite [cat_1]", output);
             Assert.Contains("+ confirmationWindow\n  + window", output);
             Assert.Equal("0 2 4 60 60 0 1", Row(game, 2, 1, 1));
+            Assert.Equal("0 6 2 90 90 0 2", Row(game, 2, 3, 1));
             Assert.Contains("+ timeLabel \"00:00:59\"", output);
         }
     }
