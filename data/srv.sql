@@ -69,8 +69,8 @@ INSERT INTO mst_cat_effect (id, data, version, need_ver) VALUES
     (3, '1', 1, 1);
 
 -- Nursery care (BabyroomManager.BabyCare(Mst_Srv)): count[spl]coolTime, i.e. cares needed and minutes
--- between cares. Ids are the nursery pieces (mst_building 1, 2, 3, 6); they replace the built-in
--- rows with the same ids, with short waits.
+-- between cares. Ids are the baby's number (SaveData babyCount, from 1); they replace the built-in
+-- rows with the same ids, with short waits. Read over the built-in table by LoadSrvBabyCare.
 CREATE TABLE mst_baby_care (id INTEGER PRIMARY KEY, data TEXT, version INTEGER, need_ver INTEGER);
 INSERT INTO mst_baby_care (id, data, version, need_ver) VALUES
     (1, '2[spl]1', 1, 1),

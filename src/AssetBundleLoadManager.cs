@@ -167,6 +167,7 @@ public class AssetBundleLoadManager : MonoBehaviour
 		if (SaveData.instance != null)
 		{
 			LocalizationSrv.Load();
+			BabyroomManager.LoadSrvBabyCare();
 			SaveData.instance.LoadMstData();
 		}
 

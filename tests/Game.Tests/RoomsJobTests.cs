@@ -61,12 +61,11 @@ public class RoomsJobTests
                 "send CreateBabyroomFurniture/building1_1 FurnitureTap", "frames 5", "tree BabyroomManager/careGaugeLabel0",
                 "tree BabyroomManager/timerLabel", "send BabyroomManager/backButton OnClick", "frames 60", "scene");
             Assert.Equal(new[] { "+ babyroomButton", "Babyroom", "+ window" }, o.Take(3));
-            Assert.Equal(new[] { "+ careTypeSprite [building_1]", "+ careGaugeLabel0 \"33%\"", "+ timerLabel \"07:59:59\"", "Cage" }, o.Skip(3).Take(4));
+            Assert.Equal(new[] { "+ careTypeSprite [building_1]", "+ careGaugeLabel0 \"50%\"", "+ timerLabel \"00:00:59\"", "Cage" }, o.Skip(3).Take(4));
             Assert.NotNull(Request(game, "/Babyroom/StartNewBaby"));
             Assert.Equal("1", Saved(game, "babyCareCount"));
 
-            // Two days on: the second care done, the wait over; the last care goes out of the door.
-            Save(game, "babyCareCount", "2");
+            // The server's table: two cares a minute apart, so with the wait over the last care goes out of the door.
             Save(game, "babyRestTime", "0");
             o = Run(game, "send CityHeader ClickBabyroomButton", "frames 60", "send BabyroomManager OpenCareSelect", "send BabyroomManager SelectCare 5",
                 "send BabyroomManager OpenCareConfirmation", "tree BabyroomManager/careTypeSprite", "send BabyroomManager StartCare", "frames 1810",

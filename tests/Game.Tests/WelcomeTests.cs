@@ -164,8 +164,9 @@ public class WelcomeTests
                 "send HelpManager ChangeHelp 0", "tree HelpManager/pageIndexLabel", "send HelpManager ChangeHelp 9", "tree HelpManager/pageIndexLabel",
                 "send HelpManager NextPaper", "send HelpManager NextPaper", "tree HelpManager/pageIndexLabel", "tree HelpManager/nextPaperButton",
                 "tree HelpManager/endObject", "send HelpManager EndPaper", "tree HelpManager/helpPaper");
+            // The paper, hidden for good once a page's image is missing, stays up through every page turned.
             Assert.Equal("+ pageIndexLabel \"1/4\"\n- prevPaperButton []\n+ pageIndexLabel \"3/4\"\n+ pageIndexLabel \"1/4\"\n+ pageIndexLabel \"1/4\"\n"
-                + "+ pageIndexLabel \"3/4\"\n+ pageIndexLabel \"3/4\"\n+ pageIndexLabel \"4/4\"\n- nextPaperButton []\n+ endObject\n- helpPaper\n", output.Replace("\r", "").Split("  - paper")[0]);
+                + "+ pageIndexLabel \"3/4\"\n+ pageIndexLabel \"3/4\"\n+ pageIndexLabel \"4/4\"\n- nextPaperButton []\n+ endObject\n- helpPaper\n  + paper\n", output.Replace("\r", "").Split("    + uiPanel")[0]);
             Assert.Contains("\"HelpFlagKey\": 1", File.ReadAllText(game.DataFile("playerprefs.json")));
             Assert.DoesNotContain("Exception", game.Log);
         }
