@@ -63,16 +63,6 @@ namespace LocalServer
         public int Port { get; private set; }
         public string BaseUrl { get { return Port == 0 ? null : "http://127.0.0.1:" + Port; } }
 
-        // The setting GAME_SERVER_PORT for the start; 0 (a free port) when unset.
-        public static int PortSetting
-        {
-            get
-            {
-                int port;
-                return int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_PORT"), out port) ? port : 0;
-            }
-        }
-
         // The repository's data/ folder: GAME_DATA_ROOT (the folder holding data/, or data/ itself),
         // else the first folder holding data/ up from the working folder or the program's folder.
         public static string DataFolder()

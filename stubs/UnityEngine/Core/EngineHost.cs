@@ -11,9 +11,8 @@ namespace UnityEngine
         internal sealed class Invocation
         {
             internal readonly string method;
-            internal float time;
-            internal readonly float repeat;
-            internal Invocation(string method, float time, float repeat) { this.method = method; this.time = time; this.repeat = repeat; }
+            internal readonly float time;
+            internal Invocation(string method, float time) { this.method = method; this.time = time; }
         }
 
         static readonly List<GameObject> roots = new List<GameObject>();
@@ -23,7 +22,6 @@ namespace UnityEngine
         internal static bool building;
         internal static int sceneHandle;
         internal static string sceneName = "";
-        internal static float levelLoadTime;
 
         /// <summary>Seconds a frame lasts (Time.deltaTime at timeScale 1).</summary>
         public static float FrameStep { get; set; } = 1f / 30f;
@@ -39,8 +37,6 @@ namespace UnityEngine
         /// <summary>A prefab that Resources gives from under this path carries these components, as the
         /// game's own asset there does (a blank one carries none).</summary>
         public static void ResourcePrefab(string pathPrefix, params Type[] components) { Resources.PrefabParts(pathPrefix, components); }
-        public static bool HasScene(string name) { return scenes.ContainsKey(name); }
-        public static IEnumerable<string> SceneNames() { return scenes.Keys; }
 
         static readonly HashSet<(Object, string)> leftEmpty = new HashSet<(Object, string)>();
         static readonly HashSet<Object> linkedOnly = new HashSet<Object>();
@@ -57,7 +53,7 @@ namespace UnityEngine
             foreach (GameObject go in roots.ToArray()) DestroyNow(go);
             roots.Clear(); pendingDestroy.Clear(); pendingLoads.Clear(); Errors.Clear(); Triggers2D.Clear();
             Time.time = 0f; Time.unscaledTime = 0f; Time.frameCount = 0; Time.timeScale = 1f;
-            sceneName = ""; levelLoadTime = 0f;
+            sceneName = "";
         }
 
         /// <summary>Loads a scene at once, as the engine does with the first scene.</summary>
@@ -97,7 +93,7 @@ namespace UnityEngine
                 foreach (Invocation inv in mb.invokes.ToArray())
                 {
                     if (Time.time + 1e-5f < inv.time || mb.destroyed) continue;
-                    if (inv.repeat > 0f) inv.time += inv.repeat; else mb.invokes.Remove(inv);
+                    mb.invokes.Remove(inv);
                     Messages.Send(mb, inv.method, null);
                 }
                 ResumeCoroutines(mb, false);
@@ -150,7 +146,6 @@ namespace UnityEngine
             foreach (GameObject go in roots.ToArray()) if (go.sceneHandle == sceneHandle && sceneHandle >= 0) DestroyNow(go);
             sceneHandle++;
             sceneName = name;
-            levelLoadTime = Time.time;
             building = true;
             Placeholders.absent.Clear();
             try { build(); }

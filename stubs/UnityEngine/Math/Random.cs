@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         private static System.Random rng = new System.Random(0);
 
-        public static void InitState(int seed) { rng = new System.Random(seed); }
-
         // 0..1, both ends included.
         public static float value => rng.Next(0, 0x1000001) / 16777216f;
 

@@ -23,8 +23,6 @@ namespace UnityEngine
             request.Complete();
             return request;
         }
-
-        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }
 
     public class AssetBundleRequest : AsyncOperation

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the transport under WWW and UnityWebRequest (Unity has no such type).
+// Stand-in for the Unity engine: the transport under WWW (Unity has no such type).
 // Each request is real HTTP through one shared HttpClient, started as a task; at the end of the frame
 // in which it was sent the frame loop waits for it and completes it, so that callbacks run on the
 // frame loop and runs repeat the same way.
@@ -21,7 +21,6 @@ namespace UnityEngine.Networking
         internal string method = "GET";
         internal byte[] body;
         internal readonly Dictionary<string, string> headers = new Dictionary<string, string>();
-        internal int timeoutSeconds;
 
         internal bool done;
         internal bool networkError;
@@ -38,7 +37,7 @@ namespace UnityEngine.Networking
         {
             finished = onFinished;
             if (!hooked) { hooked = true; EngineHost.FrameEnded += CompletePending; }
-            cancel = new CancellationTokenSource(TimeSpan.FromSeconds(timeoutSeconds > 0 ? timeoutSeconds : DefaultTimeoutSeconds));
+            cancel = new CancellationTokenSource(TimeSpan.FromSeconds(DefaultTimeoutSeconds));
             try
             {
                 HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), Settings.MapUrl(url));

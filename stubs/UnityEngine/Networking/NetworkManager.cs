@@ -113,8 +113,6 @@ namespace UnityEngine.Networking
     {
         public NetworkInstanceId netId { get { return new NetworkInstanceId((uint)gameObject.GetInstanceID()); } }
         public bool isLocalPlayer { get { return NetworkClient.active; } }
-        public bool isServer { get { return NetworkServer.active; } }
-        public bool isClient { get { return NetworkClient.active; } }
     }
 
     public struct NetworkInstanceId

@@ -53,7 +53,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { Store s = Data(); return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); }
         public static void DeleteKey(string key) { Remove(Data(), key); }
-        public static void DeleteAll() { Store s = Data(); s.ints.Clear(); s.floats.Clear(); s.strings.Clear(); }
 
         public static void Save()
         {
