@@ -101,9 +101,13 @@ public static partial class SceneTable
                 Set(friends, row, copy);
             }
             // The create button is the guild window's own, paying through the room's purchase
-            // window (the placeholder button stands for every other button of the room).
+            // window (the placeholder button stands for every other button of the room); its item
+            // type takes the price the window shows on it.
             BuyDiamondButton create = Child(mainWindow.window, "myGuildCreateButton").AddComponent<BuyDiamondButton>();
             create.buyDiamondWindow = SocialGet<BuyDiamondButton>(guild, "myGuildCreateButton").buyDiamondWindow;
+            create.itemType = BuyDiamondButton.ItemType.GuildCreate;
+            Set(guild, "createPriceSpriteList", Parts<UISprite>(create.gameObject, "priceSprite", 1));
+            Set(guild, "createPriceLabelList", Parts<UILabel>(create.gameObject, "priceLabel", 1));
             Set(guild, "myGuildCreateButton", create);
         });
     }

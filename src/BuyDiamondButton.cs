@@ -27,6 +27,7 @@ public class BuyDiamondButton : MonoBehaviour
 		Bomb				= 12,	// パズルのアイテム (ReadyWindowのStageItem)
 		Cross				= 13,
 		Rainbow				= 14,
+		GuildCreate			= 15,	// ギルド作成 (the price is the one GuildManager shows, from the server)
 		TrainingStamina		= 18,	// なでなでスタミナ回復
 		CollectionGacha		= 19,
 		DressUpGacha		= 20,
@@ -96,6 +97,7 @@ public class BuyDiamondButton : MonoBehaviour
 		list[(int)ItemType.Bomb]				= new BuyItem(BuyDiamondWindow.Category.Bomb, 10, CurrencyType.Diamond, 1, "shop_icon_bomb_1");
 		list[(int)ItemType.Cross]				= new BuyItem(BuyDiamondWindow.Category.Cross, 10, CurrencyType.Diamond, 1, "shop_icon_cross_1");
 		list[(int)ItemType.Rainbow]				= new BuyItem(BuyDiamondWindow.Category.Rainbow, 10, CurrencyType.Diamond, 1, "shop_icon_rainbow_1");
+		list[(int)ItemType.GuildCreate]			= new BuyItem(BuyDiamondWindow.Category.None, 0, CurrencyType.Coin, 1, string.Empty);
 		list[(int)ItemType.TrainingStamina]		= new BuyItem(BuyDiamondWindow.Category.None, 5, CurrencyType.Diamond, 1, "shop_icon_stamina_1");
 		list[(int)ItemType.CollectionGacha]		= new BuyItem(BuyDiamondWindow.Category.None, 300, CurrencyType.Diamond, 1, "shop_icon_gacha_1");
 		list[(int)ItemType.DressUpGacha]		= new BuyItem(BuyDiamondWindow.Category.None, 300, CurrencyType.Diamond, 1, "shop_icon_gacha_2");

@@ -906,6 +906,7 @@ public class GuildManager : MonoBehaviour {
         //Buy用に追加
         if (SaveData.instance != null && SaveData.instance.data != null) {
 
+            BuyDiamondButton.UpdatePrice(myGuildCreateButton.itemType, createCheesePriceNum > 0 ? createCheesePriceNum : createCoinPriceNum, createCheesePriceNum > 0);
             //全部足りない場合
             if (myGuildCreateButton.buyDiamondWindow != null && myGuildCreateButton.buyDiamondWindow.CheckCurrency(true, myGuildCreateButton.itemType) == false) {
                 return;

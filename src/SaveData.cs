@@ -945,10 +945,16 @@ public class SaveData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The item of this id, only when it is of this category.
+	/// The item of this id, only when it is of this category. For a recipe, id is the recipe's (as
+	/// the owned-recipe list is indexed) and the item is the dish it makes.
 	/// </summary>
 	public Mst_Item GetMstItem(ORMAccessMst.MstItemCategory category, int id)
 	{
+		if (category == ORMAccessMst.MstItemCategory.recipe)
+		{
+			Mst_Recipe recipe = mstRecipeList.Find(m => m.id == id);
+			return recipe != null ? GetMstItem(recipe.item_id) : null;
+		}
 		Mst_Item mst = GetMstItem(id);
 		return (mst != null && mst.category == (int)category) ? mst : null;
 	}

@@ -55,21 +55,46 @@ public class FriendJobTests
     }
 
     [Fact]
-    public void AskingForAPlantSendsTheAskAndTheSlotWaitsSixHours()
+    public void AskingForAPlantAndADishSendsTheAsksTheSlotsWaitSixHoursAndAnotherPlayerSendsTheDish()
     {
         using (GameProcess game = new GameProcess())
         {
-            Player(game, 700);
+            string me = Player(game, 700);
+            // The player also holds two carrot soups (item 21; the food list is indexed by item id).
+            using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
+                db.Execute("INSERT INTO Tbl_Data_Str (Id, Data) VALUES (?, ?)", 12, string.Concat(Enumerable.Repeat("0_", 20)) + "2");
+            const string window = "PostManager/requestWindow/window/";
             string output = Play(game, "send PostManager Click", "frames 20", "send PostManager OpenRequestWindow", "frames 5",
-                "send PostManager/requestWindow/window/requestItem0 Select", "frames 5",
-                "send PostManager/requestWindow/window/materialBox/requestBoxItem(Clone) Click", "frames 1", "send PostManager Request", "frames 20",
-                "tree PostManager/requestWindow/window/requestItem0");
-            ReceivedRequest ask = Sent(game, "/Post/InsertRequest").Single();
-            Assert.Equal(new[] { "1", "1" }, new[] { ask.Field("mstId"), ask.Field("slotId") });
+                "send " + window + "requestItem0 Select", "frames 5",
+                "send " + window + "materialBox/requestBoxItem(Clone) Click", "frames 1", "send PostManager Request", "frames 20",
+                "send " + window + "requestItem1 Select", "frames 5", "tree " + window + "recipeBox",
+                "send " + window + "recipeBox/requestBoxRecipe(Clone) Click", "frames 1", "send PostManager Request", "frames 20",
+                "tree " + window + "requestItem0", "tree " + window + "requestItem1");
+            // The dish slot lists the dishes of the recipes held, with how many are held.
+            Assert.Contains("+ requestBoxRecipe(Clone)\n    + itemName \"Carrot soup\"\n    + itemNum \"x2\"", output);
+            ReceivedRequest[] asks = Sent(game, "/Post/InsertRequest");
+            Assert.Equal(new[] { "1 1", "21 2" }, asks.Select(r => r.Field("mstId") + " " + r.Field("slotId")));
             Assert.Single(Sent(game, "/Post/CheckRequest"));
             Assert.Contains("+ requestIcon [item_1]", output);
-            Assert.Contains("+ requestObject", output);
-            Assert.Matches("restTimeLabel \"05:59:\\d\\d\"", output);
+            Assert.Contains("+ requestIcon [item_21]", output);
+            Assert.Equal(2, Regex.Matches(output, "\\+ requestObject").Count);
+            Assert.Equal(2, Regex.Matches(output, "restTimeLabel \"05:59:\\d\\d\"").Count);
+
+            // Another player, on a device of their own with two soups too, sees the dish asked for
+            // (after the seeded asks and the plant) and sends one.
+            string save = File.ReadAllText(game.DataFile("SaveData.xml"));
+            File.WriteAllText(game.DataFile("SaveData.xml"), Regex.Replace(save, "<deviceId>\\w+<", "<deviceId>other<"));
+            string sent = Play(game, "send PostManager Click", "frames 20", "send PostManager OpenReceiveRequestWindow", "frames 20",
+                "tree PostManager/receiveRequestWindow/window/receiveItemBase(Clone)[3]",
+                "send PostManager/receiveRequestWindow/window/receiveItemBase(Clone)[3] Check", "frames 5",
+                "send PostManager ReceiveOK", "frames 20", "tree PostManager/receiveRequestSuccessWindow/window");
+            Assert.Contains("+ itemIcon [item_21]", sent);
+            ReceivedRequest send = Sent(game, "/Post/ExecuteRequest").Single();
+            Assert.Equal(("other", "1"), (send.Field("deviceId"), JsonNode.Parse(send.Response)["result"].ToString()));
+            Assert.EndsWith("+ window\n", sent);
+            Assert.Equal("21", Call(game, "/Post/CheckPost", "deviceId", me)["request"].AsArray().Single()["mstId"].ToString());
+            using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
+                Assert.EndsWith("_1", db.ExecuteScalar<string>("SELECT Data FROM Tbl_Data_Str WHERE Id = ?", 12));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }

@@ -236,9 +236,9 @@ public class SocialJobTests
     }
 
     [Fact]
-    public void GuildIsJoinedLeftAndCreatedAfterAnEmptyNameIsRefused()
+    public void GuildIsJoinedLeftAndCreatedForItsPriceAfterAnEmptyNameAndTooFewDiamondsAreRefused()
     {
-        using (GameProcess game = Player())
+        using (GameProcess game = Player("<diamondPoint>20<", "<diamondPoint>9<"))
         {
             const string panels = "GuildManager/mainWindow/window/";
             string output = game.Run(Start, "frames 60", "send GuildManager OpenMainWindow", "send GuildManager GuildList", "frames 20", "tree " + panels + "guildList",
@@ -247,7 +247,7 @@ public class SocialJobTests
                 "send GuildManager GuildWtd", "frames 20", "send GuildManager GuildMy", "frames 20", "send GuildManager OpenCheckMessageGen", "frames 20",
                 "tree GuildManager/messageWindow", "send GuildManager/messageWindow Close", "send GuildManager/guildGenNameInput set_value Cat Nap Club",
                 "send GuildManager ChangeConditionIndex 1", "send GuildManager OpenCheckMessageGen", "frames 20", "tree GuildManager/checkMessageGuildName",
-                "send GuildManager GuildGen", "frames 30", "tree GuildManager/messageWindow").Replace("\r", "");
+                "tree " + panels + "myGuildCreateButton", "send GuildManager GuildGen", "frames 30", "tree DiamondShop/messageWindow/window").Replace("\r", "");
             Assert.Contains("+ GuildInfo 1\n    + rankLabel \"2 place\"\n    + nameLabel \"Quiet Garden\"", output);
             Assert.Contains("+ GuildMemberInfo 0\n    + rankLabel \"1 place\"\n    + levelLabel \"9\"\n    + nameLabel \"Chiho\"", output);
             Assert.Equal("2", Last(game, "/guild_2/inj").Field("guild_id"));
@@ -255,12 +255,23 @@ public class SocialJobTests
             Assert.Contains("+ MyGuildMemberInfo 1", output);
             Assert.Contains("+ textMesh \"ギルド名を入力してください。\"", output);
             Assert.Contains("+ checkMessageGuildName \"Cat Nap Club\"", output);
+            Assert.Contains(game.Server.Received, r => r.Path == "/guild_2/wtd");
+            // The price shown is the server's (10 cheese, paid in diamonds): 9 diamonds are too few,
+            // so nothing is created and the diamond shop opens.
+            Assert.Contains("+ myGuildCreateButton\n  + priceSprite0 [diamond]\n  + priceLabel0 \"x10\"\n+ window\n", output);
+            Assert.DoesNotContain(game.Server.Received, r => r.Path == "/guild_2/gen");
+            Assert.Equal("9", Saved(game, "diamondPoint"));
+
+            string path = game.DataFile("SaveData.xml");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("<diamondPoint>9<", "<diamondPoint>20<"));
+            string created = game.Run(Start, "frames 60", "send GuildManager OpenMainWindow", "send GuildManager GuildMy", "frames 20",
+                "send GuildManager/guildGenNameInput set_value Cat Nap Club", "send GuildManager ChangeConditionIndex 1", "send GuildManager OpenCheckMessageGen", "frames 20",
+                "send GuildManager GuildGen", "frames 30", "tree GuildManager/messageWindow");
             ReceivedRequest gen = Last(game, "/guild_2/gen");
             Assert.Equal("Cat Nap Club", gen.Field("name"));
             Assert.Equal("100", gen.Field("nade_needed"));
-            Assert.Contains("+ textMesh \"ギルドを作成しました！\"", output);
-            Assert.Contains(game.Server.Received, r => r.Path == "/guild_2/wtd");
-            Assert.Equal("20", Saved(game, "diamondPoint"));
+            Assert.Contains("+ textMesh \"ギルドを作成しました！\"", created);
+            Assert.Equal("10", Saved(game, "diamondPoint"));
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
