@@ -187,7 +187,8 @@ public class BabyroomManager : MonoBehaviour
     };
     /// <summary>
     /// Chosen in CreateBaby from babyCount, so the Nth baby uses the entry with id N; null when
-    /// babyCount matches no id, which keeps the gauge at 0% and skips the finish check in Start.
+    /// babyCount matches no id, which keeps the gauge at 0% and skips the finish check in Start
+    /// and FinishCare.
     /// </summary>
     public static BabyCare CurrentBabyCare = null;
 
@@ -440,8 +441,9 @@ public class BabyroomManager : MonoBehaviour
         SaveData.instance.data.babyCareCount++;
         SaveData.instance.data.babyCareType = 0;
         SetGauge();
-        // Throws if CurrentBabyCare is null; reaching the count asks the server to finish,
-        // otherwise the cooldown starts.
+        // Without a care table entry there is nothing more to check; reaching the count asks the
+        // server to finish, otherwise the cooldown starts.
+        if (CurrentBabyCare == null) { return; }
         if (SaveData.instance.data.babyCareCount >= CurrentBabyCare.count)
         {
             JsonOperation jo = JsonManager.Create(ObveZa.MonoBehaviour.WWW.Json.URL.FinishBabyCare

@@ -120,6 +120,25 @@ public class RoomsJobTests
     }
 
     [Fact]
+    public void ACareForABabyPastTheCareTableIsCountedWithoutACrash()
+    {
+        using (GameProcess game = Player())
+        {
+            // The 53rd baby: the care table has no entry for it.
+            Save(game, "babyId", "1");
+            Save(game, "babyCount", "53");
+            Save(game, "babyCareType", "-1");
+            Save(game, "babyRestTime", "0");
+            string[] o = Run(game, "send CityHeader ClickBabyroomButton", "frames 60", "send BabyroomManager OpenCareSelect", "frames 5",
+                "send BabyroomManager/backButton OnClick", "frames 60", "scene");
+            // The care is counted and done, and the nursery is left for the room as usual.
+            Assert.Equal("Cage", o[0]);
+            Assert.Equal("1", Saved(game, "babyCareCount"));
+            Assert.Equal("0", Saved(game, "babyCareType"));
+        }
+    }
+
+    [Fact]
     public void P1_ThePlazaIsJoinedOverTheLocalMatchAndCounts()
     {
         using (GameProcess game = Player())
