@@ -111,11 +111,9 @@ public class BreathMove : MonoBehaviour
 
 	void UpdateMove ()
 	{
-		// The phase runs from -PI to PI and wraps, so the sine stays in step with frame time
-		// without growing without bound.
-		curve	= curve < Mathf.PI
-					? curve + Time.deltaTime
-					: -Mathf.PI;	// マイナスを入れることで、初回はゆっくり後は波打つ動きにする.
+		// The phase grows with frame time, so the sine stays in step with frame time
+		// for any speed.
+		curve	+= Time.deltaTime;
 
 		// POS (ローカル座標固定).
 		tempVec = transform.localPosition;
