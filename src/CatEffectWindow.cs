@@ -402,7 +402,7 @@ public class CatEffectWindow : MonoBehaviour
 	/// </summary>
 	private void FinishGetCatEffectJson()
 	{
-		if (AssetBundleLoadManager.CheckUpdateVersion(catEffectJson.versionList))
+		if (catEffectJson != null && AssetBundleLoadManager.CheckUpdateVersion(catEffectJson.versionList))
 		{
 			UpdateWindow.Open();
 			return;
