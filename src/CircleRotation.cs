@@ -149,10 +149,10 @@ public class CircleRotation : MonoBehaviour {
 					float minus = 99999f;
 					int inreNo = 0;
 					targetList.Clear();
-					// Candidate slots step by one slot width from item * -itemList.Count. With 4
-					// items all usable, they run from -2π to 2π in steps of π/2.
+					// Candidate slots step by one slot width from item * -nullCount. With 4
+					// usable items, they run from -2π to 2π in steps of π/2.
 					for(int i=0, j=nullCount * 2 + 1; i<j; i++){
-						targetList.Add(item * (i - itemList.Count));
+						targetList.Add(item * (i - nullCount));
 					}
 					for(int i=0, j=targetList.Count; i<j; i++){
 						minus = Mathf.Abs(angle - targetList[i]);
