@@ -84,6 +84,18 @@ public class CityCamera : MonoBehaviour
     void Update()
     {
         Move();
+        if (updateMove != null)
+        {
+            updateMove();
+        }
+        if (updateZoom != null)
+        {
+            updateZoom();
+        }
+        if (updatePosY != null)
+        {
+            updatePosY();
+        }
         UpdateMoveRate();
         Resize();
         Rotate();
@@ -130,24 +142,24 @@ public class CityCamera : MonoBehaviour
             //２以上.
             if (touches.Length > 1)
             {
-                // With two fingers down, panning stops and the anchor follows the moving finger,
-                // so lifting one finger does not jump the camera.
+                // With two fingers down, panning stops and the anchor is cleared so the next drag
+                // frame re-anchors on the ground, and lifting one finger does not jump the camera.
                 _inertia = Vector3.zero;
 
                 //片方がstationaryなら、そっち側を現在点と扱う.
                 if (touches[0].phase == TouchPhase.Stationary)
                 {
-                    _lastTouchPosition = touches[1].position;
+                    _lastTouchPosition = Vector3.zero;
                     return;
                 }
                 else if (touches[1].phase == TouchPhase.Stationary)
                 {
-                    _lastTouchPosition = touches[0].position;
+                    _lastTouchPosition = Vector3.zero;
                     return;
                 }
                 else
                 {
-                    _lastTouchPosition = currentTouch;
+                    _lastTouchPosition = Vector3.zero;
                     return;
                 }
 
