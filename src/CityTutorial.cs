@@ -690,10 +690,12 @@ public class CityTutorial : MonoBehaviour {
 		if (paperTutorial != null) {
 			paperTutorial.SetActive(false);
 		}
-		if (tutorialFlow) {
+		bool flow = tutorialFlow;
+		tutorialFlow = false;
+		if (flow) {
 			NextData();
 		}
-		if (tutorialFlow) {
+		if (flow) {
 			if (orderManager != null) {
 				orderManager.SetAnimalSortingOrder(true);
 			} else {

@@ -93,6 +93,19 @@ public class WelcomeTests
     }
 
     [Fact]
+    public void APaperOutsideTheTutorialClosedAfterATutorialPaperLeavesTheStepWhereItWas()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            string output = game.Run(Start, "frames 60", Name, Named, "frames 30", "send CityTutorial NextData", "send CityTutorial NextData",
+                "send CityTutorial EndPaper", "tree CityTutorial/messageLabel", "send AlbumManager OpenSelect", "send CityTutorial EndPaper",
+                "tree CityTutorial/messageLabel");
+            Assert.Equal("+ messageLabel \"Let's fulfil this order.\"\n+ messageLabel \"Let's fulfil this order.\"\n", output.Replace("\r", ""));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
     public void EventBonusGivesTheRewardOfItsDayCountSkippingBrokenEntries()
     {
         LoginBonus.LoginBonusFlag.EventBonus bonus = new LoginBonus.LoginBonusFlag.EventBonus { reward_info = "1_-1_100,,5_1,0_-1_3", count = 2 };
