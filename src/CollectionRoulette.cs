@@ -47,13 +47,14 @@ public class CollectionRoulette : MonoBehaviour
         public int r_id = 1;
         public int p_id = -1;
         /// <summary>
-        /// p_weight, category, itemId and itemNum are parallel lists indexed by piece, so they must
+        /// p_weight, category, itemId, itemNum and rowId are parallel lists indexed by piece, so they must
         /// always be appended together.
         /// </summary>
         public List<int> p_weight = new List<int>();
         public List<BuyDiamondWindow.Category> category = new List<BuyDiamondWindow.Category>();
         public List<int> itemId = new List<int>();
         public List<int> itemNum = new List<int>();
+        public List<int> rowId = new List<int>();
         /// <summary>
         /// Taken from the first row of the segment only; later rows with the same piece_id add
         /// pieces but never change it.
@@ -476,14 +477,14 @@ public class CollectionRoulette : MonoBehaviour
             Gacca_point = categoryList[targetNo].percentage / totalPercentage * (categoryList[targetNo].p_weight[pieceListNo] / totalP) * 1000;
         }
 
-        // The reported id is the segment's first row id offset by the piece index.
+        // The reported id is the table row id of the chosen piece.
         BuyDiamondWindow.SendUserItemsData((int)categoryList[targetNo].category[pieceListNo] /*category*/,
             (int)5 /*app_type*/,
             categoryList[targetNo].itemId[pieceListNo] /*Item_id*/,
             categoryList[targetNo].itemNum[pieceListNo] /*Item_volume*/,
             suggestion,
             PayItem,
-            categoryList[targetNo].id + pieceListNo,
+            categoryList[targetNo].rowId[pieceListNo],
             (int)Gacca_point, RoulettePrice);
     }
 
@@ -633,6 +634,7 @@ public class CollectionRoulette : MonoBehaviour
                         category.category.Add((BuyDiamondWindow.Category)roulette_list[i].e_cat);
                         category.itemId.Add(roulette_list[i].e_id);
                         category.itemNum.Add(roulette_list[i].e_vol);
+                        category.rowId.Add(roulette_list[i].id);
                         category.percentage = roulette_list[i].weight;
                         categoryList.Add(category);
                     }
@@ -642,6 +644,7 @@ public class CollectionRoulette : MonoBehaviour
                         categoryList[target].category.Add((BuyDiamondWindow.Category)roulette_list[i].e_cat);
                         categoryList[target].itemId.Add(roulette_list[i].e_id);
                         categoryList[target].itemNum.Add(roulette_list[i].e_vol);
+                        categoryList[target].rowId.Add(roulette_list[i].id);
                     }
                 }
             }
@@ -656,7 +659,7 @@ public class CollectionRoulette : MonoBehaviour
                 // A negative row becomes its own segment with p_id = -piece_id only when no
                 // segment with that p_id survived the filters. For example the -1 row stands in
                 // when every piece of piece_id 1 was skipped.
-                if (roulette_list[i].piece_id < 0)
+                if (roulette_list[i].piece_id < 0 && rouletteNum == roulette_list[i].gacca_id)
                 {
                     bool isCheck = false;
                     for (int j = 0; j < categoryList.Count; j++)
@@ -683,6 +686,7 @@ public class CollectionRoulette : MonoBehaviour
                         countB.category.Add((BuyDiamondWindow.Category)roulette_list[i].e_cat);
                         countB.itemId.Add(roulette_list[i].e_id);
                         countB.itemNum.Add(roulette_list[i].e_vol);
+                        countB.rowId.Add(roulette_list[i].id);
                         countB.percentage = roulette_list[i].weight;
                         categoryList.Add(countB);
                     }
@@ -1113,12 +1117,13 @@ public class CollectionRoulette : MonoBehaviour
     }
 
     private bool LoadGachaPriceFlag = false;
+    private List<RouletteList> priceSourceList = null;
 
     private void UpdateGachaPrice()
     {
-        // Runs every frame until a price row is found once. A table loaded after that does not
-        // update the price.
-        if (!LoadGachaPriceFlag)
+        // Runs every frame until a price row is found in the current table. A table loaded after
+        // that is read again.
+        if (!LoadGachaPriceFlag || priceSourceList != roulette_list)
         {
             for (int i = 0; i < roulette_list.Count; i++)
             {
@@ -1133,6 +1138,7 @@ public class CollectionRoulette : MonoBehaviour
                     PayItem = roulette_list[i].e_cat;
                     priceLabel.text = "x" + RoulettePrice.ToString();
                     LoadGachaPriceFlag = true;
+                    priceSourceList = roulette_list;
                     break;
                 }
             }

@@ -124,6 +124,17 @@ public class RewardJobTests
     }
 
     [Fact]
+    public void TheCollectionRouletteShowsThePriceTheServerSets()
+    {
+        // The server's price row asks 150 instead of the built-in 300.
+        using (GameProcess game = new GameProcess(seed => seed["gaccaList"][0]["weight"] = 150))
+        {
+            string output = Run(game, "tree CollectionRoulette/priceLabel");
+            Assert.Contains("priceLabel \"x150\"", output);
+        }
+    }
+
+    [Fact]
     public void FiveVideosFillTheGaugeAndGiveAHeart()
     {
         using (GameProcess game = Player())
