@@ -37,6 +37,8 @@ public class CountDown : MonoBehaviour {
 
 		numberCurrent = numberStart;
 		numberSprite.spriteName = "num_" + numberCurrent;
+		countDownFlag = true;
+		backSprite.fillAmount = 1f;
 	}
 
 	public void End () {
