@@ -16,7 +16,12 @@ public class CreateBlockManager : MonoBehaviour {
 		Application.targetFrameRate = 60;
 
 		// Indexed [row, column]; rows 0 and numY-1 are never filled or read as blocks.
-		blocks = new CreateBlock[numY, numX];
+		if (blocks == null || blocks.GetLength (0) != numY || blocks.GetLength (1) != numX) {
+			blocks = new CreateBlock[numY, numX];
+		} else {
+			// A rebuild reuses the blocks: back to mode 0 first, so the counters count the new grid only.
+			Clear ();
+		}
 		CreateBlock.clearPanelNum = 0;
 		CreateBlock.clearBlockNum = 0;
 		CreateBlock.clearFlowerNum = 0;
