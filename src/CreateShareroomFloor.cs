@@ -27,7 +27,7 @@ public class CreateShareroomFloor : MonoBehaviour
 
 		var pos = 0f;
 		shareroomFloorBase.gameObject.SetActive(true);
-		partitionBase.SetActive(false);
+		partitionBase.SetActive(true);
 		for (int i = 0, max = dtoList.Count; i < max; i++)
 		{
 			// Each step down adds shareroomSpan before the partition and partitionSpan after it:
