@@ -71,7 +71,7 @@ public class DeviceChangeCode : MonoBehaviour
 		if (load) {
 			return;
 		}
-		// On save failure load is never cleared, so later presses are ignored.
+		// Cleared again when the save fails or the code request finishes.
 		load = true;
 
 		Init();
@@ -98,6 +98,7 @@ public class DeviceChangeCode : MonoBehaviour
 		MainManager.instance.SaveUserStatusFailure(jo);
 
 		Debug.Log("セーブ失敗");
+		load = false;
 	}
 
 	/// <summary>
