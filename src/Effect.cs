@@ -44,7 +44,7 @@ public class Effect : MonoBehaviour {
 					// FinishScale re-enables it once iTween reports the scale is done.
 					color.ResetToBeginning();
 					color.enabled = false;
-					sprite.spriteName = effectLevel[i].spriteName;
+					sprite.spriteName = effectLevel[combo < effectLevel[i+1].combo ? i : i+1].spriteName;
 					sprite.alpha = 1;
 					gameObject.transform.localScale = Vector3.one * 0.0001f;
 					Hashtable args = new Hashtable();
