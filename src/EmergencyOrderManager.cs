@@ -73,11 +73,13 @@ public class EmergencyOrderManager : MonoBehaviour
 	}
 
 	private void GetOtherUserData () {
-		// If a request is in flight or an order is already saved, the visitor cat is only
-		// re-spawned from saved data and no new visitor is requested.
+		// If a request is in flight or an order is already saved, the visitor cat is re-spawned
+		// from saved data; a new visitor is requested only when none is cached and no request is in flight.
 		if (isConnect || (SaveData.instance.data.emergencyOrderUserId > 0 && SaveData.instance.data.emergencyOrderOutTimer > 0)) {
 			cageManager.CreateVisitorCat (SaveData.instance.data.emergencyOrderAnimalId, SaveData.instance.data.emergencyUserName);
-			return;
+			if (isConnect || emergencyUserId > 0) {
+				return;
+			}
 		}
 		isConnect = true;
 		var data = JsonManager.Create (URL.GetVisitor, SuccessGetVisitor, (JsonOperation r) => {

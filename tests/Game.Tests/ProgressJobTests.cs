@@ -102,6 +102,21 @@ public class ProgressJobTests
     }
 
     [Fact]
+    public void WithAnOrderSavedAtStartTheNextVisitorIsStillAskedFor()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Player(game, 250, OrderPlayer.Concat(new[] { "emergencyOrderUserId=1001", "emergencyOrderAnimalId=2", "emergencyUserName=Aoi",
+                "emergencyOrderMstItemId1=22", "emergencyOrderNeedNum1=2", "emergencyOrderOutTimer=3000" }).ToArray());
+            int asked = Sent(game, "/Friend/GetVisitor").Length;
+            Play(game, "frames 10");
+            // The visitor for after the saved order is fetched at once.
+            Assert.Equal(asked + 1, Sent(game, "/Friend/GetVisitor").Length);
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
     public void AMetMissionPaysOnceAndItsCardTurnsOver()
     {
         using (GameProcess game = new GameProcess())
