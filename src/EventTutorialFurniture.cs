@@ -185,10 +185,10 @@ public class EventTutorialFurniture : MonoBehaviour, IKitchen, IPlanter, IShorte
 				}
 			}
 
-			// Runs whether or not a FurnitureAnimation was found, so it relies on both
-			// animationParent and furnitureAnimation being set.
-			animationParent.transform.SetLocalScaleX(reverce ? -1f : 1f);
-			StationaryMove.TileCheck(gameObject, furnitureAnimation.spriteRendererList);	//	置かれた家具のsortingOrderを反映させる。
+			// Runs whether or not a FurnitureAnimation was found; each step is skipped when the
+			// object it needs is not set.
+			if(animationParent != null) animationParent.transform.SetLocalScaleX(reverce ? -1f : 1f);
+			if(furnitureAnimation != null) StationaryMove.TileCheck(gameObject, furnitureAnimation.spriteRendererList);	//	置かれた家具のsortingOrderを反映させる。
 
 		}, 1);
 
@@ -567,7 +567,7 @@ public class EventTutorialFurniture : MonoBehaviour, IKitchen, IPlanter, IShorte
 			
 			planterObject = UnityEngine.Object.Instantiate(r);
 			planterObject.SetActive(true);
-			planterObject.transform.SetParent(this.animationParent.transform, false);
+			planterObject.transform.SetParent((this.animationParent == null) ? transform : this.animationParent.transform, false);
 			planterObject.transform.SetLocalPositionZ(-0.1f);
 			
 			
@@ -667,7 +667,7 @@ public class EventTutorialFurniture : MonoBehaviour, IKitchen, IPlanter, IShorte
 			planterAnimator.Play("run", -1, normalizedTime);
 		}
 		
-		for(int i = 0, max = planterSpriteRenderers.Length; i < max; ++i)
+		for(int i = 0, max = (furnitureAnimation != null && furnitureAnimation.spriteRendererList.Count > 0) ? planterSpriteRenderers.Length : 0; i < max; ++i)
 		{
 			// Crop sprites take the sort order of the furniture's first sprite, so they draw on
 			// the same layer as the furniture.

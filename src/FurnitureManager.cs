@@ -1383,7 +1383,7 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
 
             planterObject = UnityEngine.Object.Instantiate(r);
             planterObject.SetActive(true);
-            planterObject.transform.SetParent(animationParent.transform, false);
+            planterObject.transform.SetParent(animationParent != null ? animationParent.transform : transform, false);
 
             // Puts the plant slightly in front of the planter body.
             planterObject.transform.SetLocalPositionZ(-0.1f);
