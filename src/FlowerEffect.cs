@@ -12,6 +12,7 @@ public class FlowerEffect : MonoBehaviour
     private float alpha = 3f;
     private const float alphaMoveSpeed = 3f;
     private Vector3 goalPos;
+    private bool isClone;
 
     /// <summary>
     /// This list has no null check in Create, so a destroyed entry left in it would throw there.
@@ -23,7 +24,10 @@ public class FlowerEffect : MonoBehaviour
     /// </summary>
     void Start()
     {
-        sprite.gameObject.SetActive(false);
+        if (!isClone)
+        {
+            sprite.gameObject.SetActive(false);
+        }
     }
 
     /// <summary>
@@ -102,6 +106,7 @@ public class FlowerEffect : MonoBehaviour
         if (effect == null)
         {
             effect = Instantiate(this) as FlowerEffect;
+            effect.isClone = true;
             effectList.Add(effect);
         }
 
