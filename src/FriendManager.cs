@@ -727,7 +727,7 @@ public class FriendManager : MonoBehaviour
             if (itemList[i] == null || itemList[i].friendInfoDto == null)
                 continue;
 
-            if (itemList[i].friendInfoDto.friendId == currentAddFriend.friendId)
+            if (currentAddFriend != null && itemList[i].friendInfoDto.friendId == currentAddFriend.friendId)
             {
                 itemList[i].SetAddIcon(false);
             }
@@ -835,7 +835,7 @@ public class FriendManager : MonoBehaviour
     {
         openFriendShop = false;
         FriendShopJson json = jo.GetJson<FriendShopJson>();
-        if (AssetBundleLoadManager.CheckUpdateVersion(json.versionList))
+        if (json != null && AssetBundleLoadManager.CheckUpdateVersion(json.versionList))
         {
             UpdateWindow.Open();
             return;
@@ -843,7 +843,8 @@ public class FriendManager : MonoBehaviour
 
         // Records the newest shop id from this response, so the badge stays off until the server
         // reports a higher lastShopId.
-        SaveData.instance.data.newestFriendShopFlag = json.int2;
+        if (json != null)
+            SaveData.instance.data.newestFriendShopFlag = json.int2;
         newItemFlag.SetActive(false);
 
         for (int i = 0; i < friendShopItemList.Count; i++)

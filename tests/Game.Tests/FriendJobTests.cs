@@ -222,6 +222,22 @@ public class FriendJobTests
     }
 
     [Fact]
+    public void VisitedPlayerAddedFromTheHeaderAfterOpeningRecommendationsBecomesAFriend()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Player(game, 700);
+            string output = Play(game, "send FriendManager OpenFriendWindow", "frames 20", "send FriendManager OpenRecommend", "frames 20",
+                "send FriendManager/recommendWindow/window/recommendItemBase(Clone) Visit", "frames 60", "send NativeAdsWindow Close", "frames 5",
+                "send FriendManager OpenFriendWindow", "frames 20", "send FriendManager OpenRecommend", "frames 20",
+                "send FriendManager AddFriend", "frames 20", "tree VisitHeader");
+            Assert.Equal("1001", Sent(game, "/Friend/AddFriend2").Single().Field("friendId"));
+            Assert.Contains("- addFriendButton", output);
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
     public void StrokingCatsInARandomHomeEarnsOneHeart()
     {
         using (GameProcess game = new GameProcess())
