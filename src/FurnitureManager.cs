@@ -632,7 +632,9 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
         // Only the room matching the current baby-care type shows a flag, and only once the care
         // timer has run out.
         if (BabyroomManager.CurrentBabyCare == null || SaveData.instance.data.babyCareType != userItem.item_id) {
-            flagSpriteRenderer.gameObject.SetActive(false);
+            if (flagSpriteRenderer != null) {
+                flagSpriteRenderer.gameObject.SetActive(false);
+            }
             return;
         }
 
@@ -993,9 +995,8 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
                 Mst_Item mstItem = SaveData.instance.GetMstItem(buildingItem.createNo);
                 if (mstItem != null) {
                     string spriteName = "food_" + mstItem.item_id;
-                    // This reads sprite.name without a null check, so foodSpriteRenderer needs a
-                    // starting sprite.
-                    if (foodSpriteRenderer.sprite.name != spriteName) {
+                    // A missing sprite (none yet, or a failed load) is loaded again.
+                    if (foodSpriteRenderer.sprite == null || foodSpriteRenderer.sprite.name != spriteName) {
                         foodSpriteRenderer.sprite = (Sprite)Resources.Load(BuildingSpritePath + spriteName, typeof(Sprite));
                     }
                 }
@@ -1045,7 +1046,7 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
                 spriteName += CropSpriteName;
             }
 
-            if (spriteRenderer.sprite.name != spriteName) {
+            if (spriteRenderer.sprite == null || spriteRenderer.sprite.name != spriteName) {
                 spriteRenderer.sprite = (Sprite)Resources.Load(BuildingSpritePath + spriteName, typeof(Sprite));
             }
         }
@@ -1055,7 +1056,7 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
 
             if (flagSpriteRenderer.gameObject.activeSelf) {
                 string spriteName = "flag_vegetables_" + buildingItem.createNo;
-                if (flagSpriteRenderer.sprite.name != spriteName) {
+                if (flagSpriteRenderer.sprite == null || flagSpriteRenderer.sprite.name != spriteName) {
                     flagSpriteRenderer.sprite = (Sprite)Resources.Load(FlagSpritePath + spriteName, typeof(Sprite));
                 }
             }
@@ -1154,7 +1155,7 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
             // CropData.id is taken as zero-based, while plant item ids start from one.
             Mst_Item mstItem = SaveData.instance.GetMstItem(ORMAccessMst.MstItemCategory.plant, SelectVegetables.CropData.id + 1);
 
-            buildingItem.createNo = mstItem.item_id;
+            buildingItem.createNo = mstItem.id;
             buildingItem.maxTime = mstItem.time;
             buildingItem.restTime = mstItem.time;
             buildingItem.SaveBuildingItem();
@@ -1420,7 +1421,8 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
         string spriteRendererPrefab = this.GetSpriteRendererPrefabName();
 
         // Loading is asynchronous. The statements after Load run before the callback in the usual
-        // case, so the check below on furnitureAnimation sees the state from before this load.
+        // case, so the check below on furnitureAnimation sees the state from before this load; the
+        // callback hides the static sprite once the animation is in.
         furnitureLoader = new AssetResourcesLoader<GameObject>(URL.AssetBundle, "Animation/");
         furnitureLoader.Load("Building_" + itemNo.ToString(), (r) => {
             if (r == null) {
@@ -1448,6 +1450,10 @@ public class FurnitureManager : MonoBehaviour ,IKitchen ,IPlanter ,IShorterFurni
                 furnitureAnimation.transform.localScale = Vector3.one;
                 furnitureAnimation.transform.localEulerAngles = Vector3.zero;
                 furnitureAnimation.transform.localPosition = Vector3.zero;
+
+                if (spriteRenderer != null) {
+                    spriteRenderer.gameObject.SetActive(false);
+                }
 
                 // SpriteRendererList
                 stationaryMove.SetSpriterendererList(furnitureAnimation.spriteRendererList);
