@@ -112,7 +112,7 @@ public class GachaTest : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One drawable group. p_weight, category, itemId, itemNum and rare are parallel lists with one
+	/// One drawable group. p_weight, category, itemId, itemNum, rare and rowId are parallel lists with one
 	/// entry per piece. percentage is the group weight taken from its first row.
 	/// </summary>
 	[System.Serializable]
@@ -126,6 +126,7 @@ public class GachaTest : MonoBehaviour
 		public List<int> itemId = new List<int>();
 		public List<int> itemNum= new List<int>();
 		public List<int> rare   = new List<int>();
+		public List<int> rowId  = new List<int>();
 		public float    percentage;
 		public Category() { }
 	}
@@ -900,12 +901,11 @@ public class GachaTest : MonoBehaviour
 		if (gachaId == GachaIDCollection)
 		{
 			int itemNo = (int)BuyDiamondButton.ItemType.CollectionGacha;
-			// The reported row id is the category's first row id plus the piece index. Example: a
-			// category starting at row 36 with pieceListNo 2 reports 38.
+			// The reported row id is the id of the table row the drawn piece came from.
 			BuyDiamondWindow.SendUserItemsData((int)categoryList[prizeNo].category[pieceListNo], 5,
 			                                   categoryList[prizeNo].itemId[pieceListNo], categoryList[prizeNo].itemNum[pieceListNo], getNum,
 			                                   (BuyDiamondButton.itemList[itemNo].currency == BuyDiamondButton.CurrencyType.Coin ? 1 : 21),
-			                                   categoryList[prizeNo].id + pieceListNo, (int)rate, BuyDiamondButton.itemList[itemNo].itemPrice);
+			                                   categoryList[prizeNo].rowId[pieceListNo], (int)rate, BuyDiamondButton.itemList[itemNo].itemPrice);
 
 			// A ticket or free turn flag set by OpenCollectionRouletteWindow is consumed here once
 			// per draw and saved at once.
@@ -929,7 +929,7 @@ public class GachaTest : MonoBehaviour
 			BuyDiamondWindow.SendUserItemsData((int)categoryList[prizeNo].category[pieceListNo], 6,
 			                                   categoryList[prizeNo].itemId[pieceListNo], categoryList[prizeNo].itemNum[pieceListNo], getNum,
 			                                   (BuyDiamondButton.itemList[itemNo].currency == BuyDiamondButton.CurrencyType.Coin ? 1 : 21),
-			                                   categoryList[prizeNo].id + pieceListNo, (int)rate, BuyDiamondButton.itemList[itemNo].itemPrice);
+			                                   categoryList[prizeNo].rowId[pieceListNo], (int)rate, BuyDiamondButton.itemList[itemNo].itemPrice);
 
 			if (TicketUseDress)
 			{
@@ -1039,6 +1039,7 @@ public class GachaTest : MonoBehaviour
 					cat.id = roulette_list[i].id;
 					cat.r_id = roulette_list[i].gacca_id;
 					cat.p_id = roulette_list[i].piece_id;
+					cat.rowId.Add(roulette_list[i].id);
 					cat.p_weight.Add(roulette_list[i].piece_weight);
 					cat.category.Add((BuyDiamondWindow.Category)roulette_list[i].e_cat);
 					cat.itemId.Add(roulette_list[i].e_id);
@@ -1049,13 +1050,14 @@ public class GachaTest : MonoBehaviour
 				}
 				else
 				{
-					// These five lists must stay the same length, because one index, pieceListNo,
+					// These six lists must stay the same length, because one index, pieceListNo,
 					// reads all of them.
 					categoryList[catNo].p_weight.Add(roulette_list[i].piece_weight);
 					categoryList[catNo].category.Add((BuyDiamondWindow.Category)roulette_list[i].e_cat);
 					categoryList[catNo].itemId.Add(roulette_list[i].e_id);
 					categoryList[catNo].itemNum.Add(roulette_list[i].e_vol);
 					categoryList[catNo].rare.Add( roulette_list[i].rare );
+					categoryList[catNo].rowId.Add(roulette_list[i].id);
 				}
 			}
 		}
@@ -1091,6 +1093,7 @@ public class GachaTest : MonoBehaviour
 					// The fallback takes the positive id so that the sort places it where piece N
 					// would be.
 					cat.p_id = roulette_list[i].piece_id * -1;
+					cat.rowId.Add(roulette_list[i].id);
 					cat.p_weight.Add(roulette_list[i].piece_weight);
 					cat.category.Add((BuyDiamondWindow.Category)roulette_list[i].e_cat);
 					cat.itemId.Add(roulette_list[i].e_id);
