@@ -123,8 +123,10 @@ public class GiftWinodw : MonoBehaviour
 	}
 	
 	private void GetListSuccess(JsonOperation jo) {
-		Data data = jsonOperation.GetJson<Data>();
+		Data data = jo.GetJson<Data>();
 		CreateIndex(data, indexList);
+		// A reply that comes after the player has moved to the other tab stays hidden.
+		if(historyFlag)HideIndexList(indexList);
 		
 		// Pending gifts have no receive time, so that label is blanked. Unclaimed rows set the
 		// badge count.
@@ -179,7 +181,7 @@ public class GiftWinodw : MonoBehaviour
 	}
 	
 	private void GetHistorySuccess(JsonOperation jo) {
-		Data data = jsonOperation.GetJson<Data>();
+		Data data = jo.GetJson<Data>();
 		
 		CreateIndex(data, indexHistoryList);
 		
@@ -189,6 +191,7 @@ public class GiftWinodw : MonoBehaviour
 			indexHistoryList[i].Hide();
 			indexHistoryList[i].insertTimeLabel.text = string.Empty;
 		}
+		if(!historyFlag)HideIndexList(indexHistoryList);
 	}
 	
 	private void HideIndexList(List<GiftIndex> hideIndexList){
