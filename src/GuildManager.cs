@@ -1027,7 +1027,7 @@ public class GuildManager : MonoBehaviour {
         if (guildInjFlag)
             return;
 
-        int needInt = 0;
+        int needInt = memberInfo != null ? memberInfo.current_point : 0;
 
         if (needPoint > needInt) {
 

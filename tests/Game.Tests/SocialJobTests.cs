@@ -275,4 +275,26 @@ public class SocialJobTests
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
+
+    [Fact]
+    public void GuildAskingForPointsIsJoinedByAPlayerWhoHasEnough()
+    {
+        using (GameProcess game = new GameProcess(seed => seed["guilds"][1]["nadeNeeded"] = 10))
+        {
+            game.Run();
+            string path = game.DataFile("SaveData.xml"), device = Saved(game, "deviceId");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("<tutorial>1</tutorial>", "<tutorial>30</tutorial>").Replace("<trainingExp>0</trainingExp>", "<trainingExp>300</trainingExp>"));
+            Post(game, "/user/checkUtil", "device_id", device);
+            // The player's event score reaches 10 with one visitor served.
+            string visitor = Post(game, "/Event/CreateEventVisitor", "device_id", device).GetProperty("valueList")[1].ToString();
+            Post(game, "/Event/FinishEventVisitor", "device_id", device, "id", visitor);
+            const string panels = "GuildManager/mainWindow/window/";
+            string output = game.Run(Start, "frames 60", "send GuildManager OpenMainWindow", "send GuildManager GuildList", "frames 20",
+                "send " + panels + "guildList/GuildInfo 1 GuildMList", "frames 20", "send GuildManager GuildInj", "frames 30",
+                "tree GuildManager/messageWindow").Replace("\r", "");
+            Assert.Contains("+ textMesh \"ギルドに加入しました！\"", output);
+            Assert.Equal("2", Last(game, "/guild_2/inj").Field("guild_id"));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
 }
