@@ -63,6 +63,7 @@ public class HarvestEffect : MonoBehaviour
         for (int i = 0, max = createNum; i < max; ++i)
         {
             item = Instantiate<HarvestEffectItem>(itemBase);
+            item.gameObject.SetActive(false);
             item.transform.parent = itemBase.transform.parent;
             item.transform.localScale = itemBase.transform.localScale;
             item.transform.localEulerAngles = itemBase.transform.localEulerAngles;
@@ -179,6 +180,10 @@ public class HarvestEffect : MonoBehaviour
             if (cnt == 0)
             {
                 itemList[i].coinNum = coinNum;
+            }
+            else
+            {
+                itemList[i].coinNum = 0;
             }
 
             ++cnt;
