@@ -66,11 +66,13 @@ public class Heart : MonoBehaviour
 			else
 			{
 				this.heartList[i].gameObject.SetActive(true);
-				// heartFree takes the x of the last visible heart; heartFree is used here before
-				// its null check further down.
-				this.pos = this.heartFree.transform.localPosition;
-				this.pos.x = this.heartList[i].transform.localPosition.x;
-				this.heartFree.transform.localPosition = this.pos;
+				// heartFree takes the x of the last visible heart, when heartFree is assigned.
+				if (this.heartFree != null)
+				{
+					this.pos = this.heartFree.transform.localPosition;
+					this.pos.x = this.heartList[i].transform.localPosition.x;
+					this.heartFree.transform.localPosition = this.pos;
+				}
 			}
 		}
 		// A free or stage-free play keeps heart 1 visible even at zero chance points.
