@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -146,9 +147,9 @@ namespace JALNEDOR.GoogleAnalytics {
             _stringBuilder.Append("&sr=").Append(Screen.width).Append("x").Append(Screen.height); //Screen rez
             _stringBuilder.Append("&ti=").Append(transactionId);
             _stringBuilder.Append("&ta=").Append(affiliation);
-            _stringBuilder.Append("&tr=").Append(revenue);
-            _stringBuilder.Append("&tt=").Append(tax);
-            _stringBuilder.Append("&ts=").Append(shipping);
+            _stringBuilder.Append("&tr=").Append(revenue.ToString(CultureInfo.InvariantCulture));
+            _stringBuilder.Append("&tt=").Append(tax.ToString(CultureInfo.InvariantCulture));
+            _stringBuilder.Append("&ts=").Append(shipping.ToString(CultureInfo.InvariantCulture));
             _stringBuilder.Append("&cu=").Append(currency);
 
             var url = _stringBuilder.ToString();
