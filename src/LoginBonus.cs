@@ -425,12 +425,13 @@ public class LoginBonus : MonoBehaviour {
 
 
 		//初心者7日目までは別途専用のログインボーナスを配布
-		if (SaveData.instance.data.totalLoginDay <= BeginnerMaxLogin || (
+		if (!catBonusFlag && (SaveData.instance.data.totalLoginDay <= BeginnerMaxLogin || (
 			SaveData.instance.data.beginnerLoginBonus > 0 && SaveData.instance.data.beginnerLoginBonus < BeginnerLoginList.Count
-		)) {
+		))) {
 			// Returning here skips the coin or diamond reward on these days. The condition covers
 			// the first 7 total login days, and also a beginner series that has started but is not
-			// finished (counter 1 to 6), so all 7 items are handed out.
+			// finished (counter 1 to 6), so all 7 items are handed out. The cat bonus never takes
+			// this branch, so each gift goes out once a day.
 			InitBeginnerLoginBonus();
 			return;
 		}
