@@ -30,8 +30,7 @@ public class MyListItem : MonoBehaviour
 		this.friendManager = friendManager;
 		this.friendInfoDto = friendInfoDto;
 		this.otherOS = otherOS;
-		// A null friendInfoDto skips the icon and name, but the unvisited check below still reads
-		// it when the label is assigned.
+		// A null friendInfoDto skips the icon, the name and the unvisited check.
 		if(friendInfoDto != null)
 		{
 			// Icon id 0 or lower leaves the icon from the prefab in place.
@@ -41,7 +40,7 @@ public class MyListItem : MonoBehaviour
 			}
 			userName.text = friendInfoDto.GetFriendName();
 		}
-		if(unvisitedLabel != null) {
+		if(unvisitedLabel != null && friendInfoDto != null) {
 			unvisitedLabel.gameObject.SetActive(!(friendInfoDto.isVisit == 1));
 		}
 	}
