@@ -191,7 +191,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json
 		public const string GuildName = "guild_name";
 		public const string OffId = "offId";
 		public const string Point01 = "point01";
-		public const string Point02 = "point01";
+		public const string Point02 = "point02";
 		public const string NadeNeeded = "nade_needed";
     }
 
