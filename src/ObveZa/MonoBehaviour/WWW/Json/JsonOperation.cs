@@ -216,7 +216,12 @@ namespace ObveZa.MonoBehaviour.WWW.Json
 
 			// The form is rebuilt from the remaining entries, so the removed keys no longer appear
 			// in it.
-			DictionaryToWWWForm(ref this.form, ref post, parameter);
+			this.form = post.Count == 0 ? null : new WWWForm();
+
+			foreach(string key in post.Keys)
+			{
+				this.form.AddField(key, post[key] ?? string.Empty);
+			}
 		}
 
 		private void DictionaryToWWWForm(ref WWWForm form, ref Dictionary<string,string> post, params string[] paramater)
