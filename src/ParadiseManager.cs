@@ -981,10 +981,10 @@ public class ParadiseManager : MonoBehaviour
 		() => {
 			isSendPoint = false;
 			// On failure the sent amounts go back into the live counts for the next attempt.
-			pointCount = pointCountWork;
+			pointCount += pointCountWork;
 			pointCountWork = 0;
 
-			pointAddCount = pointAddCountWork;
+			pointAddCount += pointAddCountWork;
 			pointAddCountWork = 0;
 		},
 		"device_id", Global.deviceId,
