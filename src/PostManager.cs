@@ -81,6 +81,8 @@ public class PostManager : MonoBehaviour
 	[SerializeField]
 	private List<RequestItem> requestItemList = new List<RequestItem>();
 	private RequestItem currentRequestItem;
+	//送信中リクエストのスロット番号
+	private int requestItemIndex;
 	[SerializeField]
 	private GameObject materialBox;
 	[SerializeField]
@@ -135,6 +137,8 @@ public class PostManager : MonoBehaviour
 	private const float ReceiveDiffPosY = 110f;
 
 	private ReceiveItem currentReceiveItem;
+	//送信中の受け取りアイテム
+	private ReceiveItem sendReceiveItem;
 
 	private List<ReceiveData> receiveDataList = new List<ReceiveData> ();
 
@@ -541,6 +545,7 @@ public class PostManager : MonoBehaviour
 		// Set before the send so that repeat taps and Select do nothing until the server answers
 		// either way.
 		request = true;
+		requestItemIndex = currentRequestItem.index;
 
 		JsonOperation operation = JsonManager.Create (URL.InsertRequest, RequestSuccess, (JsonOperation r) => {
 			request = false;
@@ -560,7 +565,7 @@ public class PostManager : MonoBehaviour
 
 		// On success the slot stores the cooldown in place of the item. RequestTime is 21600
 		// seconds, which is 6 hours.
-		SaveData.instance.SetRequestItemData (currentRequestItem.index, RequestTime);
+		SaveData.instance.SetRequestItemData (requestItemIndex, RequestTime);
 
 		Reset ();
 	}
@@ -699,6 +704,7 @@ public class PostManager : MonoBehaviour
 			return;
 		}
 		recieveOk = true;
+		sendReceiveItem = currentReceiveItem;
 
 		JsonOperation operation = JsonManager.Create (URL.ExecuteRequest, ReceiveOKSuccess, (JsonOperation r) => {
 			recieveOk = false;
@@ -727,7 +733,7 @@ public class PostManager : MonoBehaviour
 			receiveRequestErrorText.text = checkList.result == 0 ? LocalizationCustom.Get ("793", LocalizationCustom.LocalizeType.Normal) : LocalizationCustom.Get ("801", LocalizationCustom.LocalizeType.Normal);
 			receiveRequestNoRequestWindow.openFlag = true;
 		} else if (checkList.result == 1) {
-			currentReceiveItem.ReceiveSuccess ();
+			sendReceiveItem.ReceiveSuccess ();
 			receiveRequestSuccessWindow.openFlag = true;
 		}
 

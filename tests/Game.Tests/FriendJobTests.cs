@@ -100,6 +100,41 @@ public class FriendJobTests
     }
 
     [Fact]
+    public void AskReopenedBeforeTheServerAnswersStillWaitsSixHours()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Player(game, 700);
+            const string window = "PostManager/requestWindow/window/";
+            string output = Play(game, "send PostManager Click", "frames 20", "send PostManager OpenRequestWindow", "frames 5",
+                "send " + window + "requestItem0 Select", "frames 5",
+                "send " + window + "materialBox/requestBoxItem(Clone) Click", "frames 1", "send PostManager Request",
+                "send PostManager OpenRequestWindow", "frames 20", "tree " + window + "requestItem0");
+            Assert.Matches("restTimeLabel \"05:59:\\d\\d\"", output);
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
+    public void DishSentWhileTheWindowIsClosedIsStillTakenOnce()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            Player(game, 700);
+            using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
+                db.Execute("INSERT INTO Tbl_Data_Str (Id, Data) VALUES (?, ?)", 12, string.Concat(Enumerable.Repeat("0_", 20)) + "2");
+            // Another player asks for a carrot soup (item 21); the player holds two.
+            Call(game, "/Post/InsertRequest", "deviceId", "other", "mstId", "21", "slotId", "2");
+            Play(game, "send PostManager Click", "frames 20", "send PostManager OpenReceiveRequestWindow", "frames 20",
+                "send PostManager/receiveRequestWindow/window/receiveItemBase(Clone)[2] Check", "frames 5",
+                "send PostManager ReceiveOK", "send PostManager CloseReceiveRequest", "frames 20");
+            using (SQLiteConnection db = new SQLiteConnection(game.DataFile("user.bytes")))
+                Assert.EndsWith("_1", db.ExecuteScalar<string>("SELECT Data FROM Tbl_Data_Str WHERE Id = ?", 12));
+            Assert.DoesNotContain("Exception", game.Log);
+        }
+    }
+
+    [Fact]
     public void SendingAPlantToAnAskTakesItOnceAndAGoneAskSaysSo()
     {
         using (GameProcess game = new GameProcess())
