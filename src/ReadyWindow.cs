@@ -786,8 +786,8 @@ public class ReadyWindow : MonoBehaviour
 
     /// <summary>
     /// Resets both slots: the old slot to the arrow choice or the first stage below three stars,
-    /// the challenge slot to the saved challenge stage. MoveOldStage and challengeStageId must
-    /// index into the star list.
+    /// the challenge slot to the saved challenge stage. MoveOldStage must index into the star
+    /// list.
     /// </summary>
     private void SetDefaultStarAndStageNum()
     {
@@ -815,7 +815,7 @@ public class ReadyWindow : MonoBehaviour
         }
 
         challengeStageNo = SaveData.instance.data.challengeStageId;
-        if (challengeStageNo > 0)
+        if (challengeStageNo > 0 && challengeStageNo <= SaveData.instance.data.stageStars.Count)
         {
             challengeStar = SaveData.instance.data.stageStars[challengeStageNo - 1];
         }

@@ -103,6 +103,21 @@ public class StageJobTests
     }
 
     [Fact]
+    public void AChallengeStageBeyondThePlayedStagesStillOpensTheReadyWindow()
+    {
+        using (GameProcess game = new GameProcess())
+        {
+            game.Run("send TitleManager TouchToStart", "frames 30");
+            // Three stages played, yet the saved challenge stage (as a restore from the server can leave it) is stage 11.
+            Save(game, "stageStars", Stars(3, 3, 3), "challengeStageId", "11", "challengeStageTimer", "3600");
+            string output = game.Run(With("tree ReadyWindow/challengeNewStageNum")).Replace("\r", "");
+
+            Assert.DoesNotContain("Exception", game.Log);
+            Contains(output, "+ challengeNewStageNum \"Stage11\"");
+        }
+    }
+
+    [Fact]
     public void WhenTheTimeRunsOutAStageWithItsGoalsNotMetKeepsNoStars()
     {
         using (GameProcess game = new GameProcess())
