@@ -38,7 +38,7 @@ public class ReleaseEffect : MonoBehaviour
         alpha = 2f;
         sprite.transform.localPosition = Vector3.zero;
         sprite.transform.localEulerAngles = Vector3.zero;
-        sprite.transform.localScale = new Vector3(1f, 1f, 1f);
+        sprite.transform.localScale = target != null ? target.sprite.transform.localScale : new Vector3(1f, 1f, 1f);
 
         // The flag is set in Create before SetActive, so OnEnable sees this block's type.
         if (flower)
