@@ -19,7 +19,7 @@ public class ScreenShotButton : MonoBehaviour
     private UILabel screenShotShareButtonLabel;
 
     /// <summary>
-    /// Blocks new captures until CaptureEnd finishes or the path is empty.
+    /// Blocks new captures until CaptureEnd finishes, the path is empty or the folder can't be made.
     /// </summary>
     private bool click = false;
 
@@ -68,7 +68,7 @@ public class ScreenShotButton : MonoBehaviour
     }
     string AbsolutePath
     {
-        get { return AbsoluteFolderPath + "/" + fileName; }
+        get { return Application.platform == RuntimePlatform.Android ? AbsoluteFolderPath + "/" + fileName : Application.persistentDataPath + "/" + fileName; }
     }
 
     public void SaveScreenShot()
@@ -103,6 +103,8 @@ public class ScreenShotButton : MonoBehaviour
                         catch
                         {
                             //アクセス権がないなどの理由により作成に失敗した
+                            click = false;
+                            return;
                         }
                     }
                     // CaptureWait polls AbsolutePath, so this relative capture path must resolve
@@ -171,7 +173,10 @@ public class ScreenShotButton : MonoBehaviour
             frontPanel.transform.localPosition += Vector3.up * PanelOffsetY;
         }
         // ScanMedia prefixes the external storage directory, so this path is relative to it.
-        ScanMedia(folderPath + "/" + fileName);
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            ScanMedia(folderPath + "/" + fileName);
+        }
 
         byte[] bytes = File.ReadAllBytes(AbsolutePath);
         // LoadImage resizes the texture to the PNG's size, so the 0 by 0 start is replaced.

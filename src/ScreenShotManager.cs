@@ -119,7 +119,19 @@ public class ScreenShotManager : MonoBehaviour
         Debug.Log(Convert.ToBase64String(bytes));
         Destroy(tex);
 
-        File.WriteAllBytes(AbsoluteFilePath, bytes);
+        try
+        {
+            File.WriteAllBytes(AbsoluteFilePath, bytes);
+        }
+        catch
+        {
+            //フォルダが作成できないなどで保存に失敗した
+            if (deleteObjectAction != null)
+            {
+                deleteObjectAction();
+            }
+            yield break;
+        }
 
         // 画像のパスを通知する.
         Debug.Log("path:" + AbsoluteFilePath);
