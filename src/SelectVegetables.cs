@@ -170,10 +170,12 @@ public class SelectVegetables : MonoBehaviour
             }
         }
 
-        // Nothing to plant for this color: the panel is already flagged open but no buttons are
-        // rebuilt.
+        // Nothing to plant for this color: the panel is already flagged open, and the buttons of
+        // an earlier color are hidden.
         if (mstItemListColor.Count == 0)
         {
+            for (int i = 0, count = selectVegetablesButtonList.Count; i < count; ++i)
+                selectVegetablesButtonList[i].gameObject.SetActive(false);
             return;
         }
 
