@@ -249,7 +249,6 @@ public class SendMessageWindow : MonoBehaviour
 			}
 		}
 
-		int useNum = 0;
 		// The template is enabled while clones are made so the copies start active, then it is
 		// hidden again before the grid is laid out.
 		stampItemBase.gameObject.SetActive(true);
@@ -262,18 +261,17 @@ public class SendMessageWindow : MonoBehaviour
 				item.clickAction = ClickStampItem;
 				stampItemList.Add(item);
 			}
-			// An item that fails to initialize stays in the pool, but useNum is not advanced for
-			// it; the tail loop then hides items by count from useNum, not the failed item itself.
+			// An item that fails to initialize stays in the pool, hidden.
 			if (!stampItemList[i].InitializeList(defaultStamp[i]))
 			{
+				stampItemList[i].gameObject.SetActive(false);
 				continue;
 			}
 			stampItemList[i].gameObject.SetActive(true);
-			useNum++;
 		}
-		// Pooled items past the number in use are hidden rather than destroyed, so a shorter list
+		// Pooled items past the stamp count are hidden rather than destroyed, so a shorter list
 		// reuses them on the next open.
-		for (int i = useNum, max = stampItemList.Count; i < max; i++)
+		for (int i = defaultStamp.Count, max = stampItemList.Count; i < max; i++)
 		{
 			stampItemList[i].gameObject.SetActive(false);
 		}

@@ -124,7 +124,6 @@ public class SendStampManager : MonoBehaviour
 			}
 		}
 
-		int useNum = 0;
 		currentStamp = 0;
 		stampItemBase.gameObject.SetActive(true);
 		for (int i = 0, max = defaultStamp.Count; i < max; i++)
@@ -138,6 +137,7 @@ public class SendStampManager : MonoBehaviour
 			}
 			if (!stampItemList[i].InitializeList(defaultStamp[i]))
 			{
+				stampItemList[i].gameObject.SetActive(false);
 				continue;
 			}
 			// The first stamp that initializes becomes the default selection; currentStamp stays 0
@@ -148,9 +148,8 @@ public class SendStampManager : MonoBehaviour
 			}
 			stampItemList[i].SetCheck(currentStamp == stampItemList[i].id);
 			stampItemList[i].gameObject.SetActive(true);
-			useNum++;
 		}
-		for (int i = useNum, max = stampItemList.Count; i < max; i++)
+		for (int i = defaultStamp.Count, max = stampItemList.Count; i < max; i++)
 		{
 			stampItemList[i].gameObject.SetActive(false);
 		}
