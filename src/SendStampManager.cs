@@ -43,6 +43,7 @@ public class SendStampManager : MonoBehaviour
 	{
 		replyUserId = PostManager.UserId;
 		replyOtherOS = PostManager.OtherOS;
+		finishSendAction = null;
 		receiveUserLabel.text = "To " + PostManager.FriendCityData.GetUserName();
 		OpenStampSend();
 	}
