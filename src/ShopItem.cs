@@ -428,7 +428,7 @@ public class ShopItem : MonoBehaviour
             CollectionListWindow.SetFurnitureStatic();
             CollectionListWindow.UpdateFlagStatic();
         }
-        CreateFurniture.AddFurnitureNum(buildingCategory, 1, createFurniture.currentFurniture);
+        CreateFurniture.AddFurnitureNum(buildingCategory, 1, createFurniture != null ? createFurniture.currentFurniture : null);
         OrderManager.OrderAddProgress(OrderManager.OrderType.Funiture, 0, 1);
         CityMissionManager.AddMissionProgress(CityMissionManager.MissionType.Shop);
     }
