@@ -29,6 +29,7 @@ public class StampListItem : MonoBehaviour
 
 	private int stampId = 0;
 	private StampLoader stampLoader = null;
+	private int loadRequest = 0;
 	public void Initialize(FriendManager.StampDataDto stampDataDto, System.DateTime now)
 	{
 		this.stampDataDto = stampDataDto;
@@ -51,8 +52,9 @@ public class StampListItem : MonoBehaviour
 			}
 			
 			// The loader callback can fire after the row has been reused for another stamp.
+			int request = ++loadRequest;
 			stampLoader.Load(stampId, (r)=>{
-				if(r == null)
+				if(r == null || request != loadRequest)
 				{
 					return;
 				}
