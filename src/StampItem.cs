@@ -16,6 +16,7 @@ public class StampItem : MonoBehaviour {
 	int stampId;
 
 	StampLoader stampLoader;
+	int loadRequest;
 
 
 	// リスト用初期化
@@ -119,8 +120,9 @@ public class StampItem : MonoBehaviour {
 			stampLoader = new StampLoader ( ObveZa.MonoBehaviour.WWW.Json.URL.AssetBundle );
 		}
 
+		int request = ++loadRequest;
 		stampLoader.Load ( stampid, delegate ( GameObject r ) {
-			if ( r == null )
+			if ( r == null || request != loadRequest )
 				return;
 
 			GameObject stamp = GameObject.Instantiate<GameObject> ( r );

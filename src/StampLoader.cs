@@ -28,10 +28,20 @@ public class StampLoader : IAssetBundleLoadEvent {
 		get; private set;
 	}
 
+	private int pendingStampId;
+
+	private System.Action<GameObject> pendingCallBack;
+
 	public void Load(int stampId, System.Action<GameObject> callBack) {
-		// A call without a callback, or while a download is pending, is ignored rather than
-		// queued.
-		if(callBack == null || IsLoading) {
+		// A call without a callback is ignored; a call while a download is pending is kept
+		// (replacing any earlier kept call) and run once the download finishes.
+		if(callBack == null) {
+			return;
+		}
+
+		if(IsLoading) {
+			pendingStampId = stampId;
+			pendingCallBack = callBack;
 			return;
 		}
 
@@ -85,10 +95,16 @@ public class StampLoader : IAssetBundleLoadEvent {
 		}
 
 		// IsLoading is cleared only after the callback, so a Load issued from inside the callback
-		// is ignored.
+		// is kept and run after it returns.
 		CallBack(stampObj);
 
 		IsLoading = false;
+
+		if(pendingCallBack != null) {
+			System.Action<GameObject> next = pendingCallBack;
+			pendingCallBack = null;
+			Load(pendingStampId, next);
+		}
 	}
 
 }
