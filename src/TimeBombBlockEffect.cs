@@ -16,12 +16,14 @@ public class TimeBombBlockEffect : MonoBehaviour {
 	/// hides itself once alpha reaches -10.
 	/// </summary>
 	private float alpha = 3f;
+	private bool tweenStarted;
 	private const float alphaMoveSpeed = 3f;
 
 	public List<TimeBombBlockEffect> effectList = new List<TimeBombBlockEffect>();
 
+	// Hides the sprite of the template; a new copy whose tween has already started keeps it shown.
 	void Start() {
-		sprite.gameObject.SetActive(false);
+		if (!tweenStarted) sprite.gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -29,6 +31,7 @@ public class TimeBombBlockEffect : MonoBehaviour {
 	/// </summary>
 	private void SetTWeen() {
 		alpha = 3f;
+		tweenStarted = true;
 
 		sprite.transform.localPosition = Vector3.zero;
 		sprite.transform.localEulerAngles = Vector3.zero;
