@@ -184,6 +184,9 @@ public class ShareroomFloor : ShowroomFloor
                     paintingLoader[paintIndex] = new AssetResourcesLoader<Sprite>(ObveZa.MonoBehaviour.WWW.Json.URL.AssetBundle, interiorPath);
                     paintingLoader[paintIndex].Load(interiorName + mstBuilding.id.ToString(), (r) =>
                     {
+                        // The floor may be destroyed before the asynchronous load returns.
+                        if (this == null)
+                            return;
                         usePaintRenderers[paintIndex].sprite = r;
 
                         // The frame comes from local Resources, chosen by the building's color,

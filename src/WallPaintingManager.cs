@@ -178,6 +178,11 @@ public class WallPaintingManager : MonoBehaviour {
 				paintingRenderer.sprite = r;
 			}
 			
+			if(frameRenderer == null) {
+
+				return;
+			}
+			
 			// The frame, picked by the building's color, loads only when the painting sprite did.
 			if(r != null) {
 				
