@@ -43,6 +43,7 @@ public class SendStampManager : MonoBehaviour
 	{
 		replyUserId = PostManager.UserId;
 		replyOtherOS = PostManager.OtherOS;
+		finishSendAction = null;
 		receiveUserLabel.text = "To " + PostManager.FriendCityData.GetUserName();
 		OpenStampSend();
 	}
@@ -124,7 +125,6 @@ public class SendStampManager : MonoBehaviour
 			}
 		}
 
-		int useNum = 0;
 		currentStamp = 0;
 		stampItemBase.gameObject.SetActive(true);
 		for (int i = 0, max = defaultStamp.Count; i < max; i++)
@@ -138,6 +138,7 @@ public class SendStampManager : MonoBehaviour
 			}
 			if (!stampItemList[i].InitializeList(defaultStamp[i]))
 			{
+				stampItemList[i].gameObject.SetActive(false);
 				continue;
 			}
 			// The first stamp that initializes becomes the default selection; currentStamp stays 0
@@ -148,9 +149,8 @@ public class SendStampManager : MonoBehaviour
 			}
 			stampItemList[i].SetCheck(currentStamp == stampItemList[i].id);
 			stampItemList[i].gameObject.SetActive(true);
-			useNum++;
 		}
-		for (int i = useNum, max = stampItemList.Count; i < max; i++)
+		for (int i = defaultStamp.Count, max = stampItemList.Count; i < max; i++)
 		{
 			stampItemList[i].gameObject.SetActive(false);
 		}
