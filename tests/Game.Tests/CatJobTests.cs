@@ -52,7 +52,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C23_ACatIsAdoptedAndTwoAreCoupledFreeOnceThenForDiamonds()
+    public void ACatIsAdoptedAndTwoAreCoupledFreeOnceThenForDiamonds()
     {
         using (GameProcess game = new GameProcess(Present(41, 2, 1)))
         {
@@ -74,7 +74,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C23_TheSkillCatIsUnlockedForDiamondsAndChosenOnTheStage()
+    public void TheSkillCatIsUnlockedForDiamondsAndChosenOnTheStage()
     {
         using (GameProcess game = new GameProcess())
         {
@@ -97,7 +97,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C4_TheFilledBowlFeedsTheCatButNotWhileAWindowIsOpen()
+    public void TheFilledBowlFeedsTheCatButNotWhileAWindowIsOpen()
     {
         using (GameProcess game = new GameProcess())
         {
@@ -110,7 +110,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C4_ACatEatsTheFoodTrayItTouchesButNotOneAcrossTheRoom()
+    public void ACatEatsTheFoodTrayItTouchesButNotOneAcrossTheRoom()
     {
         using (GameProcess game = new GameProcess())
         {
@@ -130,7 +130,7 @@ public class CatJobTests
         "touch 300 100", "send CageManager/Cat0 TouchEventMove", "touch 300 100 Ended", "send CageManager/Cat0 TouchEventUp", "frames 5", "tree TrainingLevelManager/coinNumLabel" };
 
     [Fact]
-    public void C5_StrokesPayCoinsOnlyOnceStaminaIsBoughtOrWatchedBack()
+    public void StrokesPayCoinsOnlyOnceStaminaIsBoughtOrWatchedBack()
     {
         // The server offers the stamina video (product info 147).
         using (GameProcess game = new GameProcess(seed => seed["productInfo"]["othersList"].AsArray().First(o => (int)o["id"] == 147)["volume"] = 1))
@@ -156,7 +156,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C6_AFeatherToyFromTheBoxIsUsedOnTheCatOrPutAway()
+    public void AFeatherToyFromTheBoxIsUsedOnTheCatOrPutAway()
     {
         using (GameProcess game = new GameProcess(Present(13, 1, 2)))
         {
@@ -173,7 +173,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C20_C21_TappingACatShowsItsCardWhereItIsRenamed()
+    public void TappingACatShowsItsCardWhereItIsRenamed()
     {
         using (GameProcess game = new GameProcess())
         {
@@ -187,7 +187,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C20_AnIconOpensItsCatsCardAndOnlyABabySaysGoodbyeForADiamond()
+    public void AnIconOpensItsCatsCardAndOnlyABabySaysGoodbyeForADiamond()
     {
         using (GameProcess game = new GameProcess())
         {
@@ -210,7 +210,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C21_ThePlayersNameMustHaveText()
+    public void ThePlayersNameMustHaveText()
     {
         using (GameProcess game = new GameProcess())
         {
@@ -231,7 +231,7 @@ public class CatJobTests
         }
     }
     [Fact]
-    public void C22_TheFavouriteCatIsChosenOnceTheTutorialIsDone()
+    public void TheFavouriteCatIsChosenOnceTheTutorialIsDone()
     {
         using (GameProcess game = new GameProcess(Present(41, 2, 1)))
         {
@@ -249,7 +249,7 @@ public class CatJobTests
         }
     }
     [Fact]
-    public void C24_ACatIsDressedAndRoomForOneMoreItemIsBought()
+    public void ACatIsDressedAndRoomForOneMoreItemIsBought()
     {
         // The server opens dress-up from level 1 (product info 137).
         using (GameProcess game = new GameProcess(seed => seed["productInfo"]["othersList"].AsArray().Add(new JsonObject { ["id"] = 137, ["volume"] = 1 })))
@@ -275,7 +275,7 @@ public class CatJobTests
     }
 
     [Fact]
-    public void C25_ACatPowerIsBoughtWithCoinsAndEquipped()
+    public void ACatPowerIsBoughtWithCoinsAndEquipped()
     {
         using (GameProcess game = new GameProcess())
         {

@@ -48,7 +48,7 @@ public class RoomsJobTests
     }
 
     [Fact]
-    public void B1_AKittenIsCaredForAndGrowsIntoTheRoom()
+    public void AKittenIsCaredForAndGrowsIntoTheRoom()
     {
         using (GameProcess game = new GameProcess())
         {
@@ -81,7 +81,7 @@ public class RoomsJobTests
     }
 
     [Fact]
-    public void B1_ARefusedFinishShowsTheErrorAndTheNextBabyIsAKindNotRaised()
+    public void ARefusedFinishShowsTheErrorAndTheNextBabyIsAKindNotRaised()
     {
         using (GameProcess game = Player())
         {
@@ -139,7 +139,7 @@ public class RoomsJobTests
     }
 
     [Fact]
-    public void P1_ThePlazaIsJoinedOverTheLocalMatchAndCounts()
+    public void ThePlazaIsJoinedOverTheLocalMatchAndCounts()
     {
         using (GameProcess game = Player())
         {
@@ -164,7 +164,7 @@ public class RoomsJobTests
     }
 
     [Fact]
-    public void P2_TrainPassengersGiveTheirRewardOnce()
+    public void TrainPassengersGiveTheirRewardOnce()
     {
         using (GameProcess game = Player())
         {
@@ -186,7 +186,7 @@ public class RoomsJobTests
     }
 
     [Fact]
-    public void R1_TheShowroomShowsOtherRoomsAndVisitsOne()
+    public void TheShowroomShowsOtherRoomsAndVisitsOne()
     {
         using (GameProcess game = Player())
         {
@@ -202,7 +202,7 @@ public class RoomsJobTests
     }
 
     [Fact]
-    public void R2_TheShareroomShowsSharedFloorsAndGoesBack()
+    public void TheShareroomShowsSharedFloorsAndGoesBack()
     {
         using (GameProcess game = Player())
         {
