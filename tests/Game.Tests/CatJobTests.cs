@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
-// The jobs with the room's cats (JOBS.md C4-C6, C20-C25; the guild's name of C21), run from the title as a new player does.
+// The jobs with the room's cats (and the player's name), run from the title as a new player does.
 public class CatJobTests
 {
     // Into the room, past the native ad it shows, and (the first time) the name: a random one.
@@ -292,7 +292,7 @@ public class CatJobTests
             Assert.DoesNotContain("Exception", game.Log);
         }
     }
-    // C5's rule where the start can't set it up: free strokes pay without stamina, and a reward that
+    // The strokes' rule where the start can't set it up: free strokes pay without stamina, and a reward that
     // uses no stamina (a meal putting a bad mood right) always pays.
     [Fact]
     public void CoinsWithoutStaminaOnlyForFreeStrokesAndRewards()

@@ -11,7 +11,7 @@ using LocalServer;
 using UnityEngine;
 using Xunit;
 
-// The jobs that pay or reward (C26-C31, C51): the roulettes, the gachas, the reward video, the offer
+// The jobs that pay or reward: the roulettes, the gachas, the reward video, the offer
 // wall, the diamond and coin shops and the ads, from the game's start.
 public class RewardJobTests
 {

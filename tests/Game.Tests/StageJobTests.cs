@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The puzzle stage's jobs from the room (JOBS.md S1-S4): played with the player's own commands,
+// The puzzle stage's jobs from the room: played with the player's own commands,
 // from the room's footer through the ready window to the board and the result.
 public class StageJobTests
 {

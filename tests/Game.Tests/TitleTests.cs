@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// The title's jobs (the start itself, T1, is StartTests).
+// The title's jobs (the start itself is StartTests).
 public class TitleTests
 {
     [Fact]

@@ -2,8 +2,8 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// What greets the player in the room: the login bonus (C1), the news (C2), the presents (C3), the
-// tutorial and the help (C49), the settings (C50) — from the title, through the game's own flow.
+// What greets the player in the room: the login bonus, the news, the presents, the
+// tutorial and the help, the settings — from the title, through the game's own flow.
 public class WelcomeTests
 {
     const string Start = "send TitleManager TouchToStart";
