@@ -16,7 +16,6 @@ public class StampItem : MonoBehaviour {
 	int stampId;
 
 	StampLoader stampLoader;
-	int loadRequest;
 
 
 	// リスト用初期化
@@ -120,9 +119,8 @@ public class StampItem : MonoBehaviour {
 			stampLoader = new StampLoader ( ObveZa.MonoBehaviour.WWW.Json.URL.AssetBundle );
 		}
 
-		int request = ++loadRequest;
 		stampLoader.Load ( stampid, delegate ( GameObject r ) {
-			if ( r == null || request != loadRequest )
+			if ( r == null )
 				return;
 
 			GameObject stamp = GameObject.Instantiate<GameObject> ( r );

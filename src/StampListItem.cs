@@ -29,7 +29,6 @@ public class StampListItem : MonoBehaviour
 
 	private int stampId = 0;
 	private StampLoader stampLoader = null;
-	private int loadRequest = 0;
 	public void Initialize(FriendManager.StampDataDto stampDataDto, System.DateTime now)
 	{
 		this.stampDataDto = stampDataDto;
@@ -51,10 +50,10 @@ public class StampListItem : MonoBehaviour
 				stampLoader = new StampLoader(ObveZa.MonoBehaviour.WWW.Json.URL.AssetBundle);
 			}
 			
-			// The loader callback can fire after the row has been reused for another stamp.
-			int request = ++loadRequest;
+			// The loader answers only the newest call, so a row reused for another stamp while a
+			// download runs gets that stamp alone.
 			stampLoader.Load(stampId, (r)=>{
-				if(r == null || request != loadRequest)
+				if(r == null)
 				{
 					return;
 				}

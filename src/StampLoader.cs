@@ -34,7 +34,8 @@ public class StampLoader : IAssetBundleLoadEvent {
 
 	public void Load(int stampId, System.Action<GameObject> callBack) {
 		// A call without a callback is ignored; a call while a download is pending is kept
-		// (replacing any earlier kept call) and run once the download finishes.
+		// (replacing any earlier kept call) and run once the download finishes, in place of the
+		// pending call's callback.
 		if(callBack == null) {
 			return;
 		}
@@ -95,8 +96,11 @@ public class StampLoader : IAssetBundleLoadEvent {
 		}
 
 		// IsLoading is cleared only after the callback, so a Load issued from inside the callback
-		// is kept and run after it returns.
-		CallBack(stampObj);
+		// is kept and run after it returns. A call kept during the download supersedes this one,
+		// so only the newest caller is answered.
+		if(pendingCallBack == null) {
+			CallBack(stampObj);
+		}
 
 		IsLoading = false;
 

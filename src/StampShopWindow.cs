@@ -58,7 +58,6 @@ public class StampShopWindow : MonoBehaviour
 	[SerializeField] private GameObject animationObject;
 	private StampShopDto currentStampShop = null;
 	private StampLoader stampLoader = null;
-	private int loadRequest = 0;
 
 	[SerializeField] private BuyDiamondWindow buyDiamondWindow;
 
@@ -389,9 +388,8 @@ public class StampShopWindow : MonoBehaviour
 			// Created once and reused for every preview.
 			stampLoader = new StampLoader(ObveZa.MonoBehaviour.WWW.Json.URL.AssetBundle);
 		}
-		int request = ++loadRequest;
 		stampLoader.Load(stampid, (GameObject r) => {
-			if (r == null || request != loadRequest) {
+			if (r == null) {
 				return;
 			}
 			GameObject _go = GameObject.Instantiate(r);
