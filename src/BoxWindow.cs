@@ -470,10 +470,10 @@ public class BoxWindow : MonoBehaviour
 
 				boxItem.mstFeatherToy = null;
 				int type = boxItem.mstBuilding.type;
-				if (boxItem.mstBuilding.category == (int)ORMAccessMst.BuildingCategory.interior)
+				if (boxItem.mstBuilding.category == (int)ORMAccessMst.BuildingCategory.decoration)
 				{
-					// Only Interior-category buildings get the offset added. Other categories
-					// compare their raw type against selectTab.
+					// Only Decoration-category buildings get the offset added, as their tabs do in
+					// Create. Maker pieces compare their raw type against selectTab.
 					type += currentIndex;
 				}
 
@@ -527,11 +527,11 @@ public class BoxWindow : MonoBehaviour
 		List<Mst_Item> itemList = new List<Mst_Item>();
 		for (int i = 0, max = list.Count; i < max; ++i)
 		{
-			if (selectTab != (int)ORMAccessMst.BuildingType.proccessing && list[i].category == (int)ORMAccessMst.MstItemCategory.food)
+			if (selectTab != (int)ORMAccessMst.BuildingType.medicine && list[i].category == (int)ORMAccessMst.MstItemCategory.food)
 			{
 				itemList.Add(list[i]);
 			}
-			if (selectTab != (int)ORMAccessMst.BuildingType.medicine && list[i].category == (int)ORMAccessMst.MstItemCategory.medicine)
+			if (selectTab != (int)ORMAccessMst.BuildingType.proccessing && list[i].category == (int)ORMAccessMst.MstItemCategory.medicine)
 			{
 				itemList.Add(list[i]);
 			}

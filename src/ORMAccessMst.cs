@@ -115,7 +115,8 @@ public class ORMAccessMst : MonoBehaviour
         Floor = 2,		// 床
         other = 100,	// その他
         DogTrunk,		// 猫じゃらし (the feather toys)
-        proccessing,	// 加工品
+        // The item box's tabs. BoxWindow.Create takes 8 off an item tab above 8, so they stay below.
+        proccessing = 7,	// 加工品
         medicine,		// 薬
     };
 

@@ -100,6 +100,24 @@ public class RoomJobTests
     }
 
     [Fact]
+    public void EachBoxTabShowsItsOwnKind()
+    {
+        using (GameProcess game = Room())
+        {
+            // A lamp (decoration 201, type 1, its tab after the two maker types) and ten of dish 22.
+            Sql(game, "INSERT INTO Tbl_User_Item (category_id, item_id, use_flag, state03) VALUES (?, ?, ?, ?)", 4, 201, -1, 1);
+            Sql(game, "INSERT OR REPLACE INTO Tbl_Data_Str (Id, Data) VALUES (?, ?)", 12, string.Join("_", Enumerable.Repeat("0", 21)) + "_10");
+            string tab = "BoxWindow/window/typeTabItemBase(Clone)";
+            string output = Play(game, "send CageWindowManager OpenBoxWindow", "send BoxWindow SetTab 1", "frames 5", "send " + tab + "[4] OnClick", "frames 5", "tree " + Box,
+                "send BoxWindow SetTab 4", "frames 5", "send " + tab + "[1] OnClick", "frames 5", "tree BoxWindow/window/materialItem(Clone)",
+                "send " + tab + "[2] OnClick", "frames 5", "tree BoxWindow/window/materialItem(Clone)");
+            Assert.Contains("+ itemSprite [building_201]\n  + itemNumLabel \"x1\"", output);
+            // The processing tab lists the dish; the medicine tab has nothing to list.
+            Assert.Contains("+ itemSprite [item_22]\n  + itemNumLabel \"x10\"\n- materialItem(Clone)", output);
+        }
+    }
+
+    [Fact]
     public void ABoxedPieceIsPutBackOrSold()
     {
         using (GameProcess game = Room())
