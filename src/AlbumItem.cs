@@ -28,8 +28,8 @@ public class AlbumItem : MonoBehaviour
 
 		byte[] bytes = File.ReadAllBytes(path);
 		Texture2D texture2D = new Texture2D (0, 0, TextureFormat.RGB24, false);
-		texture2D.Apply (true, true);
 		ImageConversion.LoadImage (texture2D, bytes);
+		texture2D.Apply (true, true);
 		bytes = null;
 		TextureRelease ();
 		uiTexture.mainTexture = texture2D;

@@ -185,8 +185,8 @@ public class AlbumManager : ScreenShotManager
             Byte[] bytes = File.ReadAllBytes(AbsoluteFilePath);
             // The 0x0 size is only a placeholder. LoadImage resizes the texture to match the file.
             Texture2D texture = new Texture2D(0, 0, TextureFormat.RGB24, false);
-            texture.Apply(true, true);
             texture.LoadImage(bytes);
+            texture.Apply(true, true);
             bytes = null;
             // Destroys the previously shown texture before the new one is assigned, so repeated
             // captures don't keep old textures alive.

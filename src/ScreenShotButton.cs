@@ -181,8 +181,8 @@ public class ScreenShotButton : MonoBehaviour
         byte[] bytes = File.ReadAllBytes(AbsolutePath);
         // LoadImage resizes the texture to the PNG's size, so the 0 by 0 start is replaced.
         Texture2D texture2d = new Texture2D(0, 0, TextureFormat.RGB24, false);
-        texture2d.Apply(true, true);
         texture2d.LoadImage(bytes);
+        texture2d.Apply(true, true);
         bytes = null;
         // Frees the previous capture before the new one takes its place.
         TextureRelease();
