@@ -84,16 +84,14 @@ public class LevelUpManager : MonoBehaviour
 			{
 				SaveData.instance.data.chancePoint = 5;
 			}
-
-			// The save happens before the level increments. The new level is kept in memory only
-			// until the next save.
-			SaveData.instance.Save();
 		}else {
 			itemNumText.text = "x 0";
 			itemSprite.gameObject.SetActive(false);
 		}
 
 		SaveData.instance.data.level ++;
+		// Saved with the reward, so a reload neither loses the level nor grants the reward again.
+		SaveData.instance.Save();
 
 		SaveData.instance.LoadLevel();
 	}
