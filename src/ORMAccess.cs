@@ -671,9 +671,9 @@ public class ORMAccess : MonoBehaviour
         if (this.dbManager == null)
             return null;
 
-        // The literals are enum values: category 15 to 17, and -1 is UseFlagType.Get. Renumbering
-        // either enum changes which rows match.
-        string query = " SELECT * FROM Tbl_User_Item WHERE category_id >= 15 and category_id <= 17 and use_flag = -1 order by category_id asc";
+        // The literals are enum values: category 13 to 15 (Head, Clothes, Face), and -1 is
+        // UseFlagType.Get. Renumbering either enum changes which rows match.
+        string query = " SELECT * FROM Tbl_User_Item WHERE category_id >= 13 and category_id <= 15 and use_flag = -1 order by category_id asc";
         List<Tbl_User_Item> items = this.dbManager.Query<Tbl_User_Item>(query);
         if (items.Count >= 1)
         {
