@@ -115,7 +115,7 @@ public class ORMAccessMst : MonoBehaviour
         Floor = 2,		// 床
         other = 100,	// その他
         DogTrunk,		// 猫じゃらし (the feather toys)
-        // The item box's tabs. BoxWindow.Create takes 8 off an item tab above 8, so they stay below.
+        // The item box's tabs. BoxWindow.Create takes 8 off an item tab above 8, so both stay at 8 or under.
         proccessing = 7,	// 加工品
         medicine,		// 薬
     };
